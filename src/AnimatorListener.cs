@@ -1,0 +1,23 @@
+using UnityEngine;
+using System;
+using Version;
+
+
+public class AnimatorListener : MonoBehaviour
+{
+    public Action OnAnimationEnd;
+
+    /// <summary>
+    /// Only "end" invokes OnAnimationEnd, and only when something has subscribed.
+    /// </summary>
+    public void SendAnimationEventMessage(string s)
+    {
+        if (s == "end")
+        {
+            if (OnAnimationEnd != null)
+            {
+                OnAnimationEnd();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BountyStars.Api.State.Inventory.Requests
+{
+    /// <summary>
+    /// Identifies which black box pack to buy.
+    /// </summary>
+    public class BlackBoxPurchaseRequest
+    {
+        public string BlackBoxPackId { get; set; }
+    }
+}

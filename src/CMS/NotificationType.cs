@@ -1,0 +1,11 @@
+namespace CMS
+{
+    /// <summary>
+    /// Idle is 0, so an unset value means Idle.
+    /// </summary>
+    public enum NotificationType
+    {
+        Idle,
+        Advertisement
+    }
+}

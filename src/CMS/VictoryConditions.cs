@@ -1,0 +1,13 @@
+namespace CMS
+{
+    /// <summary>
+    /// DestroyAllShips is 0 and the default value.
+    /// </summary>
+    public enum VictoryConditions
+    {
+        DestroyAllShips,
+        DestroyTargets,
+        DestroyXShips,
+        SurviveXTurns
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using BountyStars;
+
+/// <summary>
+/// Declares no members, so as a component it adds no behaviour.
+/// </summary>
+public class DebugLoadSceneMonoBehaviour : MonoBehaviour 
+{
+}

@@ -1,0 +1,51 @@
+using UnityEngine; using System.Collections; 
+
+public struct Line2D
+{
+	public Vector2 from;
+	public Vector2 to;
+
+	public Line2D(Vector2 f, Vector2 t)
+	{
+		from = f;
+		to = t;
+	}
+
+	public Vector2 PositionAlong(float time)
+	{
+		return (to - from) * time + from;
+	}
+	
+	/// <summary>
+	/// Returns true with intersectionTimeA as a fraction along lineA; parallel lines with a zero
+	/// denominator report true with time 0.
+	/// </summary>
+	public static bool IntersectLine2D(Line2D lineA, Line2D lineB, ref float intersectionTimeA)
+	{
+		bool intersected = false;
+
+		Vector2 r = lineA.to - lineA.from;
+		Vector2 s = lineB.to - lineB.from;
+		// This is a dot product, not a cross product; it only excludes exact values of 1 and -1.
+		float rxs = Vector2.Dot(r, s);
+
+		if(rxs != 1.0f && rxs != -1.0f)
+		{
+			//calculate intersection time for line A. divide by zero check
+			intersected = true;
+			Vector2 fromAtoB = lineB.from - lineA.from;
+			float numerator = -s.y * fromAtoB.x + s.x * fromAtoB.y;
+			float denominator = -r.x * s.y + s.x * r.y;
+			if(denominator != 0.0f)
+			{
+				intersectionTimeA = numerator / denominator;
+			}
+			else
+			{
+				intersectionTimeA = 0.0f;
+			}
+		}
+
+		return intersected;
+	}
+}
