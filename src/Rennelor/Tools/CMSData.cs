@@ -105,7 +105,7 @@ namespace Rennelor.Tools
     {
         object _value;
 
-        public CMSDefault(object value)
+        public CMSDefault(object value = null)
         {
             _value = value;
         }
@@ -171,9 +171,9 @@ namespace Rennelor.Tools
         [CMSField("id")]
         public string Id
         {
-            // The private setter means Id can only be set from inside the class or through
-            // reflection.
-            get; private set;
+            // The protected setter means Id can only be set from inside the class, its subclasses
+            // or through reflection.
+            get; protected set;
         }
     }
 

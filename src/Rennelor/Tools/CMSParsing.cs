@@ -591,7 +591,7 @@ namespace Rennelor.Tools
                     // unknown value logs and yields 0.
                     try
                     {
-                        return (int)Enum.Parse(fieldType, ((string)data).Replace("_", string.Empty), true);
+                        return Enum.Parse(fieldType, ((string)data).Replace("_", string.Empty), true);
                     }
                     catch (ArgumentException)
                     {
@@ -599,13 +599,13 @@ namespace Rennelor.Tools
 
                     try
                     {
-                        return (int)Enum.Parse(fieldType, (string)data, true);
+                        return Enum.Parse(fieldType, (string)data, true);
                     }
                     catch (ArgumentException)
                     {
                     }
 
-                    int retVal = 0;
+                    object retVal = Enum.ToObject(fieldType, 0);
                     Debug.LogError("Unknown enum value: " + (string)data);
                     return retVal;
                 }

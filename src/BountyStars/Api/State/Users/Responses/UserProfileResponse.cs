@@ -1,0 +1,9 @@
+namespace BountyStars.Api.State.Users.Responses
+{
+    /// <summary>
+    /// The user's profile as the server sends it back after a change.
+    /// </summary>
+    public class UserProfileResponse
+    {
+    }
+}
