@@ -1,9 +1,23 @@
-// Stand-in for the engine's UnityEngine.Application: the folders and platform that the host sets,
+// Stand-in for the engine's UnityEngine.Application: the folders that the host sets, the platform (Android),
 // and the log events that Debug raises.
 namespace UnityEngine
 {
+    public enum RuntimePlatform
+    {
+        Android
+    }
+
     public static class Application
     {
+        public static string dataPath { get; internal set; }
+        public static string persistentDataPath { get; internal set; }
+        public static string temporaryCachePath { get; internal set; }
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.Android; }
+        }
+
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;

@@ -1,0 +1,21 @@
+// Stand-in for the engine's clock: EngineHost.RunFrame advances it.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+
+        public static float realtimeSinceStartup
+        {
+            get { return time; }
+        }
+    }
+
+    public static class Screen
+    {
+        public static float dpi = 320f;
+        public static int width = 1280;
+        public static int height = 720;
+    }
+}
