@@ -1,0 +1,106 @@
+// Stand-in for the game's servers (game API, content, analytics, asset files): one HttpListener on
+// 127.0.0.1 that answers what the game's code calls, plainly, from a small in-memory state.
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+
+public partial class StandInServer : IDisposable
+{
+    private readonly HttpListener _listener = new HttpListener();
+    private readonly string _root;
+
+    public int Port { get; private set; }
+
+    public string Url
+    {
+        get { return "http://127.0.0.1:" + Port; }
+    }
+
+    /// <summary>Listens on 127.0.0.1:port (0: a free port); root is the repository, for its data files.</summary>
+    public StandInServer(int port, string root)
+    {
+        _root = root;
+        Port = port == 0 ? FreePort() : port;
+        _listener.Prefixes.Add(Url + "/");
+        _listener.Start();
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    public void Dispose()
+    {
+        _listener.Close();
+    }
+
+    private void Serve()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = _listener.GetContext();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            try
+            {
+                lock (this)
+                    Handle(context);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("stand-in server: " + e);
+                Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+            }
+        }
+    }
+
+    private void Handle(HttpListenerContext context)
+    {
+        bool handled = false;
+        HandleAnalytics(context, ref handled);
+        if (!handled)
+            HandleApi(context, ref handled);
+        if (!handled)
+            HandleContent(context, ref handled);
+        if (!handled)
+            Reply(context, 404, "{\"Error\":{\"Category\":\"Server\",\"Code\":404,\"Message\":\"Not found\"}}");
+    }
+
+    partial void HandleAnalytics(HttpListenerContext context, ref bool handled);
+    partial void HandleApi(HttpListenerContext context, ref bool handled);
+    partial void HandleContent(HttpListenerContext context, ref bool handled);
+
+    private static string ReadBody(HttpListenerRequest request)
+    {
+        using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            return reader.ReadToEnd();
+    }
+
+    private static void Reply(HttpListenerContext context, int status, string body, string contentType = "application/json")
+    {
+        Reply(context, status, Encoding.UTF8.GetBytes(body), contentType);
+    }
+
+    private static void Reply(HttpListenerContext context, int status, byte[] body, string contentType)
+    {
+        context.Response.StatusCode = status;
+        context.Response.ContentType = contentType;
+        context.Response.ContentLength64 = body.Length;
+        context.Response.OutputStream.Write(body, 0, body.Length);
+        context.Response.Close();
+    }
+
+    private static int FreePort()
+    {
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+}
