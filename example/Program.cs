@@ -29,6 +29,8 @@ static class Program
         UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
         while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Startup" && Time.time < 10f)
             EngineHost.RunFrame();
+        GUIHost.Type("show_crew_ids on");
+        GUIHost.Press("Execute");
         EngineHost.RunFor(1f);
 
         Console.WriteLine("Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " after " + Time.time.ToString("0.0") + " s");

@@ -1,4 +1,5 @@
 using Rennelor;
+using Rennelor.Console;
 using UnityEngine;
 
 /// <summary>
@@ -9,5 +10,9 @@ public class MainController : MonoBehaviourSingleton<MainController>
     void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        ConsoleRegistry.Init(Cheats.ConsoleCommands());
+#if CONSOLE_DISPLAY
+        gameObject.AddComponent<ConsoleDisplay>();
+#endif
     }
 }

@@ -88,7 +88,9 @@ namespace UnityEngine
                 foreach (var c in Coroutines.ToList())
                     c.Step(false);
                 SendAll("LateUpdate");
+                GUIHost.BeginFrame();
                 SendAll("OnGUI");
+                GUIHost.EndFrame();
                 foreach (var c in Coroutines.ToList())
                     c.Step(true);
                 Coroutines.RemoveAll(c => c.Done);
