@@ -17,8 +17,7 @@ public struct Line2D
 	}
 	
 	/// <summary>
-	/// Returns true with intersectionTimeA as a fraction along lineA; parallel lines with a zero
-	/// denominator report true with time 0.
+	/// Returns true with intersectionTimeA as a fraction along lineA; parallel lines report false.
 	/// </summary>
 	public static bool IntersectLine2D(Line2D lineA, Line2D lineB, ref float intersectionTimeA)
 	{
@@ -26,10 +25,9 @@ public struct Line2D
 
 		Vector2 r = lineA.to - lineA.from;
 		Vector2 s = lineB.to - lineB.from;
-		// This is a dot product, not a cross product; it only excludes exact values of 1 and -1.
-		float rxs = Vector2.Dot(r, s);
+		float rxs = r.x * s.y - r.y * s.x;
 
-		if(rxs != 1.0f && rxs != -1.0f)
+		if(rxs != 0.0f)
 		{
 			//calculate intersection time for line A. divide by zero check
 			intersected = true;

@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<Behaviour> PendingStarts = new List<Behaviour>();
         private static readonly List<Coroutine> Coroutines = new List<Coroutine>();
         private static readonly List<Object> Destroys = new List<Object>();
+        private static readonly List<KeyValuePair<Object, float>> TimedDestroys = new List<KeyValuePair<Object, float>>();
         internal static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
         internal static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
         internal static readonly List<string> PendingScenes = new List<string>();
@@ -57,11 +58,15 @@ namespace UnityEngine
             PendingStarts.Clear();
             Coroutines.Clear();
             Destroys.Clear();
+            TimedDestroys.Clear();
             Scenes.Clear();
             Prefabs.Clear();
             PendingScenes.Clear();
             Time.time = 0;
             Time.deltaTime = 0;
+            Input.acceleration = Vector3.zero;
+            Gizmos.Reset();
+            GL.Reset();
         }
 
         /// <summary>Runs one frame of deltaTime seconds.</summary>
@@ -97,6 +102,8 @@ namespace UnityEngine
             {
                 InFrame = false;
             }
+            Destroys.AddRange(TimedDestroys.Where(d => Time.time >= d.Value).Select(d => d.Key));
+            TimedDestroys.RemoveAll(d => Time.time >= d.Value);
             foreach (var o in Destroys.ToList())
                 o.DestroyNow();
             Destroys.Clear();
@@ -131,6 +138,11 @@ namespace UnityEngine
         internal static void QueueDestroy(Object obj)
         {
             Destroys.Add(obj);
+        }
+
+        internal static void QueueDestroy(Object obj, float at)
+        {
+            TimedDestroys.Add(new KeyValuePair<Object, float>(obj, at));
         }
     }
 }

@@ -58,6 +58,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            RequireComponent.AddRequired(this, type);
             var component = (Component)Activator.CreateInstance(type);
             component.name = name;
             component.Attach(this);
@@ -121,8 +122,8 @@ namespace UnityEngine
             copy._activeSelf = _activeSelf;
             map[this] = copy;
             map[transform] = copy.transform;
-            copy.transform.CopyFrom(transform);
             copy.transform.SetParent(parent);
+            copy.transform.CopyFrom(transform);
             foreach (var c in _components.Where(c => c && !(c is Transform)))
             {
                 var clone = (Component)c.Clone();

@@ -50,6 +50,15 @@ namespace UnityEngine
                 obj.DestroyNow();
         }
 
+        // Destroys the object t seconds from now.
+        public static void Destroy(Object obj, float t)
+        {
+            if (t <= 0f)
+                Destroy(obj);
+            else
+                EngineHost.QueueDestroy(obj, Time.time + t);
+        }
+
         internal virtual void DestroyNow()
         {
             _destroyed = true;

@@ -36,5 +36,10 @@ namespace UnityEngine
         {
             return Load(path) as T;
         }
+
+        // Nothing to free: Load keeps no loaded assets, and the registered prefabs are the host's.
+        public static void UnloadUnusedAssets()
+        {
+        }
     }
 }
