@@ -11,7 +11,23 @@ public partial class StandInServer : IDisposable
     private readonly HttpListener _listener = new HttpListener();
     private readonly string _root;
 
+    /// <summary>Where the content (src/StreamingAssets/cms_data.json) is served.</summary>
+    public const string ContentPath = "/cms/cms_data.json";
+
     public int Port { get; private set; }
+
+    /// <summary>The content's version: a hash of the content file, so a changed file is a new version.</summary>
+    public string ContentVersion
+    {
+        get
+        {
+            string file = Path.Combine(_root, "src", "StreamingAssets", "cms_data.json");
+            if (!File.Exists(file))
+                return "0";
+            using (var sha = System.Security.Cryptography.SHA1.Create())
+                return BitConverter.ToString(sha.ComputeHash(File.ReadAllBytes(file))).Replace("-", string.Empty).Substring(0, 12);
+        }
+    }
 
     public string Url
     {

@@ -4,7 +4,20 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        Android
+        OSXEditor = 0,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        MetroPlayerX86 = 18,
+        MetroPlayerARM = 20,
+        WP8Player = 21
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
     }
 
     public static class Application
@@ -12,6 +25,17 @@ namespace UnityEngine
         public static string dataPath { get; internal set; }
         public static string persistentDataPath { get; internal set; }
         public static string temporaryCachePath { get; internal set; }
+
+        /// <summary>Stand-in only: the host says whether the device has a network.</summary>
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        /// <summary>Stand-in only: the last address the game asked the device to open.</summary>
+        public static string OpenedURL { get; private set; }
+
+        public static void OpenURL(string url)
+        {
+            OpenedURL = url;
+        }
 
         public static RuntimePlatform platform
         {

@@ -1,0 +1,10 @@
+// Stand-in for TextMesh Pro's 3D text: inert, it keeps the text it was given.
+using UnityEngine;
+
+namespace TMPro
+{
+    public class TextMeshPro : MonoBehaviour
+    {
+        public string text { get; set; }
+    }
+}
