@@ -4,11 +4,12 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// The game's settings (servers, analytics, Adjust), read from the text asset Resources/Config.
+/// The game's settings (servers, content, analytics, Adjust), read from the text asset Resources/Config.
 /// </summary>
 public static class Config
 {
     public static string ServerURL { get; private set; }
+    public static string CmsURL { get; private set; }
     public static string AnalyticsURL { get; private set; }
     public static string AnalyticsId { get; private set; }
     public static string AndroidURL { get; private set; }
@@ -31,6 +32,7 @@ public static class Config
 
         var settings = JsonConvert.DeserializeObject<Dictionary<string, object>>(asset.text);
         ServerURL = (string)settings["ServerURL"];
+        CmsURL = (string)settings["CmsURL"];
         AnalyticsURL = (string)settings["AnalyticsURL"];
         AnalyticsId = (string)settings["AnalyticsId"];
         AndroidURL = (string)settings["AndroidURL"];

@@ -50,7 +50,7 @@ namespace Rennelor.Tools
         /// </summary>
         public enum Status
         {
-            Unstarted,
+            WaitingToLoad,
             Loading,
             TimedOut,
             Error,

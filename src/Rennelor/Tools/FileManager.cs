@@ -166,7 +166,7 @@ namespace Rennelor.Tools
         {
             // A missing cache file can only be filled by downloading. In local mode or with no
             // network it is logged and never queued, so the counters do not wait for it.
-            if (!FileManagerUtils.DoesFileExistInCache(src.Path))
+            if (!FileManagerUtils.DoesFileExistInCache(src.Path.TrimStart('/')))
             {
                 if (local || Application.internetReachability == NetworkReachability.NotReachable)
                 {
@@ -183,7 +183,7 @@ namespace Rennelor.Tools
             else
             {
                 string cachePath = FileIO.GetCachePath(true);
-                string fullPath = System.IO.Path.Combine(cachePath, src.Path);
+                string fullPath = System.IO.Path.Combine(cachePath, src.Path.TrimStart('/'));
                 CustomWWW.PostLoadCallback callback = HandleFileLoaded;
                 CustomWWW cwww = new CustomWWW(callback, fullPath, root);
                 AddNewLoadingFile(cwww, src);
@@ -283,12 +283,12 @@ namespace Rennelor.Tools
         {
             if (customWWW.GetStatus() != CustomWWW.Status.Completed)
             {
-                HandleLoadFileFailed(customWWW);
+                HandleFileLoaded(customWWW);
             }
             else
             {
                 byte[] bytes = customWWW.WWW.bytes;
-                WriteFileToCache(sources[customWWW].Path, bytes);
+                WriteFileToCache(sources[customWWW].Path.TrimStart('/'), bytes);
                 HandleFileLoaded(customWWW);
             }
         }

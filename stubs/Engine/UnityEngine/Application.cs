@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.Application: the folders that the host sets, the platform (Android),
-// and the log events that Debug raises.
+// the network reachability, and the log events that Debug raises.
 namespace UnityEngine
 {
     public enum RuntimePlatform
@@ -7,11 +7,23 @@ namespace UnityEngine
         Android
     }
 
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaLocalAreaNetwork
+    }
+
     public static class Application
     {
         public static string dataPath { get; internal set; }
         public static string persistentDataPath { get; internal set; }
         public static string temporaryCachePath { get; internal set; }
+
+        // The stand-in's servers are on this machine (127.0.0.1): always reachable over the local network.
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
 
         public static RuntimePlatform platform
         {

@@ -22,12 +22,16 @@ namespace UnityEngine
         /// <summary>Where Resources.Load reads its text assets (src/Resources).</summary>
         public static string ResourcesFolder;
 
+        /// <summary>The StreamingAssets folder that WWW reads for the app's archive (src/StreamingAssets beside Resources).</summary>
+        public static string StreamingAssetsFolder;
+
         internal static bool InFrame { get; private set; }
 
-        /// <summary>Sets the folders the engine gives the game: data, persistent data (PlayerPrefs) and cache.</summary>
+        /// <summary>Sets the folders the engine gives the game: data, persistent data (PlayerPrefs), cache, and StreamingAssets beside the resources.</summary>
         public static void SetFolders(string resourcesFolder, string dataFolder)
         {
             ResourcesFolder = resourcesFolder;
+            StreamingAssetsFolder = Path.Combine(Path.GetDirectoryName(resourcesFolder), "StreamingAssets");
             Application.dataPath = dataFolder;
             Application.persistentDataPath = Path.Combine(dataFolder, "persistent");
             Application.temporaryCachePath = Path.Combine(dataFolder, "cache");

@@ -156,7 +156,7 @@ namespace Rennelor.Tools.Obsatia
                 {
                     Debug.Log("Obsatia - Loading Obsatia data from StreamingAssets, file doesn't exist in cache");
                     DeleteEtagAndLastModifiedPrefs();
-                    path = Path.Combine(FileIO.GetStreamingAssetsPath(), OBSATIA_CACHE_IN_STREAMING_ASSETS_FILE_NAME);
+                    path = FileIO.GetLoadPath(Path.Combine(FileIO.GetStreamingAssetsPath(), OBSATIA_CACHE_IN_STREAMING_ASSETS_FILE_NAME), true);
                 }
             }
             else

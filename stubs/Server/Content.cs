@@ -1,0 +1,79 @@
+// The content part of the server stand-in: the CMS data (src/StreamingAssets/cms_data.json) under /cms/
+// with its validators, and a blank placeholder image for any asset path under /assets/.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Security.Cryptography;
+
+public partial class StandInServer
+{
+    private static readonly byte[] BlankPng = MakeBlankPng();
+
+    partial void HandleContent(HttpListenerContext context, ref bool handled)
+    {
+        string path = context.Request.Url.AbsolutePath;
+        if (path.StartsWith("/assets/"))
+        {
+            handled = true;
+            Reply(context, 200, BlankPng, "image/png");
+            return;
+        }
+        string file = Path.Combine(_root, "src", "StreamingAssets", "cms_data.json");
+        if (!path.StartsWith("/cms/") || !File.Exists(file))
+            return;
+
+        handled = true;
+        byte[] body = File.ReadAllBytes(file);
+        DateTime modified = File.GetLastWriteTimeUtc(file);
+        string etag = "\"" + Convert.ToHexString(SHA1.HashData(body)).ToLowerInvariant() + "\"";
+        context.Response.Headers["ETag"] = etag;
+        context.Response.Headers["Last-Modified"] = modified.ToString("r");
+        context.Response.Headers["Content-Version"] = new DateTimeOffset(modified).ToUnixTimeSeconds().ToString();
+        if (context.Request.Headers["If-None-Match"] == etag)
+            Reply(context, 304, new byte[0], "application/json");
+        else
+            Reply(context, 200, body, "application/json");
+    }
+
+    // A 1x1 transparent RGBA image.
+    private static byte[] MakeBlankPng()
+    {
+        var png = new MemoryStream();
+        png.Write(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10 });
+        WriteChunk(png, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 6, 0, 0, 0 });
+        var pixels = new MemoryStream();
+        using (var zlib = new ZLibStream(pixels, CompressionLevel.Optimal, true))
+            zlib.Write(new byte[] { 0, 0, 0, 0, 0 });
+        WriteChunk(png, "IDAT", pixels.ToArray());
+        WriteChunk(png, "IEND", new byte[0]);
+        return png.ToArray();
+    }
+
+    private static void WriteChunk(Stream png, string type, byte[] data)
+    {
+        var chunk = new byte[4 + data.Length];
+        System.Text.Encoding.ASCII.GetBytes(type).CopyTo(chunk, 0);
+        data.CopyTo(chunk, 4);
+        png.Write(BigEndian((uint)data.Length));
+        png.Write(chunk);
+        png.Write(BigEndian(Crc32(chunk)));
+    }
+
+    private static byte[] BigEndian(uint value)
+    {
+        return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
+    }
+
+    private static uint Crc32(byte[] data)
+    {
+        uint crc = 0xFFFFFFFF;
+        foreach (byte b in data)
+        {
+            crc ^= b;
+            for (int k = 0; k < 8; k++)
+                crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
+        }
+        return ~crc;
+    }
+}

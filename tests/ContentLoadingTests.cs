@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Rennelor.Tools;
+using Rennelor.Tools.Obsatia;
+using UnityEngine;
+using Xunit;
+
+public class ContentLoadingTests
+{
+    public class Loader : MonoBehaviour
+    {
+    }
+
+    private const string Served = "{\"version\":\"served\"}";
+    private const string Bundled = "{\"version\":\"bundled\"}";
+
+    // A repository root of the test's own for the server (its src/StreamingAssets/cms_data.json), and a
+    // bundled StreamingAssets folder with a different copy.
+    private static string Setup(out Loader loader)
+    {
+        EngineSetup.Fresh();
+        string dir = Path.Combine(Application.dataPath, "repo");
+        Directory.CreateDirectory(Path.Combine(dir, "src", "StreamingAssets"));
+        File.WriteAllText(Path.Combine(dir, "src", "StreamingAssets", "cms_data.json"), Served);
+        EngineHost.StreamingAssetsFolder = Path.Combine(Application.dataPath, "bundled");
+        Directory.CreateDirectory(EngineHost.StreamingAssetsFolder);
+        File.WriteAllText(Path.Combine(EngineHost.StreamingAssetsFolder, "cms_data.json"), Bundled);
+        loader = new GameObject("Loader").AddComponent<Loader>();
+        return dir;
+    }
+
+    private static void RunUntil(Func<bool> done)
+    {
+        for (var end = DateTime.UtcNow.AddSeconds(10); !done() && DateTime.UtcNow < end;)
+        {
+            EngineHost.RunFrame();
+            Thread.Sleep(5);
+        }
+        Assert.True(done());
+    }
+
+    private static ObsatiaCMS.LoadDataResult Load(bool local, string url, Loader loader)
+    {
+        ObsatiaCMS.LoadDataResult? result = null;
+        ObsatiaCMS.LoadData(local, url, "1.0.0", loader, r => result = r);
+        RunUntil(() => result != null);
+        return result.Value;
+    }
+
+    [Fact]
+    public void LoadDataFetchesAndCachesTheContent()
+    {
+        Loader loader;
+        using (var server = new StandInServer(0, Setup(out loader)))
+        {
+            var result = Load(false, server.Url + "/cms/data", loader);
+
+            Assert.Equal(ObsatiaCMS.Result.Success, result.result);
+            Assert.Equal(Served, result.data);
+            Assert.Equal(Served, File.ReadAllText(Path.Combine(Application.temporaryCachePath, "cms_data_1_0_0.json")));
+            Assert.StartsWith("\"", ObsatiaCMS.ETag);
+            Assert.NotEmpty(ObsatiaCMS.ContentVersion);
+        }
+    }
+
+    [Fact]
+    public void ASecondLoadIsNotModifiedAndTheCacheLoads()
+    {
+        Loader loader;
+        using (var server = new StandInServer(0, Setup(out loader)))
+        {
+            Load(false, server.Url + "/cms/data", loader);
+
+            Assert.Equal(ObsatiaCMS.Result.Aborted_CachedVersionMatches, Load(false, server.Url + "/cms/data", loader).result);
+            Assert.Equal(Served, Load(true, server.Url + "/cms/data", loader).data);
+        }
+    }
+
+    [Fact]
+    public void WithTheServerDownTheBundledCopyLoads()
+    {
+        Loader loader;
+        var server = new StandInServer(0, Setup(out loader));
+        server.Dispose();
+
+        Assert.Equal(ObsatiaCMS.Result.Fail_UnknownErrorReturned, Load(false, server.Url + "/cms/data", loader).result);
+        var local = Load(true, server.Url + "/cms/data", loader);
+        Assert.Equal(ObsatiaCMS.Result.Success, local.result);
+        Assert.Equal(Bundled, local.data);
+    }
+
+    private static ObsatiaSource Source(string path, string fileBase)
+    {
+        return new ObsatiaSource(new Dictionary<string, object> { { "path", path }, { "base", fileBase } });
+    }
+
+    private static List<string> LoadFiles(Loader loader, List<ObsatiaSource> sources, List<string> errors)
+    {
+        var loaded = new List<string>();
+        bool finished = false;
+        FileManager.Init(5, loader, false);
+        FileManager.OnFileLoaded = (www, src) => loaded.Add(src.Path + " " + www.WWW.bytes.Length);
+        FileManager.OnErrorLoadingFile = () => errors.Add("error");
+        FileManager.OnFinishedLoadingFilesWithOrWithoutErrors = () => finished = true;
+        FileManager.LoadObsatiaExternalFiles(sources);
+        RunUntil(() => finished);
+        return loaded;
+    }
+
+    [Fact]
+    public void FileManagerLoadsQueuedFilesInOrderFromStreamingAssetsCacheAndDownload()
+    {
+        Loader loader;
+        using (var server = new StandInServer(0, Setup(out loader)))
+        {
+            Directory.CreateDirectory(Path.Combine(EngineHost.StreamingAssetsFolder, ":res"));
+            File.WriteAllText(Path.Combine(EngineHost.StreamingAssetsFolder, ":res", "shipped.txt"), "shipped");
+            Directory.CreateDirectory(Path.Combine(Application.temporaryCachePath, "7", ":res"));
+            File.WriteAllText(Path.Combine(Application.temporaryCachePath, "7", ":res", "cached.txt"), "cached!");
+            var sources = new List<ObsatiaSource>
+            {
+                Source("/3/:res/shipped.txt", server.Url + "/assets"),
+                Source("/7/:res/cached.txt", server.Url + "/assets"),
+                Source("/8/:res/new.png", server.Url + "/assets"),
+            };
+            var errors = new List<string>();
+
+            var loaded = LoadFiles(loader, sources, errors);
+
+            string png = Path.Combine(Application.temporaryCachePath, "8", ":res", "new.png");
+            Assert.Equal(new[] { "/3/:res/shipped.txt 7", "/7/:res/cached.txt 7", "/8/:res/new.png " + new FileInfo(png).Length }, loaded);
+            Assert.Empty(errors);
+        }
+    }
+
+    [Fact]
+    public void FileManagerReportsAFailedFileAndGoesOnWithTheQueue()
+    {
+        Loader loader;
+        using (var server = new StandInServer(0, Setup(out loader)))
+        {
+            var sources = new List<ObsatiaSource>
+            {
+                Source("/8/:res/missing.png", server.Url + "/nowhere"),
+                Source("/3/:res/absent.txt", server.Url + "/assets"),
+                Source("/9/:res/new.png", server.Url + "/assets"),
+            };
+            var errors = new List<string>();
+
+            var loaded = LoadFiles(loader, sources, errors);
+
+            Assert.Equal(2, errors.Count);
+            Assert.Single(loaded);
+            Assert.StartsWith("/9/:res/new.png", loaded[0]);
+        }
+    }
+}
