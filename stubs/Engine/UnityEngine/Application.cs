@@ -1,5 +1,5 @@
 // Stand-in for the engine's UnityEngine.Application: the folders that the host sets, the platform (Android),
-// and the log events that Debug raises.
+// the network reachability, and the log events that Debug raises.
 namespace UnityEngine
 {
     public enum RuntimePlatform
