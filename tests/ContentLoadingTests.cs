@@ -31,21 +31,11 @@ public class ContentLoadingTests
         return dir;
     }
 
-    private static void RunUntil(Func<bool> done)
-    {
-        for (var end = DateTime.UtcNow.AddSeconds(10); !done() && DateTime.UtcNow < end;)
-        {
-            EngineHost.RunFrame();
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
-    }
-
     private static ObsatiaCMS.LoadDataResult Load(bool local, string url, Loader loader)
     {
         ObsatiaCMS.LoadDataResult? result = null;
         ObsatiaCMS.LoadData(local, url, "1.0.0", loader, r => result = r);
-        RunUntil(() => result != null);
+        EngineSetup.RunUntil(() => result != null);
         return result.Value;
     }
 
@@ -105,7 +95,7 @@ public class ContentLoadingTests
         FileManager.OnErrorLoadingFile = () => errors.Add("error");
         FileManager.OnFinishedLoadingFilesWithOrWithoutErrors = () => finished = true;
         FileManager.LoadObsatiaExternalFiles(sources);
-        RunUntil(() => finished);
+        EngineSetup.RunUntil(() => finished);
         return loaded;
     }
 

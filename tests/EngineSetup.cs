@@ -17,6 +17,17 @@ public static class EngineSetup
         EngineHost.SetFolders(Path.Combine(Root, "src", "Resources"), data);
     }
 
+    /// <summary>Runs frames until done (servers answer on other threads), ten seconds at most.</summary>
+    public static void RunUntil(Func<bool> done)
+    {
+        for (var end = DateTime.UtcNow.AddSeconds(10); !done() && DateTime.UtcNow < end;)
+        {
+            EngineHost.RunFrame();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(done());
+    }
+
     private static string FindRoot()
     {
         string dir = AppContext.BaseDirectory;
