@@ -6,6 +6,11 @@ using UnityEngine;
 /// </summary>
 public class MainController : MonoBehaviourSingleton<MainController>
 {
+    /// <summary>
+    /// The game's content, once loaded.
+    /// </summary>
+    public CMS.CMSData CMSData;
+
     void Awake()
     {
         DontDestroyOnLoad(gameObject);

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using UnityEngine;
 
 public static class Utils
 {
@@ -9,5 +11,16 @@ public static class Utils
     {
         T result;
         return Enum.TryParse(value, true, out result) ? result : defaultValue;
+    }
+
+    /// <summary>
+    /// The colour written as six hex digits, red, green and blue ("FF8000" is orange); opaque.
+    /// </summary>
+    public static Color HexToColor(string hex)
+    {
+        byte r = byte.Parse(hex.Substring(0, 2), NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), NumberStyles.HexNumber);
+        return new Color(r / 255f, g / 255f, b / 255f, 1f);
     }
 }

@@ -64,4 +64,6 @@ namespace CMS
         public ThemeWeighting[] ThemeWeightings { get; private set; }
 
     }
+
+    public class PointsOfInterestData : System.Collections.Generic.Dictionary<string, PointOfInterest> { }
 }

@@ -3,10 +3,10 @@ using System.Linq;
 using Rennelor.Tools;
 using StarMap;
 using UnityEngine;
-using Events;
+using CMS.Events;
 using Rennelor.Tools.Assertions;
 using Random = UnityEngine.Random;
-using EventType = Events.EventType;
+using EventType = CMS.Events.EventType;
 
 namespace CMS
 {

@@ -32,4 +32,6 @@ namespace CMS
         public ObsatiaAssetDefinition Icon { get; private set; }
         #endregion Public Variables
     }
+
+    public class ShipSchematicData : System.Collections.Generic.Dictionary<string, ShipSchematic> { }
 }

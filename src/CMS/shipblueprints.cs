@@ -78,4 +78,53 @@ namespace CMS
         [CMSField("spawn_direction")]
         public SpawnDirection SpawnDirection;
     }
+
+    public class DestroyTheTargets : CMSDataCollection
+    {
+        [CMSField("wave_id")]
+        public int WaveId;
+        [CMSField("spawn_distance")]
+        public SpawnDistance SpawnDistance;
+        [CMSField("spawn_direction")]
+        public SpawnDirection SpawnDirection;
+    }
+
+    public class DestroyXNumberOfShips : CMSDataCollection
+    {
+        [CMSField("wave_id")]
+        public int WaveId;
+        [CMSField("ships_to_destroy")]
+        public int ShipsToDestroy;
+        [CMSField("spawn_distance")]
+        public SpawnDistance SpawnDistance;
+        [CMSField("spawn_direction")]
+        public SpawnDirection SpawnDirection;
+    }
+
+    public class DestroyPercentOfShips : CMSDataCollection
+    {
+        /// <summary>
+        /// A whole percentage: 50 means half of the wave's ships.
+        /// </summary>
+        [CMSField("percent")]
+        public int Percent;
+        [CMSField("wave_id")]
+        public int WaveId;
+        [CMSField("spawn_distance")]
+        public SpawnDistance SpawnDistance;
+        [CMSField("spawn_direction")]
+        public SpawnDirection SpawnDirection;
+    }
+
+    public class SurviveXNumberOfTurns : CMSDataCollection
+    {
+        [CMSField("wave_id")]
+        public int WaveId;
+        [CMSField("turns_to_survive")]
+        public int TurnsToSurvive;
+        [CMSField("spawn_distance")]
+        public SpawnDistance SpawnDistance;
+        [CMSField("spawn_direction")]
+        public SpawnDirection SpawnDirection;
+    }
 }

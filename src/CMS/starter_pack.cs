@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Rennelor.Tools;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace CMS
 {
