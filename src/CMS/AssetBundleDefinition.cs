@@ -3,14 +3,15 @@ using Rennelor.Tools;
 namespace CMS
 {
     /// <summary>
-    /// An asset bundle to fetch: its address and the version the bundle cache keeps it under.
+    /// An asset bundle to fetch: its address and the version the bundle cache keeps it under. The
+    /// setters are protected, not private, so the parser can set them on the keyed subclasses.
     /// </summary>
     public class AssetBundleDefinition : CMSDataGroup
     {
         [CMSField("url")]
-        public string URL { get; private set; }
+        public string URL { get; protected set; }
 
         [CMSField("version")]
-        public int Version { get; private set; }
+        public int Version { get; protected set; }
     }
 }
