@@ -101,6 +101,10 @@ public class ContentTests
             new Dictionary<string, object> { { "description", 5L } },
         };
         Assert.Equal(new[] { "Told here", null }, new CMSData(inline).SectorsData["outer_rim"].Descriptions);
+
+        ((Dictionary<string, object>)((List<object>)Sector(inline)["descriptions"])[1]).Remove("description");
+        var error = Assert.ThrowsAny<System.Exception>(() => new CMSData(inline));
+        Assert.IsType<KeyNotFoundException>(error.GetBaseException());
     }
 
     [Fact]

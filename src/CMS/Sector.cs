@@ -147,8 +147,8 @@ namespace CMS
         public EventSkillRollSettings EventSkillRollSettings { get; private set; }
 
         /// <summary>
-        /// Expects a List&lt;object&gt; of dictionaries; an entry whose "description" is missing or
-        /// not a string gives null rather than an error.
+        /// Expects a List&lt;object&gt; of dictionaries; an entry whose "description" is not a
+        /// string gives null, and one without a "description" throws KeyNotFoundException.
         /// </summary>
         public static object ParseStringGroup(object data)
         {
@@ -184,12 +184,11 @@ namespace CMS
                 maxWeight += this.AwardedCrewCountWeightings[index].Weighting;
             }
 
-            // The roll spans 0..maxWeight but the running total is scaled toward 100, so the two
-            // scales only agree when the weights add to 100. With weights 30 and 70 the scalar is
-            // 1, but with 1 and 3 the first step already reaches 25 against a roll of at most 4,
-            // so the first entry is always picked.
+            // The running total is scaled to 100 and the roll spans 0..100, so the weights keep
+            // their shares whatever they add to: with 1 and 3 the first entry is picked a quarter
+            // of the time.
             float weightScalar = 100f / maxWeight;
-            float randomWeight = Random.value * maxWeight;
+            float randomWeight = Random.value * 100f;
             float weightingProgress = 0.0f;
             int finalWeightingIndex = -1;
             for (int index = 0; index < countWeightingsLength; index++)
