@@ -1,7 +1,7 @@
 namespace BountyStars.Api.State.Bounties
 {
     /// <summary>
-    /// Implicit values 0 to 11; Clue is 11.
+    /// Implicit values 0 to 12; Clue is 11 and None, a node with no scenario, is 12.
     /// </summary>
     public enum ScenarioType
     {
@@ -16,6 +16,7 @@ namespace BountyStars.Api.State.Bounties
         NeutralFlavour,
         UnhelpfulFlavour,
         Shop,
-        Clue
+        Clue,
+        None
     }
 }

@@ -5,5 +5,7 @@ namespace BountyStars.Api.State.Users.Responses
     /// </summary>
     public class UserProfileResponse
     {
+        public string UserId { get; set; }
+        public string Bucket { get; set; }
     }
 }

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using BountyStars.Api.State.Campaigns.Responses;
+using BountyStars.Api.State.Crew.Responses;
+using BountyStars.Api.State.Ships.Responses;
+
+namespace BountyStars.Api.State.Users.Responses
+{
+    /// <summary>
+    /// Everything the user fetch brings back: the profile, the mothership and the other ships,
+    /// the crew, and the campaign (null before the first campaign starts).
+    /// </summary>
+    public class UserResponse
+    {
+        public UserProfileResponse Profile { get; set; }
+        public ShipResponse Mothership { get; set; }
+        public List<ShipResponse> Ships { get; set; }
+        public List<CrewResponse> Crew { get; set; }
+        public CampaignResponse Campaign { get; set; }
+    }
+}
