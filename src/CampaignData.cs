@@ -33,10 +33,8 @@ public class CampaignData
 
 		public string GetBountyNameWithColour(string colour)
 		{
-			// Swaps the literal "#FF0000" in the stored name for the given colour. CaptureBounty
-			// builds names with "#FFFFFF", so on those names this replace finds nothing unless the
-			// name text holds "#FF0000" itself.
-			return BountyName.Replace("#FF0000", colour);
+			// Swaps the colour "#FFFFFF" that CaptureBounty builds names with for the given colour.
+			return BountyName.Replace("#FFFFFF", colour);
 		}
 	}
 

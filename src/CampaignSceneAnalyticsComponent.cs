@@ -89,11 +89,11 @@ public class CampaignSceneAnalyticsComponent : MonoBehaviour
     /// </summary>
     void OnStart()
     {
-        Debug.Log("OnStart " + "0018g_player_clicks_begin_hunt");
+        Debug.Log("OnStart " + "018g_player_clicks_begin_hunt");
 
         Dictionary<string, object> customData = new Dictionary<string, object>();
         customData.Add("type", "onboarding");
-        customData.Add("id", "0018g_player_clicks_begin_hunt");
+        customData.Add("id", "018g_player_clicks_begin_hunt");
         customData.Add("action", "complete");
 
         AnalyticsController.Track("progress", customData);

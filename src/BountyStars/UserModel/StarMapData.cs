@@ -322,9 +322,9 @@ namespace BountyStars.UserModel {
                 newClueNode.ClueNode = crime.PickRandomClueNode();
                 newClueNode.Theme = newClueNode.ClueNode.Tag;
                 BFSDistance(newClueNodeIndex, (node, distance) => {
-                    // Updates clue distances incrementally. Nodes still at 0 stay 0 under Min,
-                    // which matches the "not reached" meaning used above.
-                    node.MinimumDistanceToClueNode = Mathf.Min(node.MinimumDistanceToClueNode, distance);
+                    // Updates clue distances incrementally. A 0 that is not on a clue node is
+                    // unset, so it is replaced, as in CalculateDistanceToClueNodes.
+                    node.MinimumDistanceToClueNode = node.MinimumDistanceToClueNode == 0 && node.EventType != EventType.Clue ? distance : Mathf.Min(node.MinimumDistanceToClueNode, distance);
                 });
             } else {
                 Debug.LogWarning("Unable to find a valid spot for next clue node, you'll have to find the bounty without more clues");
@@ -551,8 +551,8 @@ namespace BountyStars.UserModel {
                     distanceDelegate(node, dist);
                     foreach (var connectedNodeId in node.Connections) {
                         // A node reached from two frontier nodes in the same round is added once,
-                        // because nextRound is a set.
-                        if (!hitSet.Contains(connectedNodeId)) {
+                        // because nextRound is a set; a node of this round is not queued again.
+                        if (!hitSet.Contains(connectedNodeId) && !thisRound.Contains(connectedNodeId)) {
                             nextRound.Add(connectedNodeId);
                         }
                     }
