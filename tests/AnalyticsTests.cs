@@ -48,8 +48,8 @@ public class AnalyticsTests
         {
             new Connector(root);
             new ObsatiaAnalytics(server.Url, "game-dev", "1.0.0", false);
-            EngineSetup.RunUntil(() => server.AnalyticsReceived.Count == 1);
-            Assert.Equal("start", (string)server.AnalyticsReceived[0].Value["event"]);
+            EngineSetup.RunUntil(() => server.AnalyticsReceived.Count >= 1);
+            Assert.All(server.AnalyticsReceived, received => Assert.Equal("start", (string)received.Value["event"]));
             EngineSetup.RunUntil(() => PlayerPrefs.GetString(SavedTrackEvents) == "[]");
         }
     }
