@@ -6,7 +6,7 @@ namespace CMS
     public class BountyRanksData : Dictionary<string, BountyRank> { }
 
     /// <summary>
-    /// One bounty rank level and the campaign system the player hunts in at that level.
+    /// One bounty rank level and the system it is played in.
     /// </summary>
     [CMSKey("bounty_ranks")]
     public class BountyRank : CMSDataGroup
@@ -19,10 +19,10 @@ namespace CMS
         public CampaignSystem System { get; private set; }
     }
 
-    public class BountyRankUtils
+    public static class BountyRankUtils
     {
         /// <summary>
-        /// The rank whose level is exactly bountyRankLevel, or null when none is.
+        /// The rank whose RankLevel is the given level; null when none is.
         /// </summary>
         public static BountyRank FindBountyRankForBountyRankLevel(BountyRanksData data, int bountyRankLevel)
         {
