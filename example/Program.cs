@@ -1,8 +1,7 @@
-// The short program that plays the engine's part: it sets the engine's folders, registers what
-// the scenes on the game's path hold, loads the first scene and runs frames.
+// The short program that plays the engine's part: it starts the stand-in server, sets the engine's
+// folders, registers what the scenes on the game's path hold, loads the first scene and runs frames.
 using System;
 using System.IO;
-using Rennelor.Tools.Net;
 using UnityEngine;
 
 static class Program
@@ -12,28 +11,25 @@ static class Program
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "Game.sln")))
             root = Path.GetDirectoryName(root);
-        string data = Path.Combine(Path.GetTempPath(), "game-example");
-        EngineHost.SetFolders(Path.Combine(root, "src", "Resources"), data);
 
-        EngineHost.RegisterScene("Bootstrap", () =>
+        using (new StandInServer(5080, root))
         {
-            if (UnityEngine.Object.FindObjectOfType<MainController>() == null)
-            {
-                var main = new GameObject("MainController");
-                main.AddComponent<MainController>();
-                main.AddComponent<CallbackSynchroniser>();
-            }
-            new GameObject("BootStrapScene").AddComponent<BootStrapScene>();
-        });
+            EngineHost.SetFolders(Path.Combine(root, "src", "Resources"), Path.Combine(Path.GetTempPath(), "game-example"));
+            EngineData.RegisterPrefabs();
+            EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
 
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
-        while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Startup" && Time.time < 10f)
-            EngineHost.RunFrame();
-        GUIHost.Type("show_crew_ids on");
-        GUIHost.Press("Execute");
-        EngineHost.RunFor(1f);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
+            while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Hub" && Time.time < 30f)
+            {
+                EngineHost.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            GUIHost.Type("show_crew_ids on");
+            GUIHost.Press("Execute");
+            EngineHost.RunFor(1f);
+        }
 
         Console.WriteLine("Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " after " + Time.time.ToString("0.0") + " s");
-        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Startup" ? 0 : 1;
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub" ? 0 : 1;
     }
 }

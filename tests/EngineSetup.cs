@@ -12,9 +12,26 @@ public static class EngineSetup
 
     public static void Fresh()
     {
+        Fresh(Path.Combine(Root, "src", "Resources"));
+    }
+
+    /// <summary>A fresh engine whose settings point at the given stand-in server.</summary>
+    public static void Fresh(StandInServer server)
+    {
+        string resources = Path.Combine(Path.GetTempPath(), "game-tests-resources-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(resources);
+        foreach (string file in Directory.GetFiles(Path.Combine(Root, "src", "Resources")))
+            File.WriteAllText(Path.Combine(resources, Path.GetFileName(file)), File.ReadAllText(file).Replace("127.0.0.1:5080", "127.0.0.1:" + server.Port));
+        Fresh(resources);
+        EngineHost.StreamingAssetsFolder = Path.Combine(Root, "src", "StreamingAssets");
+    }
+
+    private static void Fresh(string resources)
+    {
         EngineHost.Reset();
         string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        EngineHost.SetFolders(Path.Combine(Root, "src", "Resources"), data);
+        EngineHost.SetFolders(resources, data);
+        EngineData.RegisterPrefabs();
     }
 
     /// <summary>Runs frames until done (servers answer on other threads), ten seconds at most.</summary>

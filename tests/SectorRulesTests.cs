@@ -212,7 +212,7 @@ public class SectorRulesTests
         var data = Shipped();
         Entry(data, "sectors")["ship_battle_blueprints"] = new List<object> { "shipbattle_blueprints.patrol_wave" };
         var content = new CMSData(data);
-        MainController.Instance.CMSData = content;
+        MainController.Instance.CoreState.CMSData = content;
         Sector sector = content.SectorsData["outer_rim"];
         var sixEnemies = Parameters<CrewBattleParameters>(content, new Dictionary<string, object>
         {

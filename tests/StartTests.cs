@@ -9,28 +9,31 @@ public class StartTests
     [Fact]
     public void BootstrapWaitsFourSecondsThenLoadsStartupKeepingMainController()
     {
-        EngineSetup.Fresh();
-        EngineHost.RegisterScene("Bootstrap", () => new GameObject("BootStrapScene").AddComponent<BootStrapScene>());
-        var main = MainController.Instance;
-        var log = new List<string>();
-        Application.LogCallback onLog = (text, stack, type) => log.Add(text);
-        Application.logMessageReceived += onLog;
-        try
+        using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
-            EngineHost.RunFor(3.9f);
-            Assert.Equal("Bootstrap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Assert.Contains(log, line => line.StartsWith("BootstrapScene Start Time is: "));
+            EngineSetup.Fresh(server);
+            EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
+            var log = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+            Application.logMessageReceived += onLog;
+            try
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
+                var main = MainController.Instance;
+                EngineHost.RunFor(3.9f);
+                Assert.Equal("Bootstrap", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Contains(log, line => line.StartsWith("BootstrapScene Start Time is: "));
 
-            EngineHost.RunFor(0.2f);
-            Assert.Equal("Startup", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Assert.Null(Object.FindObjectOfType<BootStrapScene>());
-            Assert.Same(main, MainController.Instance);
-            Assert.True(main);
-        }
-        finally
-        {
-            Application.logMessageReceived -= onLog;
+                EngineHost.RunFor(0.2f);
+                Assert.Equal("Startup", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Null(Object.FindObjectOfType<BootStrapScene>());
+                Assert.Same(main, MainController.Instance);
+                Assert.True(main);
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
         }
     }
 

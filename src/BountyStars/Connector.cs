@@ -402,8 +402,8 @@ namespace BountyStars
 
 					appStoreUrl = Config.AndroidURL;
 
-					string message = LocalisedStrings.FindStringForKey ("app_update_message");
-                    _popupController.ShowErrorPrompt(message, "client_update", status.ToString(), string.Empty,
+					string updateMessage = LocalisedStrings.FindStringForKey ("app_update_message");
+                    _popupController.ShowErrorPrompt(updateMessage, "client_update", status.ToString(), string.Empty,
                                                     LocalisedStrings.FindStringForKey("ok"), () => { Application.OpenURL(appStoreUrl); } );
                     break;
                 case 471: // Content Data Update Required

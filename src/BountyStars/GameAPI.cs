@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using BountyStars.Api.State.Bounties.Requests;
+using BountyStars.Api.State.Bounties.Responses;
 using BountyStars.Api.State.Campaigns.Requests;
 using BountyStars.Api.State.Campaigns.Responses;
 using BountyStars.Api.State.Errors.Responses;
@@ -58,6 +60,11 @@ namespace BountyStars
         public void GetUser(Action<UserResponse> callback, bool hideSpinner)
         {
             _connector.Get("/user", callback, null, hideSpinner);
+        }
+
+        public void SubmitBountyStep(BountyStepRequest step, Action<BountyResponse> callback, Func<ErrorResponse, bool> errorCallback)
+        {
+            _connector.Post("/bounty/update", step, callback, errorCallback);
         }
 
         public void TrashCargoItems(List<CargoRequest> cargo, Action<CampaignResponse> callback, Func<ErrorResponse, bool> errorCallback)

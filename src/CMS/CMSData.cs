@@ -32,6 +32,8 @@ namespace CMS
         public ZonesData ZonesData;
         public KillSwitchData KillSwitchData;
         public BountyRanksData BountyRanksData;
+        public BountyCrimesData BountyCrimesData;
+        public CrewBattleAbilitiesData CrewBattleAbilitiesData;
 
         #endregion
 
@@ -61,6 +63,7 @@ namespace CMS
         public StarterPackImageData StarterPackImageData;
         public CharacterRigsData CharacterRigsData;
         public CharacterPartsGroupsData CharacterPartsGroupsData;
+        public CharacterPartsData CharacterPartsData;
         public CharacterBodiesData CharacterBodiesData;
         public ProcGenAssetBundleData ProcGenAssetBundleData;
         public CampaignSystemsData CampaignSystemsData;
@@ -77,6 +80,7 @@ namespace CMS
         public NewsFeedSettings NewsFeedSettings;
         public LeaderboardsSettings LeaderboardsSettings;
         public MetagameEventSettings MetagameEventSettings;
+        public BountyNames BountyNames;
 
         #endregion
 
@@ -101,6 +105,7 @@ namespace CMS
             NewsFeedSettings = ParseSettings<NewsFeedSettings>(data, referenceCache);
             LeaderboardsSettings = ParseSettings<LeaderboardsSettings>(data, referenceCache);
             MetagameEventSettings = ParseSettings<MetagameEventSettings>(data, referenceCache);
+            BountyNames = ParseSettings<BountyNames>(data, referenceCache);
 
             Parsing.CrossReferenceAll(this, referenceCache);
         }

@@ -11,5 +11,8 @@ namespace CMS
     [CMSKey("character_parts_groups")]
     public class CharacterPartsGroups : CMSDataGroup
     {
+        [CMSField("parts")]
+        [CMSReference]
+        public CharacterParts[] Parts { get; private set; }
     }
 }

@@ -23,6 +23,18 @@ namespace CMS
         public CrewClass Class { get; private set; }
 
         /// <summary>
+        /// Base health and attack, before the rarity's multipliers.
+        /// </summary>
+        [CMSField("health")]
+        public float Health { get; private set; }
+
+        [CMSField("attack")]
+        public float Attack { get; private set; }
+
+        [CMSField("skills")]
+        public CrewSkillDefinition[] Skills { get; private set; }
+
+        /// <summary>
         /// The bundle that holds the crew member's model.
         /// </summary>
         [CMSField("asset_bundle")]

@@ -96,7 +96,10 @@ public partial class StandInServer
 
         string player = (string)identity["Type"] + ":" + (string)identity["Identifier"];
         if (!_players.ContainsKey(player))
+        {
             _players[player] = (JObject)Seed()["NewPlayer"].DeepClone();
+            _players[player]["Profile"]["UserId"] = player;
+        }
 
         string key = Guid.NewGuid().ToString("N");
         string secret = Convert.ToBase64String(Guid.NewGuid().ToByteArray());

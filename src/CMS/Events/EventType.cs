@@ -8,6 +8,7 @@ namespace CMS.Events
     {
         CrewBattle,
         ShipBattle,
+        CrewShipBattle,
         BountyBattle,
         HelpfulChoice,
         NeutralChoice,
@@ -16,6 +17,7 @@ namespace CMS.Events
         NeutralFlavour,
         UnhelpfulFlavour,
         Shop,
-        Clue
+        Clue,
+        None
     }
 }

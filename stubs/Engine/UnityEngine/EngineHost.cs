@@ -47,10 +47,14 @@ namespace UnityEngine
             Scenes[sceneName] = build;
         }
 
-        /// <summary>Registers a prefab that Resources.Load returns for its path.</summary>
-        public static void RegisterPrefab(string path, Object prefab)
+        /// <summary>Registers a prefab that Resources.Load returns for its path. A prefab is an asset,
+        /// not part of any scene: it gets no frames, FindObjectOfType doesn't see it and scene loads
+        /// keep it.</summary>
+        public static void RegisterPrefab(string path, GameObject prefab)
         {
             Prefabs[path] = prefab;
+            foreach (var part in prefab.GetComponentsInChildren<Transform>(true))
+                Objects.Remove(part.gameObject);
         }
 
         /// <summary>Drops every object and coroutine and resets the clock (between tests).</summary>

@@ -35,6 +35,18 @@ namespace UnityEngine
             set { _localPosition = _parent == null ? value : Unscale(Inverse(_parent.rotation) * (value - _parent.position), _parent.lossyScale); }
         }
 
+        public Vector3 localPosition
+        {
+            get { return _localPosition; }
+            set { _localPosition = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return _localScale; }
+            set { _localScale = value; }
+        }
+
         public Quaternion rotation
         {
             get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }

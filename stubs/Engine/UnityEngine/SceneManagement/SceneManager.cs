@@ -9,9 +9,17 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
     public static class SceneManager
     {
         private static Scene _active;
+
+        public static event System.Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene()
         {
@@ -31,6 +39,8 @@ namespace UnityEngine.SceneManagement
             System.Action build;
             if (EngineHost.Scenes.TryGetValue(sceneName, out build))
                 build();
+            if (sceneLoaded != null)
+                sceneLoaded(_active, LoadSceneMode.Single);
         }
     }
 }
