@@ -5,7 +5,7 @@ using Rennelor.Tools.Net;
 using TMPro;
 using UnityEngine;
 
-public static class EngineData
+public static partial class EngineData
 {
     public static void RegisterPrefabs()
     {

@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -79,10 +81,37 @@ public partial class StandInServer
             return;
         }
 
-        if (method == "GET" && path == "/user")
-            Signed(context, 200, _players[player].ToString(Newtonsoft.Json.Formatting.None));
-        else
+        var route = typeof(StandInServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .FirstOrDefault(m => m.GetCustomAttributes<ApiRouteAttribute>().Any(r => r.Method == method && r.Path == path));
+        if (route == null)
+        {
             Reply(context, 404, Error("Server", 404, "Unknown call " + method + " " + path));
+            return;
+        }
+
+        var answer = (JToken)route.Invoke(this, new object[] { _players[player], body.Length == 0 ? new JObject() : JToken.Parse(body) });
+        Signed(context, 200, answer.ToString(Newtonsoft.Json.Formatting.None));
+    }
+
+    /// <summary>Marks a method that answers one game API call: (player state, request body) -> answer.
+    /// Each part of the game adds its calls in a file of its own.</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    private class ApiRouteAttribute : Attribute
+    {
+        public readonly string Method;
+        public readonly string Path;
+
+        public ApiRouteAttribute(string method, string path)
+        {
+            Method = method;
+            Path = path;
+        }
+    }
+
+    [ApiRoute("GET", "/user")]
+    private JToken GetUser(JObject player, JToken request)
+    {
+        return player;
     }
 
     private void Login(HttpListenerContext context, JObject identity)
