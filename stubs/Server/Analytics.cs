@@ -7,8 +7,13 @@ using Newtonsoft.Json.Linq;
 
 public partial class StandInServer
 {
-    /// <summary>Every analytics event received, with the endpoint it came to.</summary>
-    public readonly List<KeyValuePair<string, JObject>> AnalyticsReceived = new List<KeyValuePair<string, JObject>>();
+    private readonly List<KeyValuePair<string, JObject>> _analyticsReceived = new List<KeyValuePair<string, JObject>>();
+
+    /// <summary>Every analytics event received so far, with the endpoint it came to.</summary>
+    public List<KeyValuePair<string, JObject>> AnalyticsReceived
+    {
+        get { lock (this) return new List<KeyValuePair<string, JObject>>(_analyticsReceived); }
+    }
 
     partial void HandleAnalytics(HttpListenerContext context, ref bool handled)
     {
@@ -20,7 +25,7 @@ public partial class StandInServer
         string body = ReadBody(context.Request);
         Console.WriteLine("analytics /" + endpoint + ": " + body);
         foreach (JObject analyticsEvent in JArray.Parse(body))
-            AnalyticsReceived.Add(new KeyValuePair<string, JObject>(endpoint, analyticsEvent));
+            _analyticsReceived.Add(new KeyValuePair<string, JObject>(endpoint, analyticsEvent));
         Reply(context, 200, "{\"status\":\"success\"}");
     }
 }

@@ -22,8 +22,13 @@ public partial class StandInServer
     private bool _breakNextChecksum;
     private JObject _seed;
 
-    /// <summary>Every game API call received, as "METHOD /path", in order.</summary>
-    public readonly List<string> ApiCalls = new List<string>();
+    private readonly List<string> _apiCalls = new List<string>();
+
+    /// <summary>Every game API call received so far, as "METHOD /path", in order.</summary>
+    public List<string> ApiCalls
+    {
+        get { lock (this) return new List<string>(_apiCalls); }
+    }
 
     /// <summary>Test control: the next call(s) to path answer status instead.</summary>
     public void FailNext(string path, int status, int times = 1)
@@ -57,7 +62,7 @@ public partial class StandInServer
         string method = context.Request.HttpMethod;
         string body = ReadBody(context.Request);
         path = path.Substring(ApiRoot.Length);
-        ApiCalls.Add(method + " " + path);
+        _apiCalls.Add(method + " " + path);
 
         int failure = _failures.FindIndex(f => f.Key == path);
         if (failure >= 0)

@@ -66,8 +66,16 @@ public partial class StandInServer : IDisposable
             }
             catch (Exception e)
             {
-                Console.WriteLine("stand-in server: " + e);
-                Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+                // The caller may be gone (a test that ended, a closed connection): then nobody is
+                // left to answer.
+                Console.WriteLine("stand-in server: " + e.Message);
+                try
+                {
+                    Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+                }
+                catch (Exception)
+                {
+                }
             }
         }
     }
