@@ -99,6 +99,46 @@ public class ServerCallTests
     }
 
     [Fact]
+    public void AServerErrorStillFailingAtTheFifthAttemptOffersARestartButNoConnectionOffersRetry()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            var api = LoggedIn(server);
+            server.FailNext("/user", 500, 5);
+            api.GetUser(response => { }, true);
+            for (int attempt = 4; attempt <= 5; attempt++)
+            {
+                EngineSetup.RunUntil(() => Object.FindObjectOfType<Prompt>() != null);
+                var retry = VisiblePrompt();
+                Assert.Equal("Retry", retry.ConfirmLabel.text);
+                retry.ConfirmButton.Click();
+                EngineHost.RunFor(0.3f);
+                int calls = attempt;
+                EngineSetup.RunUntil(() => server.ApiCalls.Count(c => c == "GET /user") == calls);
+            }
+            EngineSetup.RunUntil(() => Object.FindObjectOfType<Prompt>() != null);
+            var restart = VisiblePrompt();
+            Assert.Equal("Restart", restart.ConfirmLabel.text);
+            Assert.Equal(LocalisedStrings.FindStringForKey("max_retry_message"), restart.MessageText.text);
+        }
+
+        using (var down = new StandInServer(0, EngineSetup.Root))
+        {
+            var api = LoggedIn(down);
+            down.Dispose();
+            api.GetUser(response => { }, true);
+            for (int prompt = 1; prompt <= 3; prompt++)
+            {
+                EngineSetup.RunUntil(() => Object.FindObjectOfType<Prompt>() != null);
+                var retry = VisiblePrompt();
+                Assert.Equal("Retry", retry.ConfirmLabel.text);
+                retry.ConfirmButton.Click();
+                EngineHost.RunFor(0.3f);
+            }
+        }
+    }
+
+    [Fact]
     public void ABadRequestOffersOnlyARestart()
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
