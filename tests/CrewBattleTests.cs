@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using CrewBattle;
+using UnityEngine;
+using Xunit;
+
+public class CrewBattleTests
+{
+    // The started game: logged in, with content and user, on the hub.
+    private static void StartGame(StandInServer server)
+    {
+        EngineSetup.Fresh(server);
+        EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
+        EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
+    }
+
+    // The crew battle scene as the engine holds it: the battle, its tutorial and the analytics.
+    private static void BuildCrewBattle()
+    {
+        new GameObject("CrewBattleScene").AddComponent<CrewBattleScene>();
+        new GameObject("TutorialController").AddComponent<TutorialController>();
+        new GameObject("Analytics").AddComponent<BountyCrewBattleSceneAnalyicsComponent>();
+    }
+
+    private static List<string> OnboardingIds(StandInServer server, int count)
+    {
+        System.Func<List<string>> ids = () => server.AnalyticsReceived.ToList()
+            .Where(e => (string)e.Value["event"] == "progress" && (string)e.Value["properties"]["type"] == "onboarding")
+            .Select(e => (string)e.Value["properties"]["id"]).ToList();
+        EngineSetup.RunUntil(() => ids().Count >= count);
+        EngineHost.RunFor(0.5f);
+        return ids();
+    }
+
+    [Fact]
+    public void OnboardingSendsTheStartThePromptAndTheEndInOrder()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            EngineHost.RegisterScene("CrewBattle", BuildCrewBattle);
+            BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.CrewBattle, BountyStars.SceneManager.SceneName.Bootstrap);
+            EngineHost.RunFrame();
+
+            Object.FindObjectOfType<TutorialController>().PromptContinued(0);
+            Object.FindObjectOfType<CrewBattleScene>().EndBattle();
+
+            Assert.Equal(new[] { "013a_battle_loads_in", "013b_take_that_suckers", "013h_player_dismisses_victory_popup" }, OnboardingIds(server, 3));
+        }
+    }
+
+    [Fact]
+    public void ContinuedAndClosedPromptsTakeTheNextIdEachAndPromptsPastTheLastSendNothing()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            EngineHost.RegisterScene("CrewBattle", BuildCrewBattle);
+            BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.CrewBattle, BountyStars.SceneManager.SceneName.Bootstrap);
+            EngineHost.RunFrame();
+
+            var tutorial = Object.FindObjectOfType<TutorialController>();
+            tutorial.PromptClosed();
+            tutorial.PromptContinued(0);
+            tutorial.PromptContinued(1);
+            tutorial.PromptClosed();
+            tutorial.PromptContinued(0);
+            tutorial.PromptContinued(1);
+            tutorial.PromptContinued(2);
+            tutorial.PromptClosed();
+            Object.FindObjectOfType<CrewBattleScene>().EndBattle();
+
+            Assert.Equal(new[]
+            {
+                "013a_battle_loads_in", "013b_take_that_suckers", "013c_player_selects_ability", "013d_player_taps_the_target",
+                "013e_trigger_finger_will_do_extra_damage_now", "013f_trigger_finger", "013g_on_the_ropes", "013h_player_dismisses_victory_popup"
+            }, OnboardingIds(server, 8));
+        }
+    }
+}
