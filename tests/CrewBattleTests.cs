@@ -15,6 +15,63 @@ public class CrewBattleTests
         EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
     }
 
+    private static Transform MainCamera(Vector3 position)
+    {
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<tk2dCamera>();
+        camera.transform.position = position;
+        return camera.transform;
+    }
+
+    private static void AssertNear(Vector3 expected, Vector3 actual)
+    {
+        Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + ", got " + actual);
+    }
+
+    [Fact]
+    public void CameraZoomsAndTurnsOverTimeAndAShakeReturnsItToWhereItWas()
+    {
+        EngineSetup.Fresh();
+        Transform camera = MainCamera(new Vector3(0f, 0f, -10f));
+        var scene = new GameObject("CrewBattleScene").AddComponent<CrewBattleScene>();
+
+        scene.StartCoroutine(CrewBattleCameraTools.ZoomCameraToPoint(camera, new Vector3(4f, 2f, -10f), 2f, 1f));
+        scene.StartCoroutine(CrewBattleCameraTools.RotateCameraToAngle(camera, 90f, 1f));
+        EngineHost.RunFor(0.5f, 0.25f);
+        AssertNear(new Vector3(2f, 1f, -10f), camera.position);
+        Assert.Equal(1.5f, camera.GetComponent<tk2dCamera>().ZoomFactor, 4);
+        Assert.Equal(45f, camera.rotation.eulerAngles.z, 3);
+
+        EngineHost.RunFor(1f, 0.25f);
+        Assert.Equal(new Vector3(4f, 2f, -10f), camera.position);
+        Assert.Equal(2f, camera.GetComponent<tk2dCamera>().ZoomFactor);
+        Assert.Equal(90f, camera.rotation.eulerAngles.z, 3);
+
+        scene.StartCoroutine(CrewBattleCameraTools.ShakeCameraForTime(camera, 20f, 0.5f, 1f));
+        EngineHost.RunFor(0.5f);
+        Assert.NotEqual(4f, camera.localPosition.x);
+        EngineHost.RunFor(1f);
+        Assert.Equal(new Vector3(4f, 2f, -10f), camera.localPosition);
+    }
+
+    [Fact]
+    public void ADelayedShakeLeavesTheCameraStillUntilTheDelayIsOver()
+    {
+        EngineSetup.Fresh();
+        Transform camera = MainCamera(new Vector3(0f, 0f, -10f));
+        var scene = new GameObject("CrewBattleScene").AddComponent<CrewBattleScene>();
+
+        scene.StartCoroutine(CrewBattleCameraTools.ShakeCameraForTime(camera, 20f, 0.5f, 1f, 0.5f));
+        EngineHost.RunFor(0.4f);
+        Assert.Equal(new Vector3(0f, 0f, -10f), camera.localPosition);
+        EngineHost.RunFor(0.3f);
+        Assert.NotEqual(0f, camera.localPosition.x);
+        EngineHost.RunFor(1f);
+        Assert.Equal(new Vector3(0f, 0f, -10f), camera.localPosition);
+    }
+
     // The crew battle scene as the engine holds it: the battle, its tutorial and the analytics.
     private static void BuildCrewBattle()
     {

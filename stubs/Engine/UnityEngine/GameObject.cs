@@ -25,6 +25,8 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
+        public string tag { get; set; } = "Untagged";
+
         public GameObject gameObject
         {
             get { return this; }
@@ -120,6 +122,7 @@ namespace UnityEngine
         {
             var copy = new GameObject(name + (parent == null ? "(Clone)" : string.Empty));
             copy._activeSelf = _activeSelf;
+            copy.tag = tag;
             map[this] = copy;
             map[transform] = copy.transform;
             copy.transform.SetParent(parent);

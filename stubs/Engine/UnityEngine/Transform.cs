@@ -50,6 +50,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+            set { _localRotation = _parent == null ? value : Inverse(_parent.rotation) * value; }
         }
 
         // The world scale, ignoring the skew that rotated parents with uneven scales give.
