@@ -55,4 +55,25 @@ public class BountyData
         _latestBountyStep++;
         return _latestBountyStep;
     }
+
+    /// <summary>
+    /// Puts the player on a node without the server (for debug battles).
+    /// </summary>
+    public void SetCurrentPointId(int nodeId)
+    {
+        _currentNodeId = nodeId;
+    }
+
+    /// <summary>
+    /// Names the bounty without the server (for debug battles); the number is its unique id.
+    /// </summary>
+    public void SetBountyId(int bountyId)
+    {
+        _uniqueId = bountyId.ToString();
+    }
+
+    public void Activate()
+    {
+        _active = true;
+    }
 }

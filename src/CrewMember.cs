@@ -73,4 +73,20 @@ public class CrewMember
     {
         get { return CMSDef.Attack * CMSDef.Rarity.CrewAttackMultiplier + (Level - 1) * CMSDef.Rarity.CrewAttackIncreasePerLevel; }
     }
+
+    /// <summary>
+    /// A crew member made here rather than by the server (for debug battles), as the server would
+    /// describe it with no abilities.
+    /// </summary>
+    public static CrewMember GenerateDummyCrewMember(string id, string contentId, int level, int xp)
+    {
+        return new CrewMember(new CrewResponse
+        {
+            InstanceId = id,
+            ContentId = contentId,
+            Level = level,
+            Xp = xp,
+            Abilities = new CrewAbilityResponse[0]
+        });
+    }
 }

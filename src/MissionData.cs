@@ -88,4 +88,36 @@ public class MissionData
             }
         }, onError);
     }
+
+    // A debug battle is set up here without the server: the team, the star map and the bounty.
+    private StarMapData _debugStarMap;
+    private BountyProfile _debugBountyProfile;
+
+    /// <summary>
+    /// Ship i is flown by crew member i. A user with no bounty gets a blank one, so the bounty's
+    /// state can be set next.
+    /// </summary>
+    public void Debug_SetPlayerData(CrewMember[] crew, Ship[] ships)
+    {
+        Ships = new MissionShips(ships, crew);
+        if (BountyData == null)
+        {
+            BountyData = new BountyData(new BountyResponse());
+        }
+    }
+
+    public void Debug_AssignNavData(int bountyNodeId, int startNodeId, StarMapNode[] nodes, StarMapZone[] zones)
+    {
+        _debugStarMap = new StarMapData();
+        _debugStarMap.Debug_Init(bountyNodeId, startNodeId, nodes, zones);
+    }
+
+    /// <summary>
+    /// Hunts the given bounty from now on: the mission is active.
+    /// </summary>
+    public void Debug_StartMission(BountyProfile profile)
+    {
+        _debugBountyProfile = profile;
+        BountyData.Activate();
+    }
 }

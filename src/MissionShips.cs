@@ -107,4 +107,17 @@ public class MissionShips
         }
         return status;
     }
+
+    /// <summary>
+    /// A team given directly (for debug battles): ship i is flown by crew member i, in slot order
+    /// from the mothership.
+    /// </summary>
+    public MissionShips(Ship[] ships, CrewMember[] crew)
+    {
+        var positions = new[] { BountyCrewPosition.Mothership, BountyCrewPosition.Ship1, BountyCrewPosition.Ship2, BountyCrewPosition.Ship3 };
+        for (int i = 0; i < ships.Length; i++)
+        {
+            _slots.Add(new Slot { Position = positions[i], Ship = ships[i], Crew = crew[i] });
+        }
+    }
 }

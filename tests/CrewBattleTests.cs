@@ -72,6 +72,61 @@ public class CrewBattleTests
         Assert.Equal(new Vector3(0f, 0f, -10f), camera.localPosition);
     }
 
+    [Fact]
+    public void DebugLauncherSetsUpACrewBattleMissionAndLoadsTheCrewBattleScene()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            Assert.False(User.Instance.MissionData.IsActive);
+            new GameObject("DebugPlayCrewBattleWindow").AddComponent<DebugPlayCrewBattleWindow>();
+
+            foreach (string button in new[] { "Add crew member", "Rook", "Vega", "Add crew member", "Play" })
+            {
+                GUIHost.Press(button);
+                EngineHost.RunFrame();
+            }
+
+            Assert.Equal("CrewBattle", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Null(Object.FindObjectOfType<DebugPlayCrewBattleWindow>());
+            MissionData mission = User.Instance.MissionData;
+            Assert.True(mission.IsActive);
+            Assert.Equal(new[] { "002", "001" }, mission.Ships.GetAllCrew().Select(c => c.ContentId));
+            Assert.Equal(new[] { "0", "1" }, mission.Ships.GetAllCrew().Select(c => c.Id));
+            Assert.Equal(new[] { "test_assaultling", "test_assaultling" }, mission.Ships.GetAllShips().Select(s => s.CmsId));
+            Assert.Equal(0, mission.BountyData.GetCurrentNodeId());
+            Assert.Equal("1", mission.BountyData.GetUniqueId());
+        }
+    }
+
+    [Fact]
+    public void DebugLauncherTakesAtMostFourCrewRemovesThePressedRowAndOffersPlayOnlyWithCrew()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            // The debug console draws its own buttons first.
+            EngineHost.RunFrame();
+            int console = GUIHost.Buttons.Count;
+            new GameObject("DebugPlayCrewBattleWindow").AddComponent<DebugPlayCrewBattleWindow>();
+            EngineHost.RunFrame();
+            Assert.Equal(new[] { "Add crew member" }, GUIHost.Buttons.Skip(console));
+
+            foreach (string button in new[] { "Add crew member", "Add crew member", "Add crew member", "Add crew member", "Rook", "Vega", null })
+            {
+                if (button != null)
+                    GUIHost.Press(button);
+                EngineHost.RunFrame();
+            }
+            Assert.Equal(new[] { "Vega", "Remove", "Rook", "Remove", "Rook", "Remove", "Rook", "Remove", "Play" }, GUIHost.Buttons.Skip(console));
+
+            GUIHost.Press("Remove");
+            EngineHost.RunFrame();
+            EngineHost.RunFrame();
+            Assert.Equal(new[] { "Rook", "Remove", "Rook", "Remove", "Rook", "Remove", "Add crew member", "Play" }, GUIHost.Buttons.Skip(console));
+        }
+    }
+
     // The crew battle scene as the engine holds it: the battle, its tutorial and the analytics.
     private static void BuildCrewBattle()
     {
