@@ -55,4 +55,19 @@ public class BountyData
         _latestBountyStep++;
         return _latestBountyStep;
     }
+
+    public void SetCurrentPointId(int nodeId)
+    {
+        _currentNodeId = nodeId;
+    }
+
+    public void SetBountyId(int bountyId)
+    {
+        _uniqueId = bountyId.ToString();
+    }
+
+    public void SetActive(bool active)
+    {
+        _active = active;
+    }
 }

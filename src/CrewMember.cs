@@ -73,4 +73,20 @@ public class CrewMember
     {
         get { return CMSDef.Attack * CMSDef.Rarity.CrewAttackMultiplier + (Level - 1) * CMSDef.Rarity.CrewAttackIncreasePerLevel; }
     }
+
+    /// <summary>
+    /// A crew member of the given content at a level, as the server would send one with no
+    /// abilities, for simulated battles.
+    /// </summary>
+    public static CrewMember GenerateDummyCrewMember(string id, string contentId, int level, int xp)
+    {
+        return new CrewMember(new CrewResponse
+        {
+            InstanceId = id,
+            ContentId = contentId,
+            Level = level,
+            Xp = xp,
+            Abilities = new List<CrewAbilityResponse>()
+        });
+    }
 }

@@ -88,4 +88,29 @@ public class MissionData
             }
         }, onError);
     }
+
+    public StarMapData StarMapData { get; private set; }
+    public BountyProfile BountyProfile { get; private set; }
+
+    /// <summary>
+    /// For simulated battles: the team is the given ships, each flown by the crew member at the
+    /// same index, and the hunt starts over with a fresh bounty.
+    /// </summary>
+    public void Debug_SetPlayerData(CrewMember[] crew, Ship[] ships)
+    {
+        Ships = new MissionShips(crew, ships);
+        BountyData = new BountyData(new BountyResponse());
+    }
+
+    public void Debug_AssignNavData(int bountyNodeId, int startNodeId, StarMapNode[] nodes, StarMapZone[] zones)
+    {
+        StarMapData = new StarMapData();
+        StarMapData.Debug_Init(bountyNodeId, startNodeId, nodes, zones);
+    }
+
+    public void Debug_StartMission(BountyProfile bountyProfile)
+    {
+        BountyProfile = bountyProfile;
+        BountyData.SetActive(true);
+    }
 }

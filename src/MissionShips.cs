@@ -35,6 +35,24 @@ public class MissionShips
         AddSlot(BountyCrewPosition.Ship3, bountyCrew.Ship3, ships, crew);
     }
 
+    /// <summary>
+    /// The ships in the given order, each flown by the crew member at its index: the mothership
+    /// in the mothership's slot, the others in Ship1 to Ship3.
+    /// </summary>
+    public MissionShips(CrewMember[] crew, Ship[] ships)
+    {
+        var nextPosition = BountyCrewPosition.Ship1;
+        for (int i = 0; i < ships.Length; i++)
+        {
+            _slots.Add(new Slot
+            {
+                Position = ships[i].IsMothership ? BountyCrewPosition.Mothership : nextPosition++,
+                Ship = ships[i],
+                Crew = crew[i]
+            });
+        }
+    }
+
     private void AddSlot(BountyCrewPosition position, BountyCrewMemberResponse member, Dictionary<string, Ship> ships, Dictionary<string, CrewMember> crew)
     {
         if (member == null || string.IsNullOrEmpty(member.ShipId))

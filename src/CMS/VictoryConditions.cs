@@ -8,6 +8,7 @@ namespace CMS
         DestroyAllShips,
         DestroyTargets,
         DestroyXShips,
-        SurviveXTurns
+        SurviveXTurns,
+        Waves
     }
 }

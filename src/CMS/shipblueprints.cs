@@ -83,6 +83,10 @@ namespace CMS
     {
         [CMSField("wave_id")]
         public int WaveId;
+        [CMSField("spawn_enemies")]
+        public MinMax SpawnEnemies;
+        [CMSField("spawn_targets")]
+        public MinMax SpawnTargets;
         [CMSField("spawn_distance")]
         public SpawnDistance SpawnDistance;
         [CMSField("spawn_direction")]
@@ -95,6 +99,8 @@ namespace CMS
         public int WaveId;
         [CMSField("ships_to_destroy")]
         public int ShipsToDestroy;
+        [CMSField("spawn_enemies")]
+        public MinMax SpawnEnemies;
         [CMSField("spawn_distance")]
         public SpawnDistance SpawnDistance;
         [CMSField("spawn_direction")]
@@ -110,6 +116,8 @@ namespace CMS
         public int Percent;
         [CMSField("wave_id")]
         public int WaveId;
+        [CMSField("spawn_enemies")]
+        public MinMax SpawnEnemies;
         [CMSField("spawn_distance")]
         public SpawnDistance SpawnDistance;
         [CMSField("spawn_direction")]
@@ -122,6 +130,8 @@ namespace CMS
         public int WaveId;
         [CMSField("turns_to_survive")]
         public int TurnsToSurvive;
+        [CMSField("spawn_enemies")]
+        public MinMax SpawnEnemies;
         [CMSField("spawn_distance")]
         public SpawnDistance SpawnDistance;
         [CMSField("spawn_direction")]

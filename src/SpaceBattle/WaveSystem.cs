@@ -228,7 +228,7 @@ namespace SpaceBattle
         ++WaveIndex;
         _warning.FlashText(() =>
         {
-          if (_world.GetBlueprint().VictoryCondition == VictoryCondition.Waves)
+          if (_world.GetBlueprint().VictoryCondition == VictoryConditions.Waves)
           {
             // WaveIndex and TotalWaves are shown plus one each, e.g. index 1 of 3 displays as 2 of
             // 4.
@@ -241,7 +241,7 @@ namespace SpaceBattle
       
       float distance = 0;
       var gridSize = 10f;
-      if (spawnDistance == SpawnDistance.Unknown)
+      if (spawnDistance == SpawnDistance.Random)
       {
         // Random.Range with ints excludes the upper bound, so this picks enum values 1 to 3.
         spawnDistance = (SpawnDistance)(Random.Range(1, 4));
@@ -262,7 +262,7 @@ namespace SpaceBattle
       }
 
       Vector3 spawnPos = Vector3.zero;
-      if (spawnDirection == SpawnDirection.Unknown)
+      if (spawnDirection == SpawnDirection.Random)
       {
         // Picks enum values 1 to 4; the upper bound is exclusive.
         spawnDirection = (SpawnDirection)(Random.Range(1, 5));
@@ -361,7 +361,7 @@ namespace SpaceBattle
         }
         else if (oneWave.GetDestroyTheTargets() != null)
         {
-          SpawnWave(oneWave.SpawnEnemiesNum, oneWave.GetDestroyTheTargets().SpawnDistance, oneWave.GetDestroyTheTargets().SpawnDirection, false, 0);            
+          SpawnWave(oneWave.SpawnEnemiesNum, oneWave.GetDestroyTheTargets().SpawnDistance, oneWave.GetDestroyTheTargets().SpawnDirection, false, oneWave.SpawnTargetsNum);
         }
         else if (oneWave.GetDestroyXNumberOfShips() != null)
         {

@@ -30,6 +30,9 @@ namespace UnityEngine
             get { return this; }
         }
 
+        // The engine's tag (Camera.main looks for "MainCamera").
+        public string tag { get; set; } = "Untagged";
+
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -139,10 +142,13 @@ namespace UnityEngine
         {
             if (_destroyed)
                 return;
+            // The object's own components hear OnDestroy before its children go, so a child
+            // unparented there survives, as in the engine; the transform goes last.
+            foreach (var c in _components.Where(c => !(c is Transform)).ToList())
+                c.DestroyNow();
             foreach (var child in transform.Children.ToList())
                 child.gameObject.DestroyNow();
-            foreach (var c in _components.ToList())
-                c.DestroyNow();
+            transform.DestroyNow();
             base.DestroyNow();
             transform.SetParent(null);
             EngineHost.Objects.Remove(this);

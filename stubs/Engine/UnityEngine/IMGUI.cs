@@ -154,6 +154,23 @@ namespace UnityEngine
         {
             return GUIHost.Button(text);
         }
+
+        public static bool Button(string text)
+        {
+            return GUIHost.Button(text);
+        }
+
+        public static void BeginHorizontal()
+        {
+        }
+
+        public static void EndHorizontal()
+        {
+        }
+
+        public static void Space(float pixels)
+        {
+        }
     }
 
     public static class GUIUtility

@@ -92,9 +92,26 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
+            return (T)Instantiate(original, null);
+        }
+
+        // The copy starts at position and rotation, set before it wakes, as the engine does.
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Instantiate(original, copy =>
+            {
+                copy.transform.position = position;
+                copy.transform.rotation = rotation;
+            });
+        }
+
+        private static Object Instantiate(Object original, Action<GameObject> place)
+        {
             var go = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
             var copy = go.Copy(null, map);
+            if (place != null)
+                place(copy);
             foreach (var pair in map)
             {
                 var component = pair.Value as Component;
@@ -111,7 +128,7 @@ namespace UnityEngine
             }
             copy.Activate();
             Object result;
-            return map.TryGetValue(original, out result) ? (T)result : (T)(Object)copy;
+            return map.TryGetValue(original, out result) ? result : copy;
         }
 
         internal Object Clone()

@@ -6,6 +6,12 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
 
+        // The stand-in's time never runs slow, so unscaled time is the frame's time.
+        public static float unscaledDeltaTime
+        {
+            get { return deltaTime; }
+        }
+
         public static float realtimeSinceStartup
         {
             get { return time; }

@@ -1,10 +1,11 @@
 // Stand-in for the engine's Transform: the parent and children of a GameObject, and its position,
 // rotation and scale (kept relative to the parent; world values are worked out through the parents).
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component
+    public class Transform : Component, IEnumerable
     {
         private Transform _parent;
         internal readonly List<Transform> Children = new List<Transform>();
@@ -41,6 +42,12 @@ namespace UnityEngine
             set { _localPosition = value; }
         }
 
+        public Quaternion localRotation
+        {
+            get { return _localRotation; }
+            set { _localRotation = value; }
+        }
+
         public Vector3 localScale
         {
             get { return _localScale; }
@@ -50,6 +57,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+            set { _localRotation = _parent == null ? value : Inverse(_parent.rotation) * value; }
         }
 
         // The world scale, ignoring the skew that rotated parents with uneven scales give.
@@ -92,6 +100,23 @@ namespace UnityEngine
             _localPosition = _parent == null ? other.position : other._localPosition;
             _localRotation = _parent == null ? other.rotation : other._localRotation;
             _localScale = _parent == null ? other.lossyScale : other._localScale;
+        }
+
+        // The object's own y and x axes in world space.
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+        }
+
+        // Enumerates the children, as the engine does.
+        public IEnumerator GetEnumerator()
+        {
+            return Children.ToArray().GetEnumerator();
         }
 
         private static Vector3 Scale(Vector3 a, Vector3 b)

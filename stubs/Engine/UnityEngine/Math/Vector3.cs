@@ -41,6 +41,11 @@ namespace UnityEngine
             get { return new Vector3(0f, -1f, 0f); }
         }
 
+        public static Vector3 right
+        {
+            get { return new Vector3(1f, 0f, 0f); }
+        }
+
         public static Vector3 forward
         {
             get { return new Vector3(0f, 0f, 1f); }
