@@ -517,4 +517,185 @@ public class SpaceBattleTests
     }
 
     #endregion
+
+    #region Component rules
+
+    [Fact]
+    public void AShotsTintFollowsItsSideAndEveryLinkOfALaserChainIsWhite()
+    {
+        EngineSetup.Fresh();
+        GameObject trail;
+        NewProjectile(out trail).Init(new ProjectileSettings(), 1f, true, false, new Projectile.LaserChain { LaserChainState = AbilitySystem.LaserChainState.Origin });
+        AssertClose(Color.black, trail.GetComponent<ParticleSystemRenderer>().material.GetColor("_TintColor"));
+
+        NewProjectile(out trail).Init(new ProjectileSettings(), 1f, true, true, new Projectile.LaserChain { LaserChainState = AbilitySystem.LaserChainState.Link });
+        AssertClose(Color.white, trail.GetComponent<ParticleSystemRenderer>().material.GetColor("_TintColor"));
+    }
+
+    [Fact]
+    public void TheSelectedShipMarkerShowsOnItsShipAndFollowsItWhileItLives()
+    {
+        EngineSetup.Fresh();
+        var go = Inactive("SelectedShip");
+        var marker = go.AddComponent<SelectedShip>();
+        marker.Sprite = go.AddComponent<tk2dSprite>();
+        go.SetActive(true);
+        Assert.Equal(0f, marker.Sprite.color.a);
+
+        var ship = new GameObject("Ship");
+        ship.transform.position = new Vector3(2f, 3f, 0f);
+        SetSerialized(marker, "TargetShip", ship.transform);
+        marker.Show();
+        AssertClose(Color.white, marker.Sprite.color);
+        AssertClose(ship.transform.position, marker.transform.position);
+
+        ship.transform.position = new Vector3(4f, 1f, 0f);
+        EngineHost.RunFor(0.5f);
+        AssertClose(ship.transform.position, marker.transform.position);
+        Assert.InRange(marker.Sprite.scale.x, 1f, 1.05f);
+
+        Object.Destroy(ship);
+        EngineHost.RunFor(0.2f);
+        AssertClose(new Vector3(4f, 1f, 0f), marker.transform.position);
+        marker.Hide();
+        Assert.Equal(0f, marker.Sprite.color.a);
+    }
+
+    /// <summary>A ship model: two meshes under Model (below Root at y 0.5), three weapon mounts, one trail point.</summary>
+    private static Ship3DModel NewModel()
+    {
+        var go = Inactive("Ship");
+        go.transform.localScale = new Vector3(1f, 1f, 2f);
+        var model = go.AddComponent<Ship3DModel>();
+        model.Root = Child(go, "Root").transform;
+        model.Root.localPosition = new Vector3(0f, 0.5f, 0f);
+        model.Model = Child(model.Root.gameObject, "Model").transform;
+        foreach (string name in new[] { "Hull", "Wing" })
+        {
+            var part = Child(model.Model.gameObject, name);
+            part.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Standard"));
+            var mesh = new Mesh { vertices = new[] { new Vector3(-1f, -2f, 0f), new Vector3(1f, 2f, 0.5f) } };
+            mesh.RecalculateBounds();
+            part.AddComponent<MeshFilter>().mesh = mesh;
+        }
+        model.Weapons = Child(go, "Weapons").transform;
+        for (int i = 0; i < 3; i++)
+            Child(model.Weapons.gameObject, "Gun" + i).transform.localPosition = new Vector3(i - 1f, 0.2f * (i + 1), 0f);
+        model.Trails = Child(go, "Trails").transform;
+        Child(model.Trails.gameObject, "Trail").transform.localPosition = new Vector3(0f, -1f, 0f);
+        model.Textures = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+        go.SetActive(true);
+        return model;
+    }
+
+    [Fact]
+    public void TheShipModelSharesOneMaterialFlashesAndHandsOutWeaponMountsInTurn()
+    {
+        EngineSetup.Fresh();
+        Ship3DModel model = NewModel();
+        Material material = model.Model.GetChild(0).GetComponent<MeshRenderer>().material;
+        Assert.Equal("Custom/CelShadingForward", material.shader.name);
+        Assert.Equal(2.25f, model.Radius, 3);
+        model.ChangeTexture(ShipTexture.texture_002);
+        Assert.Same(model.Textures[2], material.GetTexture("_MainTex"));
+
+        model.Flash(Color.green, 1f);
+        EngineHost.RunFor(0.5f);
+        AssertClose(Color.green, material.GetColor("_AdditiveColor"));
+        EngineHost.RunFor(0.6f);
+        AssertClose(Color.black, material.GetColor("_AdditiveColor"));
+        model.MultipleFlash(Color.green, 0.4f, true, 2);
+        EngineHost.RunFor(0.5f);
+        AssertClose(Color.green, material.GetColor("_AdditiveColor"));
+        EngineHost.RunFor(0.4f);
+        AssertClose(Color.black, material.GetColor("_AdditiveColor"));
+
+        Transform[] guns = model.Weapons.GetComponentsInChildren<Transform>().Skip(1).ToArray();
+        foreach (int i in new[] { 0, 1, 2, 0 })
+            AssertClose(guns[i].position, model.GetActiveWeaponPosition());
+        model.MoveToWeaponLevel();
+        Assert.Equal((0.5f + 0.4f) * 2f, model.transform.position.z, 3);
+
+        var trailPrefab = new GameObject("EngineTrail");
+        trailPrefab.AddComponent<TrailRenderer>().material = new Material(Shader.Find("Particles/Additive"));
+        model.Init(trailPrefab, Color.gray);
+        TrailRenderer trail = model.Trails.GetChild(0).GetComponentInChildren<TrailRenderer>();
+        Assert.Equal(model.TrailSize, trail.startWidth);
+        AssertClose(Color.gray, trail.material.GetColor("_TintColor"));
+        AssertClose(model.Trails.GetChild(0).position, trail.transform.position);
+    }
+
+    [Fact]
+    public void AnExplodedShipLeavesFreePiecesThatDissolveAway()
+    {
+        EngineSetup.Fresh();
+        Ship3DModel model = NewModel();
+        Transform hull = model.Model.GetChild(0);
+        model.Explode();
+
+        Assert.False(model);
+        Assert.True(hull);
+        Assert.Null(hull.parent);
+        Assert.False(hull.GetComponent<Rigidbody>().useGravity);
+        Material material = hull.GetComponent<MeshRenderer>().material;
+        AssertClose(Color.white, material.GetColor("_Color"));
+        EngineHost.RunFor(1f);
+        Assert.Equal(0.5f, material.GetFloat("_DissolveAmount"), 1);
+        EngineHost.RunFor(1.1f);
+        Assert.False(hull);
+    }
+
+    [Fact]
+    public void TheRadiationZoneTakesItsSizeFromContentAndSwingsBetweenItsColours()
+    {
+        EngineSetup.Fresh();
+        MainController.Instance.CoreState.CMSData = new CMSData(Shipped());
+        var go = Inactive("Radiation");
+        go.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Unlit/Transparent"));
+        var radiation = go.AddComponent<Radiation>();
+        SetSerialized(radiation, "_colorA", Color.black);
+        SetSerialized(radiation, "_colorB", Color.green);
+        SetSerialized(radiation, "_speed", Mathf.PI);
+        go.SetActive(true);
+        Material material = go.GetComponent<MeshRenderer>().material;
+        AssertClose(Vector3.one * 6f, go.transform.localScale);
+        Assert.Equal(450f, material.GetTextureScale("_MainTex").x, 3);
+
+        EngineHost.RunFor(1f / 30f);
+        AssertClose(Color.Lerp(Color.black, Color.green, Mathf.Cos(Mathf.PI / 30f)), material.GetColor("_Color"));
+        EngineHost.RunFor(0.5f);
+        AssertClose(Color.black, material.GetColor("_Color"));
+        EngineHost.RunFor(44f / 30f);
+        AssertClose(Color.green, material.GetColor("_Color"));
+    }
+
+    [Fact]
+    public void TheLauncherOffersPlayOnlyWithShipsAndAddsAtMostFour()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            EngineSetup.Fresh(server);
+            StartGame();
+            new GameObject("Launcher").AddComponent<DebugPlayShipBattleWindow>();
+            EngineHost.RunFrame();
+            Assert.DoesNotContain("Play", GUIHost.Buttons);
+
+            for (int i = 0; i < 5; i++)
+            {
+                GUIHost.Press("Add ship");
+                EngineHost.RunFrame();
+            }
+            Assert.Equal(4, GUIHost.Buttons.Count(b => b == "Remove"));
+            Assert.DoesNotContain("Add ship", GUIHost.Buttons);
+
+            GUIHost.Press("Remove");
+            EngineHost.RunFrame();
+            EngineHost.RunFrame();
+            Assert.Equal(3, GUIHost.Buttons.Count(b => b == "Remove"));
+            Assert.Contains("Add ship", GUIHost.Buttons);
+            Assert.Contains("Play", GUIHost.Buttons);
+        }
+    }
+
+    #endregion
 }
