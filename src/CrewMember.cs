@@ -75,8 +75,8 @@ public class CrewMember
     }
 
     /// <summary>
-    /// A crew member made here rather than by the server (for debug battles), as the server would
-    /// describe it with no abilities.
+    /// A crew member of the given content at a level, as the server would send one with no
+    /// abilities, for simulated battles.
     /// </summary>
     public static CrewMember GenerateDummyCrewMember(string id, string contentId, int level, int xp)
     {
@@ -86,7 +86,7 @@ public class CrewMember
             ContentId = contentId,
             Level = level,
             Xp = xp,
-            Abilities = new CrewAbilityResponse[0]
+            Abilities = new List<CrewAbilityResponse>()
         });
     }
 }

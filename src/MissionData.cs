@@ -89,35 +89,28 @@ public class MissionData
         }, onError);
     }
 
-    // A debug battle is set up here without the server: the team, the star map and the bounty.
-    private StarMapData _debugStarMap;
-    private BountyProfile _debugBountyProfile;
+    public StarMapData StarMapData { get; private set; }
+    public BountyProfile BountyProfile { get; private set; }
 
     /// <summary>
-    /// Ship i is flown by crew member i. A user with no bounty gets a blank one, so the bounty's
-    /// state can be set next.
+    /// For simulated battles: the team is the given ships, each flown by the crew member at the
+    /// same index, and the hunt starts over with a fresh bounty.
     /// </summary>
     public void Debug_SetPlayerData(CrewMember[] crew, Ship[] ships)
     {
-        Ships = new MissionShips(ships, crew);
-        if (BountyData == null)
-        {
-            BountyData = new BountyData(new BountyResponse());
-        }
+        Ships = new MissionShips(crew, ships);
+        BountyData = new BountyData(new BountyResponse());
     }
 
     public void Debug_AssignNavData(int bountyNodeId, int startNodeId, StarMapNode[] nodes, StarMapZone[] zones)
     {
-        _debugStarMap = new StarMapData();
-        _debugStarMap.Debug_Init(bountyNodeId, startNodeId, nodes, zones);
+        StarMapData = new StarMapData();
+        StarMapData.Debug_Init(bountyNodeId, startNodeId, nodes, zones);
     }
 
-    /// <summary>
-    /// Hunts the given bounty from now on: the mission is active.
-    /// </summary>
-    public void Debug_StartMission(BountyProfile profile)
+    public void Debug_StartMission(BountyProfile bountyProfile)
     {
-        _debugBountyProfile = profile;
-        BountyData.Activate();
+        BountyProfile = bountyProfile;
+        BountyData.SetActive(true);
     }
 }

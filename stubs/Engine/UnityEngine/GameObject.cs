@@ -25,12 +25,13 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public string tag { get; set; } = "Untagged";
-
         public GameObject gameObject
         {
             get { return this; }
         }
+
+        // The engine's tag (Camera.main looks for "MainCamera").
+        public string tag { get; set; } = "Untagged";
 
         public bool activeSelf
         {
@@ -142,10 +143,13 @@ namespace UnityEngine
         {
             if (_destroyed)
                 return;
+            // The object's own components hear OnDestroy before its children go, so a child
+            // unparented there survives, as in the engine; the transform goes last.
+            foreach (var c in _components.Where(c => !(c is Transform)).ToList())
+                c.DestroyNow();
             foreach (var child in transform.Children.ToList())
                 child.gameObject.DestroyNow();
-            foreach (var c in _components.ToList())
-                c.DestroyNow();
+            transform.DestroyNow();
             base.DestroyNow();
             transform.SetParent(null);
             EngineHost.Objects.Remove(this);
