@@ -413,7 +413,10 @@ namespace BountyStars.UserModel {
             var validatedMpois = new List<StarMapNode>();
             foreach (StarMapNode node in mpois) {
                 var cmsMpoi = node.PointOfInterest;
+                // The point's own node is judged without the point on it, else it is never empty.
+                node.PointOfInterest = null;
                 var isValidPoint = IsValidMpoiNode(node, cmsMpoi.MinNodeDistanceFromShip);
+                node.PointOfInterest = cmsMpoi;
                 if (!isValidPoint) {
                     // if there is a node that is not too close to a ship, then we want to move the poi
                     var validNodes = new List<StarMapNode>();
