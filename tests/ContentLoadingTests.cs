@@ -95,7 +95,9 @@ public class ContentLoadingTests
         FileManager.OnErrorLoadingFile = () => errors.Add("error");
         FileManager.OnFinishedLoadingFilesWithOrWithoutErrors = () => finished = true;
         FileManager.LoadObsatiaExternalFiles(sources);
-        EngineSetup.RunUntil(() => finished);
+        // FileManager's counters carry over from an earlier run (Init keeps them), so the finished
+        // callback can come before this run's last file: wait for every file's answer as well.
+        EngineSetup.RunUntil(() => finished && loaded.Count + errors.Count >= sources.Count);
         return loaded;
     }
 
