@@ -152,9 +152,13 @@ public class ServerCallTests
             Assert.Equal("Restart", prompt.ConfirmLabel.text);
             Assert.Single(server.ApiCalls, c => c == "GET /user");
 
+            var scenesLoaded = new List<string>();
+            System.Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) => scenesLoaded.Add(scene.name);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += onLoaded;
             prompt.ConfirmButton.Click();
             EngineHost.RunFor(0.3f);
-            Assert.Equal("Startup", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= onLoaded;
+            Assert.Equal(new[] { "Bootstrap", "Startup" }, scenesLoaded.Take(2));
         }
     }
 
