@@ -30,6 +30,7 @@ public static partial class EngineData
         var rate = new GameObject("PromptRateThisApp");
         rate.AddComponent<PromptRate>();
         EngineHost.RegisterPrefab("Popups/PromptRateThisApp", rate);
+        RegisterCrewSelectPrefabs();
     }
 
     /// <summary>The Bootstrap scene: the persistent objects (made once) and BootStrapScene.</summary>

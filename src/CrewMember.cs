@@ -31,6 +31,8 @@ public class CrewMember
         Id = data.InstanceId;
         ContentId = data.ContentId;
         Level = data.Level;
+        Xp = data.Xp;
+        XpToNextLevel = data.XpToNextLevel;
         CMSDef = cmsData.CrewMemberDefinitionData[ContentId];
 
         CrewBattleAbilities = new List<CrewBattleAbility>();
@@ -73,4 +75,11 @@ public class CrewMember
     {
         get { return CMSDef.Attack * CMSDef.Rarity.CrewAttackMultiplier + (Level - 1) * CMSDef.Rarity.CrewAttackIncreasePerLevel; }
     }
+
+    public int Xp;
+
+    /// <summary>
+    /// The experience the current level needs in all (Xp counts toward it), as the server gives it.
+    /// </summary>
+    public int XpToNextLevel;
 }

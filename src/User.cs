@@ -58,6 +58,7 @@ public class User
         {
             _crew[crewMember.InstanceId] = new CrewMember(crewMember);
         }
+        Inventory.ParseResponse(data.Inventory);
 
         CampaignData = data.Campaign != null ? new CampaignData(data.Campaign) : null;
         MissionData = new MissionData(data.Campaign != null ? data.Campaign.Bounty : null, _ships, _crew);
@@ -80,10 +81,29 @@ public class User
         _mothership = null;
         _ships = new Dictionary<string, Ship>();
         _crew = new Dictionary<string, CrewMember>();
+        Inventory = new UserInventory();
     }
 
     public Ship GetMothership()
     {
         return _mothership;
+    }
+
+    public UserInventory Inventory { get; private set; } = new UserInventory();
+
+    /// <summary>
+    /// The crew in the order the server listed them.
+    /// </summary>
+    public List<CrewMember> GetAllCrew()
+    {
+        return new List<CrewMember>(_crew.Values);
+    }
+
+    /// <summary>
+    /// The ships in the order the server listed them, the mothership last.
+    /// </summary>
+    public List<Ship> GetAllShips()
+    {
+        return new List<Ship>(_ships.Values);
     }
 }

@@ -67,6 +67,8 @@ namespace CMS
         public CharacterBodiesData CharacterBodiesData;
         public ProcGenAssetBundleData ProcGenAssetBundleData;
         public CampaignSystemsData CampaignSystemsData;
+        public CharactersData CharactersData;
+        public CrewWeaponsData CrewWeaponsData;
 
         #endregion
 

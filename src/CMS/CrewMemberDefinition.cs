@@ -39,5 +39,12 @@ namespace CMS
         /// </summary>
         [CMSField("asset_bundle")]
         public AssetBundleDefinition ObsaTiaAsset { get; private set; }
+
+        /// <summary>
+        /// How the model in ObsaTiaAsset is put together for a portrait.
+        /// </summary>
+        [CMSField("character_portrait")]
+        [CMSReference]
+        public Character CharacterPortrait { get; private set; }
     }
 }

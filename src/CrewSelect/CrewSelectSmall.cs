@@ -245,8 +245,10 @@ namespace CrewSelect
                         }
                         else
                         {
-                            cache.Add(callbackAssetData.URL,www.texture);
-                            callback(www.texture);
+                            // www.texture makes a new texture on every read, so it is read once.
+                            Texture2D texture = www.texture;
+                            cache.Add(callbackAssetData.URL,texture);
+                            callback(texture);
                         }
                         
                         

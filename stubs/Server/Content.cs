@@ -1,5 +1,6 @@
 // The content part of the server stand-in: the CMS data (src/StreamingAssets/cms_data.json) under /cms/
-// with its validators, and a blank placeholder image for any asset path under /assets/.
+// with its validators (the asset addresses in it name this server's port), and a blank placeholder
+// for any asset path under /assets/: an empty bundle under /assets/bundles/, else an image.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -9,6 +10,10 @@ using System.Security.Cryptography;
 public partial class StandInServer
 {
     private static readonly byte[] BlankPng = MakeBlankPng();
+    private static readonly byte[] BlankBundle = System.Text.Encoding.ASCII.GetBytes("UnityFS");
+
+    /// <summary>Every asset path requested, in order.</summary>
+    public readonly System.Collections.Generic.List<string> AssetRequests = new System.Collections.Generic.List<string>();
 
     partial void HandleContent(HttpListenerContext context, ref bool handled)
     {
@@ -16,7 +21,11 @@ public partial class StandInServer
         if (path.StartsWith("/assets/"))
         {
             handled = true;
-            Reply(context, 200, BlankPng, "image/png");
+            AssetRequests.Add(path);
+            if (path.StartsWith("/assets/bundles/"))
+                Reply(context, 200, BlankBundle, "application/octet-stream");
+            else
+                Reply(context, 200, BlankPng, "image/png");
             return;
         }
         string file = Path.Combine(_root, "src", "StreamingAssets", "cms_data.json");
@@ -24,7 +33,7 @@ public partial class StandInServer
             return;
 
         handled = true;
-        byte[] body = File.ReadAllBytes(file);
+        byte[] body = System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("127.0.0.1:5080", "127.0.0.1:" + Port));
         DateTime modified = File.GetLastWriteTimeUtc(file);
         string etag = "\"" + Convert.ToHexString(SHA1.HashData(body)).ToLowerInvariant() + "\"";
         context.Response.Headers["ETag"] = etag;

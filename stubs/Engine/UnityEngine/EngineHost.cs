@@ -57,6 +57,13 @@ namespace UnityEngine
                 Objects.Remove(part.gameObject);
         }
 
+        /// <summary>Registers an asset other than a prefab (an animator controller, say) that
+        /// Resources.Load returns for its path.</summary>
+        public static void RegisterAsset(string path, Object asset)
+        {
+            Prefabs[path] = asset;
+        }
+
         /// <summary>Drops every object and coroutine and resets the clock (between tests).</summary>
         public static void Reset()
         {

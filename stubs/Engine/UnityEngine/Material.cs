@@ -26,10 +26,13 @@ namespace UnityEngine
         {
             name = source.name;
             shader = source.shader;
+            mainTexture = source.mainTexture;
             _colors = new Dictionary<string, Color>(source._colors);
         }
 
-        public Shader shader { get; private set; }
+        public Shader shader { get; set; }
+
+        public Texture mainTexture { get; set; }
 
         // The main colour, the "_Color" property.
         public Color color

@@ -107,6 +107,16 @@ namespace UnityEngine
                         Object mapped;
                         if (value != null && map.TryGetValue(value, out mapped))
                             f.SetValue(component, mapped);
+                        // Arrays of references are copied with their elements mapped, as the engine does.
+                        var array = f.GetValue(component) as Object[];
+                        if (array != null)
+                        {
+                            var copied = (Object[])array.Clone();
+                            for (int i = 0; i < array.Length; i++)
+                                if (!ReferenceEquals(array[i], null) && map.TryGetValue(array[i], out mapped))
+                                    copied[i] = mapped;
+                            f.SetValue(component, copied);
+                        }
                     }
             }
             copy.Activate();

@@ -96,6 +96,18 @@ namespace UnityEngine
             get { return !_done; }
         }
 
+        // The engine keeps bundles fetched this way in a cache by version; the stand-in fetches them.
+        public static WWW LoadFromCacheOrDownload(string url, int version)
+        {
+            return new WWW(url);
+        }
+
+        // Replaces the texture's contents with the downloaded image, as the engine does.
+        public void LoadImageIntoTexture(Texture2D texture)
+        {
+            texture.LoadImage(bytes);
+        }
+
         public void Dispose()
         {
             _cancel.Cancel();

@@ -1,10 +1,4 @@
-// Stand-in for 2D Toolkit's tk2dSprite: inert, it keeps the name of the sprite it shows.
+// Stand-in for 2D Toolkit's tk2dSprite: a sprite, as tk2dBaseSprite keeps it.
 public class tk2dSprite : tk2dBaseSprite
 {
-    public string CurrentSpriteName { get; private set; }
-
-    public void SetSprite(string spriteName)
-    {
-        CurrentSpriteName = spriteName;
-    }
 }

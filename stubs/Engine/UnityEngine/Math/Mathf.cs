@@ -51,9 +51,14 @@ namespace UnityEngine
             return value > max ? max : value;
         }
 
-        internal static float Clamp01(float value)
+        public static float Clamp01(float value)
         {
             return Clamp(value, 0f, 1f);
+        }
+
+        public static int CeilToInt(float f)
+        {
+            return (int)Math.Ceiling(f);
         }
 
         public static int RoundToInt(float f)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BountyStars.Api.State.Campaigns.Responses;
 using BountyStars.Api.State.Crew.Responses;
+using BountyStars.Api.State.Inventory.Responses;
 using BountyStars.Api.State.Ships.Responses;
 
 namespace BountyStars.Api.State.Users.Responses
@@ -16,5 +17,6 @@ namespace BountyStars.Api.State.Users.Responses
         public List<ShipResponse> Ships { get; set; }
         public List<CrewResponse> Crew { get; set; }
         public CampaignResponse Campaign { get; set; }
+        public UserInventoryResponse Inventory { get; set; }
     }
 }

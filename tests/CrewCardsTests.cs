@@ -1,0 +1,173 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BountyStars.Api.State.Inventory.Responses;
+using CrewSelect;
+using UnityEngine;
+using Xunit;
+
+public class CrewCardsTests
+{
+    // A started, logged-in game (content and user from the server), in the hub.
+    private static void StartGame(StandInServer server)
+    {
+        EngineSetup.Fresh(server);
+        EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
+        EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    private static tk2dUIItem Button(GameObject parent, string name)
+    {
+        var button = Child(parent, name);
+        button.AddComponent<BoxCollider>();
+        button.AddComponent<tk2dSprite>();
+        return button.AddComponent<tk2dUIItem>();
+    }
+
+    private static MeshRenderer Renderer(GameObject owner)
+    {
+        var renderer = owner.AddComponent<MeshRenderer>();
+        renderer.material = new Material(Shader.Find("Standard"));
+        return renderer;
+    }
+
+    private static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    // The crew select scene as the engine holds it: the screen (a team of two), the stats panel,
+    // the top bar, the tutorial controller with its dim and the tutorial. Roots are built inactive
+    // and then woken, so their fields are set before Awake, as the engine's loader does.
+    private static void BuildCrewSelect()
+    {
+        var screen = new GameObject("CrewSelectScene");
+        screen.SetActive(false);
+        var scene = screen.AddComponent<CrewSelectScene>();
+        scene.NextButton = Button(screen, "NextButton");
+        scene.CrewStateButton = Button(screen, "CrewStateButton");
+        scene.ShipStateButton = Button(screen, "ShipStateButton");
+        scene.CrewPanel = Child(screen, "CrewPanel");
+        scene.ShipPanel = Child(screen, "ShipPanel");
+        scene.TeamSize = 2;
+        screen.SetActive(true);
+
+        var stats = new GameObject("CrewStats").AddComponent<CrewStats>();
+        stats.StatsHolder = Child(stats.gameObject, "StatsHolder");
+        stats.SkillsButton = Button(stats.gameObject, "SkillsButton");
+
+        var bar = new GameObject("TopBar");
+        bar.SetActive(false);
+        var topBar = bar.AddComponent<TopBar>();
+        topBar.BackButton = Button(bar, "BackButton");
+        topBar.QuickAccessButton = Button(bar, "QuickAccessButton");
+        bar.SetActive(true);
+
+        var controller = new GameObject("TutorialController").AddComponent<TutorialController>();
+        controller.TutorialDim = Child(controller.gameObject, "TutorialDim").AddComponent<tk2dSprite>();
+        controller.TutorialDim.transform.position = new Vector3(0f, 0f, -5f);
+        controller.TutorialDim.gameObject.SetActive(false);
+
+        new GameObject("CrewSelectTutorial").AddComponent<CrewSelectTutorial>();
+    }
+
+    private static CrewSelectScene LoadCrewSelect()
+    {
+        EngineHost.RegisterScene("CrewSelect", BuildCrewSelect);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("CrewSelect");
+        EngineHost.RunFrame();
+        return Object.FindObjectOfType<CrewSelectScene>();
+    }
+
+    private static CrewSelectSmall Card(CrewSelectScene scene, string crewId)
+    {
+        return scene.CrewPanel.GetComponentsInChildren<CrewSelectSmall>(true).Single(c => c.GetCrewMember().Id == crewId);
+    }
+
+    private static bool Enabled(Component button)
+    {
+        return button.GetComponent<Collider>().enabled;
+    }
+
+    #region Crew cards
+
+    [Fact]
+    public void ACardForAnOwnedCrewMemberShowsItsStarsLevelClassHealthAndIcon()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            PlayerPrefs.SetInt("tutorial_completed_campaign_start", 1);
+            var card = Card(LoadCrewSelect(), "crew-2");
+
+            var stars = card.GetComponentsInChildren<MeshRenderer>(true).Where(r => r.name.StartsWith("Star"));
+            Assert.Equal(new[] { true, true, false, false, false }, stars.Select(s => s.enabled));
+            Assert.Equal("02", Get<TMPro.TextMeshPro>(card, "_levelText").text);
+            Assert.Equal("crew_green", Get<tk2dBaseSprite>(card, "_typeSprite").CurrentSpriteName);
+            Assert.All(card.GetComponentsInChildren<MeshRenderer>(true).Where(r => r.name.StartsWith("Segment")), s => Assert.True(s.enabled));
+            Assert.False(Get<GameObject>(card, "_question").activeSelf);
+
+            var portrait = Get<MeshRenderer>(card, "_portrait");
+            EngineSetup.RunUntil(() => portrait.material.mainTexture != null);
+            Assert.EndsWith("/assets/crew/002_icon.png", portrait.material.mainTexture.name);
+            Assert.Equal("Unlit/Transparent", portrait.material.shader.name);
+            Assert.False(Get<Spinner>(card, "_spinner").IsShowing);
+        }
+    }
+
+    [Fact]
+    public void OutOfActionGreysTheCardAndTurnsOffItsColliderForGood()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            PlayerPrefs.SetInt("tutorial_completed_campaign_start", 1);
+            var card = Card(LoadCrewSelect(), "crew-1");
+
+            card.SetOutOfAction();
+
+            Assert.True(card.OutOfAction);
+            Assert.True(Get<tk2dSprite>(card, "_greyOutSprite").gameObject.activeSelf);
+            Assert.Equal("Out of action", Get<TMPro.TextMeshPro>(card, "_outOfActionText").text);
+            Assert.False(Enabled(card));
+            card.SetCollisionActive(true);
+            card.SetGreyedOut(false);
+            Assert.False(Enabled(card));
+            Assert.True(Get<tk2dSprite>(card, "_greyOutSprite").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TwoCardsWithTheSameIconDownloadItOnceAndShareTheTexture()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            var crewMember = User.Instance.GetAllCrew().First();
+            var cache = new Dictionary<string, Texture2D>();
+            var prefab = Resources.Load("CrewSelect/CrewSelectSmall") as GameObject;
+            var cards = new[] { Object.Instantiate(prefab), Object.Instantiate(prefab) }.Select(go => go.GetComponent<CrewSelectSmall>()).ToArray();
+            foreach (var card in cards)
+            {
+                card.SetPlayerOwnership(true);
+                card.Init(crewMember, false, false, false, cache);
+            }
+
+            var portraits = cards.Select(c => Get<MeshRenderer>(c, "_portrait")).ToArray();
+            EngineSetup.RunUntil(() => portraits.All(p => p.material.mainTexture != null));
+            Assert.Single(server.AssetRequests, "/assets/crew/001_icon.png");
+            Assert.Same(portraits[0].material.mainTexture, portraits[1].material.mainTexture);
+            Assert.Same(cache[crewMember.CMSDef.Icon.URL], portraits[0].material.mainTexture);
+        }
+    }
+
+    #endregion
+}
