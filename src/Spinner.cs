@@ -16,16 +16,19 @@ public class Spinner : MonoBehaviour
         get { return Graphic.activeSelf; }
     }
 
-    public void Show(bool delayed, float delay)
+    /// <summary>
+    /// isShowing true shows it once delay seconds have passed; false stops it at once.
+    /// </summary>
+    public void Show(bool isShowing, float delay)
     {
         if (_pending != null)
             StopCoroutine(_pending);
         _pending = null;
 
-        if (delayed)
+        if (isShowing)
             _pending = StartCoroutine(ShowAfter(delay));
         else
-            Graphic.SetActive(true);
+            Graphic.SetActive(false);
     }
 
     public void Hide()

@@ -92,6 +92,11 @@ public class CrewCardsTests
         return scene.CrewPanel.GetComponentsInChildren<CrewSelectSmall>(true).Single(c => c.GetCrewMember().Id == crewId);
     }
 
+    private static int Arrows(TutorialController controller)
+    {
+        return controller.GetComponentsInChildren<Transform>().Count(t => t.gameObject.name == "BlueArrow(Clone)");
+    }
+
     private static bool Enabled(Component button)
     {
         return button.GetComponent<Collider>().enabled;
@@ -166,6 +171,187 @@ public class CrewCardsTests
             Assert.Single(server.AssetRequests, "/assets/crew/001_icon.png");
             Assert.Same(portraits[0].material.mainTexture, portraits[1].material.mainTexture);
             Assert.Same(cache[crewMember.CMSDef.Icon.URL], portraits[0].material.mainTexture);
+        }
+    }
+
+    private static CrewSelectSmall NewCard(bool isOwned)
+    {
+        var card = Object.Instantiate(Resources.Load("CrewSelect/CrewSelectSmall") as GameObject).GetComponent<CrewSelectSmall>();
+        card.SetPlayerOwnership(isOwned);
+        return card;
+    }
+
+    [Fact]
+    public void OnlyOwnedCardsStopTheirSpinnerAndLoadTheirIconFromASharedCache()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            var crewMember = User.Instance.GetAllCrew()[0];
+            var cache = new Dictionary<string, Texture2D>();
+            var owned = NewCard(true);
+            var locked = NewCard(false);
+            owned.Init(crewMember, false, false, false, cache);
+            locked.Init(crewMember, false, false, false, cache);
+
+            Assert.False(Get<Spinner>(owned, "_spinner").IsShowing);
+            Assert.True(Get<Spinner>(locked, "_spinner").IsShowing);
+            Assert.True(Get<GameObject>(locked, "_question").activeSelf);
+            EngineSetup.RunUntil(() => Get<MeshRenderer>(owned, "_portrait").material.mainTexture != null);
+            EngineHost.RunFor(0.5f);
+            Assert.Null(Get<MeshRenderer>(locked, "_portrait").material.mainTexture);
+            Assert.True(Get<Spinner>(locked, "_spinner").IsShowing);
+        }
+    }
+
+    [Fact]
+    public void UpgradeAndExperienceShowOnlyWithBothFlagsAndTheUpgradeOnlyWithAnEvolutionItemOfTheCrewsRarity()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            List<CrewMember> crew = User.Instance.GetAllCrew();
+            User.Instance.Inventory.ParseResponse(new UserInventoryResponse { ItemsEvoList = new List<string> { "evo_core" } });
+            var card = NewCard(true);
+            var upgrade = Get<GameObject>(card, "_upgrade");
+            var experience = Get<GameObject>(card, "_experience");
+
+            crew[1].Health = 0.3f * crew[1].MaxHealth;
+            card.Init(crew[1], false, true, false);
+            Assert.False(upgrade.activeSelf);
+            Assert.False(experience.activeSelf);
+            Assert.Equal(new[] { true, true, false, false }, Get<SegmentedHealthBar>(card, "CrewHealthBar").Segments.Select(s => s.enabled));
+
+            card.Init(crew[1], false, true, true);
+            Assert.True(upgrade.activeSelf);
+            Assert.True(experience.activeSelf);
+            Assert.Equal(10f / 150f, experience.GetComponent<CrewSelectSmallExperience>().Fill.localScale.x, 4);
+
+            card.Init(crew[0], false, true, true);
+            Assert.False(upgrade.activeSelf);
+            Assert.True(experience.activeSelf);
+        }
+    }
+
+    #endregion
+
+    #region Crew select tutorial
+
+    [Fact]
+    public void TheTutorialAdvancesPageByPageOnThePlayersActionsTurningButtonsOnAndOff()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            var scene = LoadCrewSelect();
+            var controller = Object.FindObjectOfType<TutorialController>();
+            var stats = Object.FindObjectOfType<CrewStats>();
+            var pages = new List<int>();
+            int closed = 0;
+            controller.OnTutorialPromptContinue += pages.Add;
+            controller.OnTutorialPromptClosed += () => closed++;
+
+            EngineSetup.RunUntil(() => Object.FindObjectOfType<TutorialPrompt>() != null);
+            var prompt = Object.FindObjectOfType<TutorialPrompt>();
+            Assert.EndsWith("/assets/crew/089_icon.png", server.AssetRequests.Last());
+            Assert.Equal(1, ((Texture2D)prompt.Portrait.material.mainTexture).width);
+            Assert.False(Enabled(scene.NextButton));
+            Assert.False(TopBar.Instance.BackButton.enabled);
+            Assert.False(Enabled(TopBar.Instance.QuickAccessButton));
+            Assert.True(controller.TutorialDim.gameObject.activeSelf);
+
+            prompt.Button.Click();
+            prompt = Object.FindObjectOfType<TutorialPrompt>();
+            Assert.Equal(1, closed);
+            Assert.Contains("This is Rook.", prompt.Text.text);
+            Assert.False(Enabled(stats.SkillsButton));
+            Assert.True(stats.StatsHolder.transform.position.z < -5f);
+
+            prompt.Button.Click();
+            Assert.Equal(new[] { 1 }, pages);
+            Assert.False(prompt.Button.gameObject.activeSelf);
+            Assert.True(Enabled(stats.SkillsButton));
+            Assert.Equal(1, Arrows(controller));
+
+            stats.SkillsButton.Click();
+            stats.SkillsButton.Click();
+            EngineHost.RunFrame();
+            Assert.Equal(new[] { 1, 2 }, pages);
+            Assert.Equal(0, Arrows(controller));
+            Assert.False(controller.TutorialDim.gameObject.activeSelf);
+            Assert.False(Enabled(scene.ShipStateButton));
+            Assert.True(Card(scene, "crew-1").Glow.enabled);
+            scene.ShipStateButton.Click();
+            Assert.True(scene.CrewPanel.activeSelf);
+
+            Card(scene, "crew-1").GetComponent<tk2dUIItem>().Click();
+            Assert.Equal(new[] { 1, 2 }, pages);
+            Card(scene, "crew-2").GetComponent<tk2dUIItem>().Click();
+            Assert.Equal(new[] { 1, 2, 3 }, pages);
+            Assert.True(Enabled(scene.ShipStateButton));
+            Assert.Equal(1, Arrows(controller));
+
+            scene.ShipStateButton.Click();
+            EngineHost.RunFrame();
+            Assert.Equal(0, Arrows(controller));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, pages);
+            Assert.True(Enabled(scene.NextButton));
+            Assert.False(Enabled(scene.CrewStateButton));
+
+            foreach (var ship in scene.ShipPanel.GetComponentsInChildren<tk2dUIItem>())
+            {
+                Assert.Equal("ship_select_frame_glow", ship.GetComponent<tk2dSprite>().CurrentSpriteName);
+                ship.Click();
+            }
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, pages);
+            Assert.True(controller.TutorialDim.gameObject.activeSelf);
+            Assert.True(Enabled(scene.CrewStateButton));
+            Assert.True(prompt.Button.gameObject.activeSelf);
+            Assert.Equal("button_go_highlight", scene.NextButton.GetComponent<tk2dSprite>().CurrentSpriteName);
+
+            prompt.Button.Click();
+            Assert.Equal(2, closed);
+            Assert.Null(Object.FindObjectOfType<TutorialPrompt>());
+            Assert.False(controller.TutorialDim.gameObject.activeSelf);
+            Assert.False(Enabled(TopBar.Instance.QuickAccessButton));
+        }
+    }
+
+    [Fact]
+    public void WithCampaignStartDoneTheTutorialRemovesItselfAndLeavesTheScreenAlone()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            PlayerPrefs.SetInt("tutorial_completed_campaign_start", 1);
+            var scene = LoadCrewSelect();
+            EngineHost.RunFor(1f);
+
+            Assert.Null(Object.FindObjectOfType<CrewSelectTutorial>());
+            Assert.Null(Object.FindObjectOfType<TutorialPrompt>());
+            Assert.True(Enabled(TopBar.Instance.QuickAccessButton));
+            Assert.True(TopBar.Instance.BackButton.enabled);
+            Assert.True(Enabled(scene.NextButton));
+            Assert.DoesNotContain("/assets/crew/089_icon.png", server.AssetRequests);
+        }
+    }
+
+    [Fact]
+    public void APlayerWhoFillsTheCrewBeforeTheFirstPromptClosesEndsTheTutorialWithQuickAccessBack()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            var scene = LoadCrewSelect();
+            EngineSetup.RunUntil(() => Object.FindObjectOfType<TutorialPrompt>() != null);
+            Card(scene, "crew-1").GetComponent<tk2dUIItem>().Click();
+            Card(scene, "crew-2").GetComponent<tk2dUIItem>().Click();
+
+            Object.FindObjectOfType<TutorialPrompt>().Button.Click();
+
+            Assert.Null(Object.FindObjectOfType<CrewSelectTutorial>());
+            Assert.Null(Object.FindObjectOfType<TutorialPrompt>());
+            Assert.True(Enabled(TopBar.Instance.QuickAccessButton));
         }
     }
 
