@@ -404,7 +404,10 @@ public class PortraitGenerator : MonoBehaviour
 
             // This stores a reference to the caller's texture, not a copy, so later writes to it
             // also change the cache entry.
-            _crewCache[CrewMember.Id] = portraitTexture;
+            if (!isAbilitySnapshot)
+            {
+                _crewCache[CrewMember.Id] = portraitTexture;
+            }
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using BountyStars.Api.State.Bounties.Responses;
 using BountyStars.Api.State.Inventory.Responses;
 using CrewSelect;
 using UnityEngine;
@@ -104,6 +105,13 @@ public class CrewCardsTests
 
     #region Crew cards
 
+    private static CrewSelectSmall NewCard(bool isOwned)
+    {
+        var card = Object.Instantiate(Resources.Load("CrewSelect/CrewSelectSmall") as GameObject).GetComponent<CrewSelectSmall>();
+        card.SetPlayerOwnership(isOwned);
+        return card;
+    }
+
     [Fact]
     public void ACardForAnOwnedCrewMemberShowsItsStarsLevelClassHealthAndIcon()
     {
@@ -158,11 +166,9 @@ public class CrewCardsTests
             StartGame(server);
             var crewMember = User.Instance.GetAllCrew().First();
             var cache = new Dictionary<string, Texture2D>();
-            var prefab = Resources.Load("CrewSelect/CrewSelectSmall") as GameObject;
-            var cards = new[] { Object.Instantiate(prefab), Object.Instantiate(prefab) }.Select(go => go.GetComponent<CrewSelectSmall>()).ToArray();
+            var cards = new[] { NewCard(true), NewCard(true) };
             foreach (var card in cards)
             {
-                card.SetPlayerOwnership(true);
                 card.Init(crewMember, false, false, false, cache);
             }
 
@@ -172,13 +178,6 @@ public class CrewCardsTests
             Assert.Same(portraits[0].material.mainTexture, portraits[1].material.mainTexture);
             Assert.Same(cache[crewMember.CMSDef.Icon.URL], portraits[0].material.mainTexture);
         }
-    }
-
-    private static CrewSelectSmall NewCard(bool isOwned)
-    {
-        var card = Object.Instantiate(Resources.Load("CrewSelect/CrewSelectSmall") as GameObject).GetComponent<CrewSelectSmall>();
-        card.SetPlayerOwnership(isOwned);
-        return card;
     }
 
     [Fact]
@@ -352,6 +351,166 @@ public class CrewCardsTests
             Assert.Null(Object.FindObjectOfType<CrewSelectTutorial>());
             Assert.Null(Object.FindObjectOfType<TutorialPrompt>());
             Assert.True(Enabled(TopBar.Instance.QuickAccessButton));
+        }
+    }
+
+    #endregion
+
+    #region Portraits
+
+    // A portrait generator as the engine holds it: its camera renders into a 256x256 texture.
+    private static PortraitGenerator NewPortraitGenerator(out Camera camera)
+    {
+        var generator = new GameObject("PortraitGenerator").AddComponent<PortraitGenerator>();
+        camera = Child(generator.gameObject, "Camera").AddComponent<Camera>();
+        camera.targetTexture = new RenderTexture(256, 256, 24);
+        generator.GetType().GetField("renderTextureCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(generator, camera);
+        return generator;
+    }
+
+    private static string[] Parts(PortraitGenerator generator)
+    {
+        var model = generator.GetComponentInChildren<ProceduralCharacter>();
+        return model.GetComponentsInChildren<Transform>().Where(t => t.parent == model.transform && t.gameObject.name.EndsWith("(Clone)")).Select(t => t.gameObject.name).ToArray();
+    }
+
+    [Fact]
+    public void TwoPortraitsAskedForTogetherAreMadeOneAfterTheOtherAndTheCrewsPortraitIsCached()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            Camera camera;
+            var generator = NewPortraitGenerator(out camera);
+            List<CrewMember> crew = User.Instance.GetAllCrew();
+            var first = Renderer(new GameObject("First"));
+            var second = Renderer(new GameObject("Second"));
+
+            generator.SetPortraitTextureAsync(crew[0], first);
+            generator.SetPortraitTextureAsync(crew[1], second);
+            Assert.False(first.enabled);
+            Assert.True(second.enabled);
+            EngineSetup.RunUntil(() => first.enabled);
+            Assert.False(second.enabled);
+            EngineSetup.RunUntil(() => second.enabled);
+
+            foreach (var renderer in new[] { first, second })
+            {
+                var portrait = (Texture2D)renderer.material.mainTexture;
+                Assert.Equal(256, portrait.width);
+                Assert.Equal(256, portrait.height);
+                Assert.Equal("Unlit/Transparent", renderer.material.shader.name);
+            }
+            Assert.NotSame(first.material.mainTexture, second.material.mainTexture);
+            Assert.Equal(new[] { "vega(Clone)" }, Parts(generator));
+            var model = generator.GetComponentInChildren<ProceduralCharacter>();
+            Assert.Equal("humanoid_one_handed", model.GetComponentInChildren<Animator>().runtimeAnimatorController.name);
+            Assert.All(model.GetComponentsInChildren<Renderer>(), r => Assert.Equal("Unlit/Portrait", r.material.shader.name));
+            Assert.Equal(new[] { "/assets/bundles/crew_001", "/assets/bundles/crew_002" }, server.AssetRequests.Where(p => p.StartsWith("/assets/bundles/")));
+            Assert.Equal(0.03f, camera.orthographicSize);
+
+            var again = Renderer(new GameObject("Again"));
+            generator.SetPortraitTextureAsync(crew[0], again);
+            EngineSetup.RunUntil(() => again.enabled);
+            Assert.Same(model, generator.GetComponentInChildren<ProceduralCharacter>());
+            Assert.Equal(256, ((Texture2D)again.material.mainTexture).width);
+        }
+    }
+
+    [Fact]
+    public void AnEnemyPortraitMirrorsTheCameraWhileTheContentDecidesWhichWayTheModelFaces()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            Camera camera;
+            var generator = NewPortraitGenerator(out camera);
+            var renderer = Renderer(new GameObject("Portrait"));
+
+            generator.SetPortraitTextureAsync(User.Instance.GetAllCrew()[0], renderer, true);
+            EngineSetup.RunUntil(() => renderer.enabled);
+
+            Assert.Equal(new Vector3(-0.01f, 0.02f, -0.3f), camera.transform.localPosition);
+            Assert.Equal(new Vector3(-1f, 1f, 1f), generator.GetComponentInChildren<ProceduralCharacter>().transform.localScale);
+        }
+    }
+
+    [Fact]
+    public void ARendererDestroyedWhileItsPortraitIsMadeGetsNoneAndTheNextRequestStillRuns()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            Camera camera;
+            var generator = NewPortraitGenerator(out camera);
+            var gone = Renderer(new GameObject("Gone"));
+            var next = Renderer(new GameObject("Next"));
+            var log = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+            Application.logMessageReceived += onLog;
+            try
+            {
+                generator.SetPortraitTextureAsync(User.Instance.GetAllCrew()[0], gone);
+                generator.SetPortraitTextureAsync(User.Instance.GetAllCrew()[1], next);
+                Object.Destroy(gone.gameObject);
+                EngineSetup.RunUntil(() => next.material.mainTexture != null);
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+
+            Assert.Contains("Renderer provided to generator was destroyed / set to null whilst portrait was being generated", log);
+            Assert.True(next.enabled);
+        }
+    }
+
+    [Fact]
+    public void ABountyPortraitBuildsTheBountysPartsFromItsSpeciesBundleAndCallsBack()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            Camera camera;
+            var generator = NewPortraitGenerator(out camera);
+            var renderer = Renderer(new GameObject("Bounty"));
+            var visuals = BountyVisuals.CreateFromResponse(new BountyAppearanceResponse { SpeciesId = "human", Seed = 3 });
+            bool done = false;
+
+            generator.SetPortraitTextureAsync(visuals, renderer, () => done = true);
+            EngineSetup.RunUntil(() => done);
+
+            Assert.True(renderer.enabled);
+            Assert.Equal(256, ((Texture2D)renderer.material.mainTexture).width);
+            Assert.Equal(visuals.CharacterParts.Select(p => p.Id + "(Clone)"), Parts(generator));
+            Assert.Equal(new Vector3(-0.01f, 0.02f, -0.3f), camera.transform.localPosition);
+            Assert.Single(server.AssetRequests, "/assets/bundles/human_parts");
+        }
+    }
+
+    [Fact]
+    public void AnAbilitySnapshotUsesTheRigsAbilityCameraAndNeitherReadsNorFillsTheCache()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartGame(server);
+            Camera camera;
+            var generator = NewPortraitGenerator(out camera);
+            var definition = User.Instance.GetAllCrew()[0].CMSDef;
+
+            generator.StartCoroutine(generator.GetPortraitFromCrewMemberDefinition(false, new Texture2D(256, 256), definition, true));
+            EngineSetup.RunUntil(() => Parts(generator).Length == 1);
+            Assert.Equal(0.05f, camera.orthographicSize);
+            Assert.Equal(new Vector3(0f, 0.03f, -0.3f), camera.transform.localPosition);
+            EngineHost.RunFor(0.5f);
+            var snapshotModel = generator.GetComponentInChildren<ProceduralCharacter>();
+            Assert.Equal(new[] { "jump_to_charge" }, snapshotModel.GetComponentInChildren<Animator>().Triggers);
+
+            var renderer = Renderer(new GameObject("Portrait"));
+            generator.SetPortraitTextureAsync(definition, renderer);
+            EngineSetup.RunUntil(() => renderer.enabled);
+            Assert.NotSame(snapshotModel, generator.GetComponentInChildren<ProceduralCharacter>());
+            Assert.Equal(0.03f, camera.orthographicSize);
         }
     }
 

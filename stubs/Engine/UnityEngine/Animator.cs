@@ -10,13 +10,19 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        internal readonly List<string> Triggers = new List<string>();
+        private readonly List<string> _triggers = new List<string>();
+
+        /// <summary>Stand-in only: the triggers set, in order.</summary>
+        public IReadOnlyList<string> Triggers
+        {
+            get { return _triggers; }
+        }
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void SetTrigger(string name)
         {
-            Triggers.Add(name);
+            _triggers.Add(name);
         }
     }
 }
