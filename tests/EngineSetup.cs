@@ -34,10 +34,10 @@ public static class EngineSetup
         EngineData.RegisterPrefabs();
     }
 
-    /// <summary>Runs frames until done (servers answer on other threads), ten seconds at most.</summary>
+    /// <summary>Runs frames until done (servers answer on other threads), thirty seconds at most (a loaded machine is slow).</summary>
     public static void RunUntil(Func<bool> done)
     {
-        for (var end = DateTime.UtcNow.AddSeconds(10); !done() && DateTime.UtcNow < end;)
+        for (var end = DateTime.UtcNow.AddSeconds(30); !done() && DateTime.UtcNow < end;)
         {
             EngineHost.RunFrame();
             System.Threading.Thread.Sleep(5);

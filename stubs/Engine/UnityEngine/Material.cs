@@ -29,6 +29,7 @@ namespace UnityEngine
         {
             name = source.name;
             shader = source.shader;
+            mainTexture = source.mainTexture;
             _colors = new Dictionary<string, Color>(source._colors);
             _floats = new Dictionary<string, float>(source._floats);
             _textures = new Dictionary<string, Texture>(source._textures);
@@ -36,6 +37,8 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
+
+        public Texture mainTexture { get; set; }
 
         // The main colour, the "_Color" property.
         public Color color
