@@ -24,7 +24,9 @@ public partial class StandInServer
             return;
 
         handled = true;
-        byte[] body = File.ReadAllBytes(file);
+        // The shipped content names the example's server (port 5080) in its asset and page
+        // addresses; served from another port, it names this server instead.
+        byte[] body = System.Text.Encoding.UTF8.GetBytes(File.ReadAllText(file).Replace("127.0.0.1:5080", "127.0.0.1:" + Port));
         DateTime modified = File.GetLastWriteTimeUtc(file);
         string etag = "\"" + Convert.ToHexString(SHA1.HashData(body)).ToLowerInvariant() + "\"";
         context.Response.Headers["ETag"] = etag;

@@ -27,6 +27,7 @@ namespace UnityEngine
             name = source.name;
             shader = source.shader;
             _colors = new Dictionary<string, Color>(source._colors);
+            mainTexture = source.mainTexture;
         }
 
         public Shader shader { get; private set; }
@@ -36,6 +37,9 @@ namespace UnityEngine
         {
             get { return GetColor("_Color"); }
         }
+
+        // The main texture, the "_MainTex" property.
+        public Texture mainTexture { get; set; }
 
         // Nothing is drawn; the pass would be set up for drawing.
         public bool SetPass(int pass)

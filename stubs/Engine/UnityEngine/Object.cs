@@ -107,6 +107,16 @@ namespace UnityEngine
                         Object mapped;
                         if (value != null && map.TryGetValue(value, out mapped))
                             f.SetValue(component, mapped);
+                        // An array of the copied object's parts gets its own array of the copies.
+                        var array = f.GetValue(component) as Object[];
+                        if (array != null && array.Any(o => o != null && map.ContainsKey(o)))
+                        {
+                            var copied = (Object[])array.Clone();
+                            for (int i = 0; i < copied.Length; i++)
+                                if (copied[i] != null && map.TryGetValue(copied[i], out mapped))
+                                    copied[i] = mapped;
+                            f.SetValue(component, copied);
+                        }
                     }
             }
             copy.Activate();

@@ -63,6 +63,12 @@ namespace UnityEngine
             return Children[index];
         }
 
+        // The direct child of that name, or null (the engine's older name for Find).
+        public Transform FindChild(string childName)
+        {
+            return Children.Find(child => child.gameObject.name == childName);
+        }
+
         // Turns by the angles (degrees) about the object's own axes.
         public void Rotate(Vector3 eulers)
         {

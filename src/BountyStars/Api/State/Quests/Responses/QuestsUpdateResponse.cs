@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace BountyStars.Api.State.Quests.Responses
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace BountyStars.Api.State.Quests.Responses
     /// </summary>
     public class QuestsUpdateResponse
     {
+        public List<QuestResponse> Quests { get; set; }
     }
 }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using BountyStars.Api.State.Campaigns.Responses;
 using BountyStars.Api.State.Crew.Responses;
+using BountyStars.Api.State.Quests.Responses;
 using BountyStars.Api.State.Ships.Responses;
+using BountyStars.Api.State.StampBooks.Responses;
 
 namespace BountyStars.Api.State.Users.Responses
 {
@@ -16,5 +18,8 @@ namespace BountyStars.Api.State.Users.Responses
         public List<ShipResponse> Ships { get; set; }
         public List<CrewResponse> Crew { get; set; }
         public CampaignResponse Campaign { get; set; }
+        public List<QuestResponse> Quests { get; set; }
+        public List<StampBookResponse> StampBooks { get; set; }
+        public StarterPackResponse StarterPacks { get; set; }
     }
 }
