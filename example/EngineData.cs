@@ -27,9 +27,7 @@ public static partial class EngineData
         EngineHost.RegisterPrefab("Popups/PromptPayment", payment.gameObject);
 
         EngineHost.RegisterPrefab("Popups/GreyOut", new GameObject("GreyOut"));
-        var rate = new GameObject("PromptRateThisApp");
-        rate.AddComponent<PromptRate>();
-        EngineHost.RegisterPrefab("Popups/PromptRateThisApp", rate);
+        RegisterHubPrefabs();
     }
 
     /// <summary>The Bootstrap scene: the persistent objects (made once) and BootStrapScene.</summary>

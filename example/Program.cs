@@ -17,6 +17,7 @@ static class Program
             EngineHost.SetFolders(Path.Combine(root, "src", "Resources"), Path.Combine(Path.GetTempPath(), "game-example"));
             EngineData.RegisterPrefabs();
             EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
+            EngineHost.RegisterScene("Hub", EngineData.BuildHub);
 
             UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
             while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Hub" && Time.time < 30f)
@@ -27,6 +28,8 @@ static class Program
             GUIHost.Type("show_crew_ids on");
             GUIHost.Press("Execute");
             EngineHost.RunFor(1f);
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub")
+                Console.WriteLine("Hub labels: " + string.Join(" | ", EngineData.HubLabels()).Replace("\n", " "));
         }
 
         Console.WriteLine("Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " after " + Time.time.ToString("0.0") + " s");

@@ -1,3 +1,4 @@
+using BountyStars.Api.State.Events.Responses;
 using CMS;
 
 /// <summary>
@@ -28,4 +29,14 @@ public class SessionState
     /// The system picked for the metagame event, with the rank it is played at.
     /// </summary>
     public BountyRank SelectedSystem;
+
+    /// <summary>
+    /// The hub opens the news feed by itself at most once per run.
+    /// </summary>
+    public bool HasNewsFeedBeenShown;
+
+    /// <summary>
+    /// The metagame event the player chose in the hub.
+    /// </summary>
+    public UserEventResponse MetagameEventResponse;
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BountyStars.Api.State.Crew.Responses;
+using BountyStars.Api.State.Messages.Responses;
 using BountyStars.Api.State.Quests.Responses;
 using BountyStars.Api.State.StampBooks.Responses;
 using BountyStars.Api.State.Ships.Responses;
@@ -86,6 +87,10 @@ public class User
         _quests = new List<UserQuest>();
         StampBooks = null;
         StarterPacks = null;
+        Messages = null;
+        Inventory = null;
+        LeaderboardsData = null;
+        _campaignActive = false;
     }
 
     public Ship GetMothership()
@@ -93,7 +98,7 @@ public class User
         return _mothership;
     }
 
-    #region Quests, stamp books and starter packs
+    #region Quests, stamp books, starter packs, messages, items and standing
 
     private List<UserQuest> _quests = new List<UserQuest>();
 
@@ -103,6 +108,17 @@ public class User
     public Dictionary<string, UserStampBook> StampBooks { get; private set; }
 
     public StarterPacksData StarterPacks { get; private set; }
+
+    /// <summary>
+    /// The messages waiting for the user, oldest first.
+    /// </summary>
+    public List<Message> Messages { get; private set; }
+
+    public UserInventory Inventory { get; private set; }
+
+    public LeaderboardsData LeaderboardsData { get; private set; }
+
+    private bool _campaignActive;
 
     private void InitProgress(UserResponse data)
     {
@@ -120,6 +136,12 @@ public class User
 
         StarterPacks = new StarterPacksData();
         StarterPacks.ParseResponse(data.StarterPacks);
+
+        Messages = data.Messages.ConvertAll(message => new Message(message));
+        Inventory = new UserInventory();
+        Inventory.ParseResponse(data.Inventory);
+        LeaderboardsData = new LeaderboardsData(data.Leaderboard);
+        _campaignActive = data.Campaign != null && data.Campaign.Active;
     }
 
     /// <summary>
@@ -166,6 +188,67 @@ public class User
             {
                 _quests.Add(new UserQuest(response));
             }
+        }
+    }
+
+    public void RemoveMessage(Message message)
+    {
+        Messages.Remove(message);
+    }
+
+    /// <summary>
+    /// The campaign under way, to continue; null when the user has none or it is not active.
+    /// </summary>
+    public CampaignData GetCampaignData()
+    {
+        return _campaignActive ? CampaignData : null;
+    }
+
+    /// <summary>
+    /// True when a schematic the user holds fits an empty channel of one of the user's ships at
+    /// the ship's next rarity on its pathway: golden schematics fit the mothership, the others
+    /// the other ships.
+    /// </summary>
+    public bool AreShipUpgradesAvailable()
+    {
+        foreach (Ship ship in _ships.Values)
+        {
+            int rarityLevel = ship.RarityUpgradeLevel + 1;
+            if (!Array.Exists(ship.CmsDef.RarityUpgradePathway, pathway => pathway.UpgradeEntry.RarityLevel == rarityLevel))
+            {
+                continue;
+            }
+
+            ShipUpgrade upgrade;
+            ship.Upgrades.TryGetValue(rarityLevel, out upgrade);
+            foreach (CMS.ShipSchematic schematic in Inventory.ShipSchematics)
+            {
+                if (schematic.IsGolden == ship.IsMothership && schematic.Rarity.NumberOfStars == rarityLevel && string.IsNullOrEmpty(GetInstalled(upgrade, schematic.Type)))
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    private static string GetInstalled(ShipUpgrade upgrade, CMS.SchematicType channel)
+    {
+        if (upgrade == null)
+        {
+            return null;
+        }
+
+        switch (channel)
+        {
+            case CMS.SchematicType.Armour:
+                return upgrade.Armour;
+            case CMS.SchematicType.Engine:
+                return upgrade.Engine;
+            case CMS.SchematicType.Thrusters:
+                return upgrade.Thrusters;
+            default:
+                return upgrade.Weapons;
         }
     }
 

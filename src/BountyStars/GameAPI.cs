@@ -5,7 +5,9 @@ using BountyStars.Api.State.Bounties.Responses;
 using BountyStars.Api.State.Campaigns.Requests;
 using BountyStars.Api.State.Campaigns.Responses;
 using BountyStars.Api.State.Errors.Responses;
+using BountyStars.Api.State.Events.Responses;
 using BountyStars.Api.State.Identities.Requests;
+using BountyStars.Api.State.Messages.Requests;
 using BountyStars.Api.State.Sessions;
 using BountyStars.Api.State.Sessions.Responses;
 using BountyStars.Api.State.Users.Responses;
@@ -70,6 +72,22 @@ namespace BountyStars
         public void TrashCargoItems(List<CargoRequest> cargo, Action<CampaignResponse> callback, Func<ErrorResponse, bool> errorCallback)
         {
             _connector.Post("/campaign/cargo/trash", new CampaignTrashCargoRequest { CargoItems = cargo }, callback, errorCallback);
+        }
+
+        /// <summary>
+        /// The metagame events open to the user.
+        /// </summary>
+        public void GetMetagameEvents(Action<List<UserEventResponse>> callback, Func<ErrorResponse, bool> errorCallback)
+        {
+            _connector.Get("/events", callback, errorCallback);
+        }
+
+        /// <summary>
+        /// Claims a message's rewards; nothing waits for the answer.
+        /// </summary>
+        public void ClaimMessage(string messageId)
+        {
+            _connector.Post<MessageClaimRequest, object>("/messages/claim", new MessageClaimRequest { MessageId = messageId }, null);
         }
     }
 }

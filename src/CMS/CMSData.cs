@@ -121,5 +121,11 @@ namespace CMS
             Parsing.ParseMap(out settings, data, referenceCache, key.Key);
             return settings;
         }
+
+        #region Groups read by the hub
+
+        public LeaguesData LeaguesData;
+
+        #endregion
     }
 }

@@ -81,12 +81,15 @@ public partial class StandInServer : IDisposable
         if (!handled)
             HandleContent(context, ref handled);
         if (!handled)
+            HandlePages(context, ref handled);
+        if (!handled)
             Reply(context, 404, "{\"Error\":{\"Category\":\"Server\",\"Code\":404,\"Message\":\"Not found\"}}");
     }
 
     partial void HandleAnalytics(HttpListenerContext context, ref bool handled);
     partial void HandleApi(HttpListenerContext context, ref bool handled);
     partial void HandleContent(HttpListenerContext context, ref bool handled);
+    partial void HandlePages(HttpListenerContext context, ref bool handled);
 
     private static string ReadBody(HttpListenerRequest request)
     {

@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro's 3D text: inert, it keeps the text it was given.
+// Stand-in for TextMesh Pro's 3D text: inert, it keeps the text and colour it was given.
 using UnityEngine;
 
 namespace TMPro
@@ -6,5 +6,7 @@ namespace TMPro
     public class TextMeshPro : MonoBehaviour
     {
         public string text { get; set; }
+
+        public Color color { get; set; } = Color.white;
     }
 }

@@ -7,5 +7,8 @@ namespace BountyStars.Api.State.Users.Responses
     {
         public string UserId { get; set; }
         public string Bucket { get; set; }
+        public int BountyRank { get; set; }
+        public int SoftCurrency { get; set; }
+        public int HardCurrency { get; set; }
     }
 }

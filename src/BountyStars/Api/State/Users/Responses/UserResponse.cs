@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using BountyStars.Api.State.Campaigns.Responses;
 using BountyStars.Api.State.Crew.Responses;
+using BountyStars.Api.State.Inventory.Responses;
+using BountyStars.Api.State.Leaderboards.Responses;
+using BountyStars.Api.State.Messages.Responses;
 using BountyStars.Api.State.Quests.Responses;
 using BountyStars.Api.State.Ships.Responses;
 using BountyStars.Api.State.StampBooks.Responses;
@@ -21,5 +24,8 @@ namespace BountyStars.Api.State.Users.Responses
         public List<QuestResponse> Quests { get; set; }
         public List<StampBookResponse> StampBooks { get; set; }
         public StarterPackResponse StarterPacks { get; set; }
+        public List<MessageResponse> Messages { get; set; }
+        public UserInventoryResponse Inventory { get; set; }
+        public LeaderboardResponse Leaderboard { get; set; }
     }
 }
