@@ -67,7 +67,14 @@ public partial class StandInServer : IDisposable
             catch (Exception e)
             {
                 Console.WriteLine("stand-in server: " + e);
-                Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+                // The answer can't go out when the connection or the server closed meanwhile.
+                try
+                {
+                    Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+                }
+                catch (Exception)
+                {
+                }
             }
         }
     }
