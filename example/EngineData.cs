@@ -31,6 +31,7 @@ public static partial class EngineData
         rate.AddComponent<PromptRate>();
         EngineHost.RegisterPrefab("Popups/PromptRateThisApp", rate);
         RegisterCrewSelectPrefabs();
+        RegisterHubPrefabs();
     }
 
     /// <summary>The Bootstrap scene: the persistent objects (made once) and BootStrapScene.</summary>

@@ -3,16 +3,30 @@ using Rennelor;
 using UnityEngine;
 
 /// <summary>
-/// Plays the game's sound effects through one audio source that is kept across scenes.
+/// Plays the game's sound effects, kept across scenes: one looping ambient sound and one-shot
+/// effects, each on an audio source of its own.
 /// </summary>
 public class AudioLib : MonoBehaviourSingleton<AudioLib>
 {
+    private AudioSource _ambientSource;
     private AudioSource _sfxSource;
 
     private void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        _ambientSource = gameObject.AddComponent<AudioSource>();
+        _ambientSource.loop = true;
         _sfxSource = gameObject.AddComponent<AudioSource>();
+    }
+
+    /// <summary>
+    /// Replaces the ambient sound with clip, looping at the given volume.
+    /// </summary>
+    public void PlayAmbientSFX(AudioClip clip, float volume)
+    {
+        _ambientSource.clip = clip;
+        _ambientSource.volume = volume;
+        _ambientSource.Play();
     }
 
     /// <summary>

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using BountyStars.Api.State.Crew.Responses;
+using BountyStars.Api.State.Messages.Responses;
+using BountyStars.Api.State.Quests.Responses;
+using BountyStars.Api.State.StampBooks.Responses;
 using BountyStars.Api.State.Ships.Responses;
 using BountyStars.Api.State.Users.Responses;
 using BountyStars.UserModel;
@@ -58,10 +61,10 @@ public class User
         {
             _crew[crewMember.InstanceId] = new CrewMember(crewMember);
         }
-        Inventory.ParseResponse(data.Inventory);
 
         CampaignData = data.Campaign != null ? new CampaignData(data.Campaign) : null;
         MissionData = new MissionData(data.Campaign != null ? data.Campaign.Bounty : null, _ships, _crew);
+        InitProgress(data);
 
         onComplete();
     }
@@ -81,15 +84,19 @@ public class User
         _mothership = null;
         _ships = new Dictionary<string, Ship>();
         _crew = new Dictionary<string, CrewMember>();
-        Inventory = new UserInventory();
+        _quests = new List<UserQuest>();
+        StampBooks = null;
+        StarterPacks = null;
+        Messages = null;
+        Inventory = null;
+        LeaderboardsData = null;
+        _campaignActive = false;
     }
 
     public Ship GetMothership()
     {
         return _mothership;
     }
-
-    public UserInventory Inventory { get; private set; } = new UserInventory();
 
     /// <summary>
     /// The crew in the order the server listed them.
@@ -106,4 +113,160 @@ public class User
     {
         return new List<Ship>(_ships.Values);
     }
+
+    #region Quests, stamp books, starter packs, messages, items and standing
+
+    private List<UserQuest> _quests = new List<UserQuest>();
+
+    /// <summary>
+    /// The user's stamp books by book id.
+    /// </summary>
+    public Dictionary<string, UserStampBook> StampBooks { get; private set; }
+
+    public StarterPacksData StarterPacks { get; private set; }
+
+    /// <summary>
+    /// The messages waiting for the user, oldest first.
+    /// </summary>
+    public List<Message> Messages { get; private set; }
+
+    public UserInventory Inventory { get; private set; }
+
+    public LeaderboardsData LeaderboardsData { get; private set; }
+
+    private bool _campaignActive;
+
+    private void InitProgress(UserResponse data)
+    {
+        _quests = new List<UserQuest>();
+        foreach (QuestResponse quest in data.Quests)
+        {
+            _quests.Add(new UserQuest(quest));
+        }
+
+        StampBooks = new Dictionary<string, UserStampBook>();
+        foreach (StampBookResponse stampBook in data.StampBooks)
+        {
+            StampBooks[stampBook.StampBookId] = new UserStampBook(stampBook);
+        }
+
+        StarterPacks = new StarterPacksData();
+        StarterPacks.ParseResponse(data.StarterPacks);
+
+        Messages = data.Messages.ConvertAll(message => new Message(message));
+        Inventory = new UserInventory();
+        Inventory.ParseResponse(data.Inventory);
+        LeaderboardsData = new LeaderboardsData(data.Leaderboard);
+        _campaignActive = data.Campaign != null && data.Campaign.Active;
+    }
+
+    /// <summary>
+    /// The quest the player is on: the first of the user's quests that is neither locked nor
+    /// collected. When every known quest is collected, the next quest in content (the one whose
+    /// required quest is collected, or that requires none) starts fresh from content. Null when
+    /// content has no quest left.
+    /// </summary>
+    public UserQuest GetCurrentQuest()
+    {
+        UserQuest current = _quests.Find(quest => quest.ProgressState == UserQuest.State.Incomplete || quest.ProgressState == UserQuest.State.Complete);
+        if (current != null)
+        {
+            return current;
+        }
+
+        foreach (CMS.Quest quest in MainController.Instance.CMSData.QuestData.Values)
+        {
+            bool known = _quests.Exists(q => q.CmsId == quest.Id);
+            bool unlocked = string.IsNullOrEmpty(quest.RequiredQuestId) || _quests.Exists(q => q.CmsId == quest.RequiredQuestId && q.IsCollected());
+            if (!known && unlocked)
+            {
+                current = new UserQuest(quest);
+                _quests.Add(current);
+                return current;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Quests the server moved on replace the user's copies; quests new to the user are added.
+    /// </summary>
+    public void ParseQuestsUpdateResponse(QuestsUpdateResponse questsUpdate)
+    {
+        foreach (QuestResponse response in questsUpdate.Quests)
+        {
+            UserQuest quest = _quests.Find(q => q.CmsId == response.ContentId);
+            if (quest != null)
+            {
+                quest.Update(response);
+            }
+            else
+            {
+                _quests.Add(new UserQuest(response));
+            }
+        }
+    }
+
+    public void RemoveMessage(Message message)
+    {
+        Messages.Remove(message);
+    }
+
+    /// <summary>
+    /// The campaign under way, to continue; null when the user has none or it is not active.
+    /// </summary>
+    public CampaignData GetCampaignData()
+    {
+        return _campaignActive ? CampaignData : null;
+    }
+
+    /// <summary>
+    /// True when a schematic the user holds fits an empty channel of one of the user's ships at
+    /// the ship's next rarity on its pathway: golden schematics fit the mothership, the others
+    /// the other ships.
+    /// </summary>
+    public bool AreShipUpgradesAvailable()
+    {
+        foreach (Ship ship in _ships.Values)
+        {
+            int rarityLevel = ship.RarityUpgradeLevel + 1;
+            if (!Array.Exists(ship.CmsDef.RarityUpgradePathway, pathway => pathway.UpgradeEntry.RarityLevel == rarityLevel))
+            {
+                continue;
+            }
+
+            ShipUpgrade upgrade;
+            ship.Upgrades.TryGetValue(rarityLevel, out upgrade);
+            foreach (CMS.ShipSchematic schematic in Inventory.ShipSchematics)
+            {
+                if (schematic.IsGolden == ship.IsMothership && schematic.Rarity.NumberOfStars == rarityLevel && string.IsNullOrEmpty(GetInstalled(upgrade, schematic.Type)))
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    private static string GetInstalled(ShipUpgrade upgrade, CMS.SchematicType channel)
+    {
+        if (upgrade == null)
+        {
+            return null;
+        }
+
+        switch (channel)
+        {
+            case CMS.SchematicType.Armour:
+                return upgrade.Armour;
+            case CMS.SchematicType.Engine:
+                return upgrade.Engine;
+            case CMS.SchematicType.Thrusters:
+                return upgrade.Thrusters;
+            default:
+                return upgrade.Weapons;
+        }
+    }
+
+    #endregion
 }

@@ -1,24 +1,36 @@
 using System.Collections.Generic;
 using BountyStars.Api.State.Inventory.Responses;
-using CMS;
 
 /// <summary>
-/// The items the user holds, from the server's lists of CMS ids.
+/// The items the user holds, as content definitions, one entry per item held.
 /// </summary>
 public class UserInventory
 {
-    public List<EvolutionItem> EvolutionItems { get; private set; } = new List<EvolutionItem>();
+    public List<CMS.EvolutionItem> EvolutionItems { get; private set; }
+
+    public List<CMS.XpItem> XpItems { get; private set; }
 
     /// <summary>
-    /// Replaces what is held with the server's lists; one id listed twice is two items.
+    /// Ship and golden (mothership) schematics together.
+    /// </summary>
+    public List<CMS.ShipSchematic> ShipSchematics { get; private set; }
+
+    public UserInventory()
+    {
+        EvolutionItems = new List<CMS.EvolutionItem>();
+        XpItems = new List<CMS.XpItem>();
+        ShipSchematics = new List<CMS.ShipSchematic>();
+    }
+
+    /// <summary>
+    /// Replaces the items with the server's lists of content ids; one id listed twice is two items.
     /// </summary>
     public void ParseResponse(UserInventoryResponse response)
     {
-        CMSData cmsData = MainController.Instance.CMSData;
-        EvolutionItems = new List<EvolutionItem>();
-        foreach (string id in response.ItemsEvoList)
-        {
-            EvolutionItems.Add(cmsData.EvolutionItemData[id]);
-        }
+        CMS.CMSData cmsData = MainController.Instance.CMSData;
+        EvolutionItems = response.ItemsEvoList.ConvertAll(id => cmsData.EvolutionItemData[id]);
+        XpItems = response.ItemsXpList.ConvertAll(id => cmsData.XpItemData[id]);
+        ShipSchematics = response.SchematicList.ConvertAll(id => cmsData.ShipSchematicData[id]);
+        ShipSchematics.AddRange(response.SchematicGoldenList.ConvertAll(id => cmsData.ShipSchematicData[id]));
     }
 }

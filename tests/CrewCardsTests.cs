@@ -210,7 +210,7 @@ public class CrewCardsTests
         {
             StartGame(server);
             List<CrewMember> crew = User.Instance.GetAllCrew();
-            User.Instance.Inventory.ParseResponse(new UserInventoryResponse { ItemsEvoList = new List<string> { "evo_core" } });
+            User.Instance.Inventory.ParseResponse(new UserInventoryResponse { ItemsEvoList = new List<string> { "evo_core" }, ItemsXpList = new List<string>(), SchematicList = new List<string>(), SchematicGoldenList = new List<string>() });
             var card = NewCard(true);
             var upgrade = Get<GameObject>(card, "_upgrade");
             var experience = Get<GameObject>(card, "_experience");

@@ -355,7 +355,7 @@ public class SpaceBattleTests
         IT_Gesture.TouchDown(Vector2.zero);
         IT_Gesture.Mouse1Down(Vector2.zero);
         Assert.Equal(2, taps);
-        List<string> played = AudioLib.Instance.GetComponent<AudioSource>().Played.Select(p => p.Key.name).ToList();
+        List<string> played = AudioLib.Instance.GetComponentsInChildren<AudioSource>().SelectMany(source => source.Played).Select(p => p.Key.name).ToList();
         Assert.Equal("coin", played[0]);
         Assert.Contains("victory", played);
     }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's Animator and RuntimeAnimatorController: nothing animates; the animator
-// keeps its controller and the triggers it was given.
+// keeps its controller, the triggers it was given and the state it was told to play.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,6 +23,14 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             _triggers.Add(name);
+        }
+
+        /// <summary>Stand-in only: the state last given to Play.</summary>
+        public string PlayingState { get; private set; }
+
+        public void Play(string stateName)
+        {
+            PlayingState = stateName;
         }
     }
 }

@@ -38,13 +38,14 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Texture mainTexture { get; set; }
-
         // The main colour, the "_Color" property.
         public Color color
         {
             get { return GetColor("_Color"); }
         }
+
+        // The main texture, the "_MainTex" property.
+        public Texture mainTexture { get; set; }
 
         // Nothing is drawn; the pass would be set up for drawing.
         public bool SetPass(int pass)
