@@ -75,7 +75,9 @@ public static partial class EngineData
         var news = feed.AddComponent<NewsFeedController>();
         Field(news, "_text", Child(feed, "Text").AddComponent<TextMeshPro>());
         Field(news, "_closeButton", Button(feed, "CloseButton"));
-        Field(news, "_newBadge", Child(ButtonOf("News"), "NewBadge"));
+        var newBadge = Child(ButtonOf("News"), "NewBadge");
+        newBadge.SetActive(false);
+        Field(news, "_newBadge", newBadge);
         Field(scene, "_newsFeed", news);
 
         Field(scene, "_ambientClip", new AudioClip { name = "hub_ambience" });

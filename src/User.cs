@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BountyStars.Api.State.Crew.Responses;
-using BountyStars.Api.State.Messages.Responses;
 using BountyStars.Api.State.Quests.Responses;
 using BountyStars.Api.State.StampBooks.Responses;
 using BountyStars.Api.State.Ships.Responses;

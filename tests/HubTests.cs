@@ -175,4 +175,102 @@ public class HubTests
             Assert.False(Part(hub, "NewsFeed").activeSelf);
         }
     }
+
+    [Fact]
+    public void RankedLeaguesActiveCampaignsFullItemCountsCompleteQuestsAndFittingSchematicsShow()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            HubScene hub = StartHub(server, player =>
+            {
+                player["Leaderboard"] = new JObject { { "UserRank", 12 }, { "UserLeague", "gold" } };
+                player["Campaign"]["Active"] = true;
+                player["Inventory"]["ItemsXpList"] = new JArray(Enumerable.Repeat("xp_small", 9));
+                player["Inventory"]["SchematicGoldenList"] = new JArray("golden_engine_01");
+                player["Quests"][0]["State"] = "Complete";
+                player["Profile"]["HardCurrency"] = 99;
+            }, "free_gacha");
+            Assert.Equal("Leaderboards\n(Gold #12)", Label(hub, "Leaderboards"));
+            Assert.Equal("main_menu_league_button", Part(hub, "Leaderboards/Background").GetComponent<tk2dSprite>().CurrentSpriteName);
+            Assert.Equal("league_badge_gold", Part(hub, "Leaderboards/LeagueIcon").GetComponent<tk2dSprite>().CurrentSpriteName);
+            Assert.Equal("Continue", Label(hub, "Campaign"));
+            Assert.Equal("9+", Part(hub, "CrewQuarters/Badge/Count").GetComponent<TextMeshPro>().text);
+            Assert.Equal(new[] { true, true, false }, new[] { "CaptainsLog", "Hangar", "RecruitCrew" }.Select(b => Part(hub, b + "/Badge").activeSelf));
+            Assert.Equal("Quest complete: First Blood", ShownPromptText());
+            Assert.NotNull(hub.GetComponent<ShipPurchaseHubTutorial>());
+            Assert.NotNull(hub.GetComponent<HangarHubSceneAnalyicsComponent>());
+            Assert.Null(hub.GetComponent<RegistrationHubTutorial>());
+        }
+    }
+
+    [Fact]
+    public void PromptedMessagesWithoutTheirPromptAreStillClaimedAndStampsOfUnknownBooksAreDropped()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            HubScene hub = StartHub(server, player => player["Messages"] = new JArray(
+                new JObject { { "Id", "stamp" }, { "MessageText", "daily_stamp_notification" }, { "MessageTextParameters", new JObject { { "stampBookId", "old_book" } } }, { "SoftCurrency", 5 } },
+                new JObject { { "Id", "season" }, { "MessageText", "end_of_season_reward_notification" }, { "SoftCurrency", 10 } },
+                new JObject { { "Id", "other" }, { "MessageText", "starter_pack_notification" }, { "HardCurrency", 10 } },
+                new JObject { { "Id", "empty" }, { "MessageText", "hello" } }), AllHubTutorials);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<DailyRewardsPopup>());
+            Assert.Equal("The season is over. Your rewards:", ShownPromptText());
+            Assert.Equal(2, PlayerPrefs.GetInt("notification_rewards"));
+            Assert.Equal(new[] { "stamp", "empty" }, User.Instance.Messages.Select(m => m.Id));
+            Assert.True(Part(hub, "GiftBoxPanel").activeSelf);
+            EngineSetup.RunUntil(() => server.ApiCalls.Count(c => c == "POST /messages/claim") == 2);
+        }
+    }
+
+    [Fact]
+    public void APromotionToTheLeaderboardsRankOrTheRatingRankPromptsOnce()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartHub(server, player =>
+            {
+                PlayerPrefs.SetInt("noted_bounty_rank", 4);
+                player["Profile"]["BountyRank"] = 5;
+                player["Messages"] = new JArray();
+            }, AllHubTutorials);
+            Assert.Equal("Bounty rank 5: the leaderboards are open!", ShownPromptText());
+        }
+
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            StartHub(server, player =>
+            {
+                PlayerPrefs.SetInt("noted_bounty_rank", 2);
+                player["Messages"] = new JArray();
+            }, AllHubTutorials);
+            var rate = UnityEngine.Object.FindObjectOfType<PromptRate>();
+            Assert.Equal(LocalisedStrings.FindStringForKey("rate_reason_bounty_rank"), rate.ReasonText.text);
+            Assert.Equal(LocalisedStrings.FindStringForKey("rate_never"), rate.NeverButton.GetComponentInChildren<TextMeshPro>().text);
+            rate.NeverButton.Click();
+            Assert.Equal((int)PopupController.RateState.NEVER_RATE, PlayerPrefs.GetInt("UserRatedState"));
+            EngineHost.RunFor(0.3f);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<PromptRate>());
+
+            SceneManager.LoadScene("Hub");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<PromptRate>());
+        }
+    }
+
+    [Fact]
+    public void TheFirstNewsCheckOnlyNotesTheDateAndLowRanksGetNoFeed()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            HubScene hub = StartHub(server, player => player["Profile"]["BountyRank"] = 1);
+            EngineSetup.RunUntil(() => PlayerPrefs.HasKey("LastModified"));
+            Assert.False(Part(hub, "News/NewBadge").activeSelf);
+
+            server.NewsLastModified = new DateTime(2024, 2, 1, 0, 0, 0, DateTimeKind.Utc);
+            SceneManager.LoadScene("Hub");
+            hub = UnityEngine.Object.FindObjectOfType<HubScene>();
+            EngineSetup.RunUntil(() => Part(hub, "News/NewBadge").activeSelf);
+            Assert.False(Part(hub, "NewsFeed").activeSelf);
+            Assert.False(SessionState.Instance.HasNewsFeedBeenShown);
+        }
+    }
 }
