@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public sealed class Animator : Behaviour
     {
-        /// <summary>Stand-in only: the state last given to Play.</summary>
+        // Stand-in only: the state last given to Play.
         public string PlayingState { get; private set; }
 
         public void Play(string stateName)

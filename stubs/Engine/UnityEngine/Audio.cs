@@ -1,5 +1,4 @@
-// Stand-in for the engine's AudioClip and AudioSource: inert, a source keeps the clip, volume and
-// loop flag it was given, whether it is playing, and the clips played on it once.
+// Stand-in for the engine's AudioClip and AudioSource: inert, a source keeps what it was given to play.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,7 +9,7 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        /// <summary>Stand-in only: the clips given to PlayOneShot, in order.</summary>
+        // Stand-in only: the clips given to PlayOneShot, in order.
         public readonly List<AudioClip> OneShots = new List<AudioClip>();
 
         public AudioClip clip { get; set; }
