@@ -45,7 +45,8 @@ public class HttpUtils
         var synchroniser = UnityEngine.Object.FindObjectOfType<CallbackSynchroniser>();
         var headersToSend = new Dictionary<string, string>(headers ?? new Dictionary<string, string>());
 
-        ThreadPool.QueueUserWorkItem(delegate
+        // A thread of its own: the request blocks it until the answer or the timeout.
+        new Thread(delegate ()
         {
             HttpStatusCode status = 0;
             string responseBody = string.Empty;
@@ -116,6 +117,6 @@ public class HttpUtils
                     onError(status, responseBody);
                 }
             });
-        });
+        }) { IsBackground = true }.Start();
     }
 }

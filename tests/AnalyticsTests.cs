@@ -32,25 +32,21 @@ public class AnalyticsTests
     public void EventsThatFailToUploadStaySavedAndGoOnTheNextStart()
     {
         EngineSetup.Fresh();
-        var root = new GameObject("Root").AddComponent<CallbackSynchroniser>();
-        new Connector(root);
-        int port;
-        using (var down = new StandInServer(0, EngineSetup.Root))
-            port = down.Port;
-        var analytics = new ObsatiaAnalytics("http://127.0.0.1:" + port, "game-dev", "1.0.0", false);
-        analytics.Track("start");
-        EngineHost.RunFor(0.5f);
-        System.Threading.Thread.Sleep(200);
-        EngineHost.RunFor(0.5f);
-        Assert.Contains("\"start\"", PlayerPrefs.GetString(SavedTrackEvents));
-
-        using (var server = new StandInServer(port, EngineSetup.Root))
+        using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            new Connector(root);
+            // Five failed uploads in a row reach the buffer's error limit, so it stops trying.
+            server.FailNext("/track", 500, 5);
+            new Connector(new GameObject("Root").AddComponent<CallbackSynchroniser>());
+            new ObsatiaAnalytics(server.Url, "game-dev", "1.0.0", false).Track("start");
+            EngineSetup.RunUntil(() => server.ApiCalls.Count == 0 && server.AnalyticsReceived.Count == 0 && !server.HasFailuresLeft("/track"));
+            EngineHost.RunFor(0.5f);
+            Assert.Contains("\"start\"", PlayerPrefs.GetString(SavedTrackEvents));
+            Assert.Empty(server.AnalyticsReceived);
+
+            new Connector(new GameObject("Root").AddComponent<CallbackSynchroniser>());
             new ObsatiaAnalytics(server.Url, "game-dev", "1.0.0", false);
-            EngineSetup.RunUntil(() => server.AnalyticsReceived.Count >= 1);
-            Assert.All(server.AnalyticsReceived, received => Assert.Equal("start", (string)received.Value["event"]));
             EngineSetup.RunUntil(() => PlayerPrefs.GetString(SavedTrackEvents) == "[]");
+            Assert.Equal("start", (string)server.AnalyticsReceived.Single().Value["event"]);
         }
     }
 }

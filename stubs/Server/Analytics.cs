@@ -23,6 +23,14 @@ public partial class StandInServer
 
         handled = true;
         string body = ReadBody(context.Request);
+        int failure = _failures.FindIndex(f => f.Key == "/" + endpoint);
+        if (failure >= 0)
+        {
+            int status = _failures[failure].Value;
+            _failures.RemoveAt(failure);
+            Reply(context, status, Error("Test", status, "Failure asked for by the test"));
+            return;
+        }
         Console.WriteLine("analytics /" + endpoint + ": " + body);
         foreach (JObject analyticsEvent in JArray.Parse(body))
             _analyticsReceived.Add(new KeyValuePair<string, JObject>(endpoint, analyticsEvent));

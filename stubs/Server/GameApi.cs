@@ -38,6 +38,13 @@ public partial class StandInServer
                 _failures.Add(new KeyValuePair<string, int>(path, status));
     }
 
+    /// <summary>Test control: whether failures asked for path are still to come.</summary>
+    public bool HasFailuresLeft(string path)
+    {
+        lock (this)
+            return _failures.Exists(f => f.Key == path);
+    }
+
     /// <summary>Test control: every session ends, so the next signed call gets 401.</summary>
     public void ExpireSessions()
     {

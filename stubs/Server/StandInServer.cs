@@ -16,13 +16,16 @@ public partial class StandInServer : IDisposable
 
     public int Port { get; private set; }
 
-    /// <summary>The content's version: when the content file was last written, in Unix seconds.</summary>
+    /// <summary>The content's version: a hash of the content file, so the same content is the same
+    /// version wherever the file was copied, as its ETag is.</summary>
     public string ContentVersion
     {
         get
         {
-            DateTime modified = File.GetLastWriteTimeUtc(Path.Combine(_root, "src", "StreamingAssets", "cms_data.json"));
-            return new DateTimeOffset(modified).ToUnixTimeSeconds().ToString();
+            string file = Path.Combine(_root, "src", "StreamingAssets", "cms_data.json");
+            if (!File.Exists(file))
+                return "0";
+            return Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(File.ReadAllBytes(file))).Substring(0, 12).ToLowerInvariant();
         }
     }
 
