@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Rennelor.Tools;
+using Rennelor.Tools.Net;
 using Rennelor.Tools.Obsatia;
 using UnityEngine;
 using Xunit;
@@ -144,6 +145,109 @@ public class ContentLoadingTests
             Assert.Equal(2, errors.Count);
             Assert.Single(loaded);
             Assert.StartsWith("/9/:res/new.png", loaded[0]);
+        }
+    }
+
+    // The game's services as the start has them when it comes to the content: the settings read,
+    // a CallbackSynchroniser in the scene and the game API built.
+    private static BountyStars.GameAPI StartServices(string serverUrl = null)
+    {
+        new GameObject("CallbackSynchroniser").AddComponent<CallbackSynchroniser>();
+        Config.Init(() => { }, MainController.Instance);
+        var api = new BountyStars.GameAPI(serverUrl ?? Config.ServerURL);
+        MainController.Instance.CoreState.GameAPI = api;
+        return api;
+    }
+
+    // As CoreState loads the content.
+    private static CMS.CMSData LoadContent()
+    {
+        CMS.CMSData content = null;
+        new CMSLoading().LoadCMSData(MainController.Instance, loadedData => content = new CMS.CMSData(loadedData));
+        EngineSetup.RunUntil(() => content != null);
+        return content;
+    }
+
+    private static string CacheFile
+    {
+        get { return Path.Combine(Application.temporaryCachePath, ObsatiaUtils.GetObsatiaCacheFileNameForVersion(ConfigUtils.GameVersion)); }
+    }
+
+    private static string ShippedContent
+    {
+        get { return File.ReadAllText(Path.Combine(EngineSetup.Root, "src", "StreamingAssets", "cms_data.json")); }
+    }
+
+    [Fact]
+    public void CMSLoadingFetchesCachesAndParsesTheServedContent()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            EngineSetup.Fresh(server);
+            StartServices();
+
+            var content = LoadContent();
+
+            Assert.Equal(new[] { content.CrewMemberDefinitionData["001"], content.CrewMemberDefinitionData["002"] }, content.SectorsData["outer_rim"].AwardedCrewMemberPool);
+            Assert.Equal(ShippedContent, File.ReadAllText(CacheFile));
+            Assert.Equal(server.ContentVersion, ObsatiaCMS.ContentVersion);
+        }
+    }
+
+    [Fact]
+    public void ASecondCMSLoadSendsTheETagAndParsesTheCacheOnNotModified()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            EngineSetup.Fresh(server);
+            StartServices();
+            LoadContent();
+            File.WriteAllText(CacheFile, File.ReadAllText(CacheFile).Replace("\"Rook\"", "\"Cached Rook\""));
+
+            var content = LoadContent();
+
+            Assert.Equal("Cached Rook", content.CrewMemberDefinitionData["001"].Name);
+        }
+    }
+
+    [Fact]
+    public void WithTheServerDownCMSLoadingParsesTheBundledCopy()
+    {
+        var server = new StandInServer(0, EngineSetup.Root);
+        server.Dispose();
+        EngineSetup.Fresh(server);
+        EngineHost.StreamingAssetsFolder = Path.Combine(Application.dataPath, "bundled");
+        Directory.CreateDirectory(EngineHost.StreamingAssetsFolder);
+        File.WriteAllText(Path.Combine(EngineHost.StreamingAssetsFolder, "cms_data.json"), ShippedContent.Replace("\"Rook\"", "\"Bundled Rook\""));
+        StartServices();
+
+        var content = LoadContent();
+
+        Assert.Equal("Bundled Rook", content.CrewMemberDefinitionData["001"].Name);
+        Assert.False(File.Exists(CacheFile));
+    }
+
+    [Fact]
+    public void AfterA471TheNextLoadComesFromTheNewCmsUrlAndTheNextLoginIsAccepted()
+    {
+        // The settings name a content server that is down; the game server's 471 names its own.
+        var settings = new StandInServer(0, EngineSetup.Root);
+        settings.Dispose();
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            EngineSetup.Fresh(settings);
+            var api = StartServices(server.Url + "/api/");
+            string updateUrl = null;
+            api.Login(() => { }, "player", "token", true, url => { updateUrl = url; return true; }, true);
+            EngineSetup.RunUntil(() => updateUrl != null);
+
+            LoadContent();
+
+            Assert.Equal(server.Url + StandInServer.ContentPath, PlayerPrefs.GetString("cms_url"));
+            Assert.Equal(server.ContentVersion, ObsatiaCMS.ContentVersion);
+            bool loggedIn = false;
+            api.Login(() => loggedIn = true, true);
+            EngineSetup.RunUntil(() => loggedIn);
         }
     }
 }

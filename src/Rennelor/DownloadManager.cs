@@ -264,6 +264,7 @@ namespace Rennelor
 						CMS.LocalisedStringsUtils.FindStringForKey("label_restart"),
 						() =>
 						{
+						    _pendingRetries.ForEach( assetDef => _assetsCurrentlyLoading.Remove( assetDef.URL ) );
 						    _pendingRetries.Clear();
 						    _retryPromptShown = false;
 						    _attemptedRetriesSinceLastSucess = 0;

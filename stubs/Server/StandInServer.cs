@@ -67,7 +67,14 @@ public partial class StandInServer : IDisposable
             catch (Exception e)
             {
                 Console.WriteLine("stand-in server: " + e);
-                Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+                try
+                {
+                    Reply(context, 500, "{\"Error\":{\"Category\":\"Server\",\"Code\":500,\"Message\":\"" + e.GetType().Name + "\"}}");
+                }
+                catch (InvalidOperationException)
+                {
+                    // The server was closed, or the answer had already begun: no 500 can follow.
+                }
             }
         }
     }
