@@ -19,4 +19,20 @@ public class AchievementsController
                 onAuthenticated();
         });
     }
+
+    // The achievements the ship upgrade screen completes: an ability upgrade, and a golden
+    // schematic installed on the mothership.
+    public readonly string ACHIEVEMENT_ID_7 = GPGSids.achievement_ship_it;
+    public readonly string ACHIEVEMENT_ID_8 = GPGSids.achievement_gold_standard;
+
+    /// <summary>
+    /// Reports the achievement as fully done to Play Games.
+    /// </summary>
+    public void CompleteAchievement(string achievementId)
+    {
+        PlayGamesPlatform.Instance.ReportProgress(achievementId, 100.0, delegate (bool success)
+        {
+            Debug.Log("Achievement " + achievementId + (success ? " reported" : " not reported"));
+        });
+    }
 }

@@ -269,4 +269,25 @@ public class User
     }
 
     #endregion
+
+    #region Ship upgrades
+
+    /// <summary>
+    /// The profile as the server sent it back after a change (a purchase).
+    /// </summary>
+    public void ParseUserProfileResponse(UserProfileResponse response)
+    {
+        Profile = new UserProfile(response);
+    }
+
+    /// <summary>
+    /// Updates the user's ship (the same object, so screens holding it see the change) from the
+    /// server's answer; it keeps its current health.
+    /// </summary>
+    public void ParseShip(ShipResponse response, bool isMothership = false)
+    {
+        _ships[response.InstanceId].Update(response, isMothership);
+    }
+
+    #endregion
 }

@@ -7,9 +7,13 @@ using BountyStars.Api.State.Campaigns.Responses;
 using BountyStars.Api.State.Errors.Responses;
 using BountyStars.Api.State.Events.Responses;
 using BountyStars.Api.State.Identities.Requests;
+using BountyStars.Api.State.Inventory.Requests;
+using BountyStars.Api.State.Inventory.Responses;
 using BountyStars.Api.State.Messages.Requests;
 using BountyStars.Api.State.Sessions;
 using BountyStars.Api.State.Sessions.Responses;
+using BountyStars.Api.State.Ships.Requests;
+using BountyStars.Api.State.Ships.Responses;
 using BountyStars.Api.State.Users.Responses;
 
 namespace BountyStars
@@ -88,6 +92,43 @@ namespace BountyStars
         public void ClaimMessage(string messageId)
         {
             _connector.Post<MessageClaimRequest, object>("/messages/claim", new MessageClaimRequest { MessageId = messageId }, null);
+        }
+
+        /// <summary>
+        /// Installs held schematics on a ship, for coins.
+        /// </summary>
+        public void PurchaseSchematicUpgrade(string shipId, ShipSchematicUpgradeRequest request, Action<ShipSchematicUpgradeResponse> callback)
+        {
+            _connector.Post("/ships/" + shipId + "/upgrade", request, callback);
+        }
+
+        /// <summary>
+        /// Installs held golden schematics on the mothership, for coins.
+        /// </summary>
+        public void PurchaseGoldenSchematicUpgrade(MothershipSchematicUpgradeRequest request, Action<MothershipSchematicUpgradeResponse> callback)
+        {
+            _connector.Post("/mothership/upgrade", request, callback);
+        }
+
+        /// <summary>
+        /// Raises a ship to the next rarity (its ability or extra cargo space), for coins.
+        /// </summary>
+        public void PurchaseAbilityUpgrade(string shipId, ShipAbilityUpgradeRequest request, Action<ShipAbilityUpgradeResponse> callback)
+        {
+            _connector.Post("/ships/" + shipId + "/ability", request, callback);
+        }
+
+        public void PurchaseMothershipAbilityUpgrade(MothershipAbilityUpgradeRequest request, Action<MothershipAbilityUpgradeResponse> callback)
+        {
+            _connector.Post("/mothership/ability", request, callback);
+        }
+
+        /// <summary>
+        /// Deletes held items; the answer lists the ones deleted.
+        /// </summary>
+        public void DeleteInventoryItems(InventoryDeletionRequest request, Action<InventoryDeletionResponse> callback)
+        {
+            _connector.Post("/inventory/delete", request, callback);
         }
     }
 }

@@ -86,20 +86,34 @@ public partial class StandInServer
             return;
         }
 
+        string id = null;
         var route = typeof(StandInServer).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-            .FirstOrDefault(m => m.GetCustomAttributes<ApiRouteAttribute>().Any(r => r.Method == method && r.Path == path));
+            .FirstOrDefault(m => m.GetCustomAttributes<ApiRouteAttribute>().Any(r => r.Method == method && r.Matches(path, out id)));
         if (route == null)
         {
             Reply(context, 404, Error("Server", 404, "Unknown call " + method + " " + path));
             return;
         }
 
-        var answer = (JToken)route.Invoke(this, new object[] { _players[player], body.Length == 0 ? new JObject() : JToken.Parse(body) });
+        var arguments = new List<object> { _players[player], body.Length == 0 ? new JObject() : JToken.Parse(body) };
+        if (route.GetParameters().Length == 3)
+            arguments.Add(id);
+        JToken answer;
+        try
+        {
+            answer = (JToken)route.Invoke(this, arguments.ToArray());
+        }
+        catch (TargetInvocationException e) when (e.InnerException is Refused)
+        {
+            Reply(context, 400, Error("Refused", 400, e.InnerException.Message));
+            return;
+        }
         Signed(context, 200, answer.ToString(Newtonsoft.Json.Formatting.None));
     }
 
-    /// <summary>Marks a method that answers one game API call: (player state, request body) -> answer.
-    /// Each part of the game adds its calls in a file of its own.</summary>
+    /// <summary>Marks a method that answers one game API call: (player state, request body) -> answer,
+    /// or (player state, request body, the path's {id}) -> answer. Each part of the game adds its
+    /// calls in a file of its own.</summary>
     [AttributeUsage(AttributeTargets.Method)]
     private class ApiRouteAttribute : Attribute
     {
@@ -110,6 +124,31 @@ public partial class StandInServer
         {
             Method = method;
             Path = path;
+        }
+
+        public bool Matches(string path, out string id)
+        {
+            id = null;
+            string[] route = Path.Split('/');
+            string[] parts = path.Split('/');
+            if (route.Length != parts.Length)
+                return false;
+            for (int i = 0; i < route.Length; i++)
+            {
+                if (route[i] == "{id}")
+                    id = parts[i];
+                else if (route[i] != parts[i])
+                    return false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>Thrown by a route for a call the player's state does not allow: the answer is a 400.</summary>
+    private class Refused : Exception
+    {
+        public Refused(string message) : base(message)
+        {
         }
     }
 
