@@ -353,4 +353,168 @@ public class ShipUpgradeTests
             Assert.False(MainController.Instance.PopupController.IsGreyOutVisible());
         }
     }
+
+    [Fact]
+    public void UpgradeLevelsStopAtTheFirstLevelWithoutTheStatAndRaritiesOutsideThePathwayGiveTheBaseAbility()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            GameStart.ToHub(server, player =>
+            {
+                JToken ship = player["Ships"][0];
+                ship["RarityUpgradeLevel"] = 0;
+                Installed(ship, 2, "armour_02", "engine_02", null, null);
+                Installed(ship, 3, null, "engine_03", null, null);
+                Installed(ship, 4, "armour_04", "engine_04", null, null);
+            });
+            Ship ship = User.Instance.GetAllShips()[0];
+
+            Assert.Equal(new[] { 2, 4, 1 }, new[] { Ship.StatTypes.Armour, Ship.StatTypes.Engine, Ship.StatTypes.Thrusters }.Select(ship.GetUpgradeLevelForType));
+            Assert.Equal(1, ship.RarityUpgradeLevel);
+            Assert.Equal(4, ship.CargoSlots);
+            Assert.Equal(new[] { "boost" }, ship.Abilities.Select(a => a.Id));
+            Assert.Equal(new[] { "boost_mk2", "shields" }, ship.GetShipAbilitiesForRarity(4).Select(a => a.Id));
+            Assert.Equal(new[] { "boost" }, ship.GetShipAbilitiesForRarity(5).Select(a => a.Id));
+
+            // A dummy ship starts at its content's raw health, short of its maximum.
+            Ship dummy = Ship.GenerateDummyShip("dummy", "test_assaultling");
+            Assert.Equal(10f, dummy.Health);
+            Assert.Equal(92f, dummy.GetDamage());
+        }
+    }
+
+    [Fact]
+    public void TheAbilityCountsOnlySchematicsAtTheNextRarityALockedOneRepeatsTheInstructionsAndTheLastRarityShowsMaxLevel()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            ShipUpgradeOverlay overlay = OpenUpgradeScreen(server, player =>
+            {
+                JToken ship = player["Ships"][0];
+                ship["RarityUpgradeLevel"] = 2;
+                Installed(ship, 2, "armour_02", "engine_02", "thrusters_02", "weapons_02");
+                Installed(ship, 3, "armour_03", null, null, null);
+            });
+            AbilityUpgradeButton ability = Ability(overlay);
+            Assert.Equal(new[] { "4:2000:not owned", "3:1200:not owned", "3:1200:not owned", "3:1200:not owned" }, Slots(overlay));
+            Assert.Equal(AbilityUpgradeButton.State.Locked, ability.ButtonState);
+            Assert.Equal(3, ability.Rarity);
+
+            int calls = server.ApiCalls.Count;
+            ClickPurchase(ability);
+            Assert.Equal("Install all four schematics to unlock the ability.", ShownPrompt<Prompt>().MessageText.text);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<PromptPayment>());
+            Assert.Equal(calls, server.ApiCalls.Count);
+
+            User.Instance.ParseShip(new BountyStars.Api.State.Ships.Responses.ShipResponse
+            {
+                InstanceId = "ship-1",
+                ContentId = "test_assaultling",
+                RarityUpgradeLevel = 4,
+                Upgrades = Enumerable.Range(2, 3).ToDictionary(r => r, r => new BountyStars.Api.State.Ships.Responses.ShipUpgradeLevelResponse { Armour = "a", Engine = "e", Thruster = "t", Weapon = "w" })
+            });
+            overlay.RefreshShip();
+            Assert.All(Channels.Select(c => Slot(overlay, c)), slot =>
+            {
+                Assert.Equal(4, slot.Rarity);
+                Assert.False(slot.transform.FindChild("Purchase").gameObject.activeSelf);
+                Assert.True(slot.transform.FindChild("MaxLevel").gameObject.activeSelf);
+            });
+            Assert.Equal(AbilityUpgradeButton.State.MaxLevel, ability.ButtonState);
+            Assert.Equal(4, ability.Rarity);
+            Assert.False(ability.transform.FindChild("Purchase").gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void ASlotTapPreviewsItsOwnStatAtTheSlotsRarity()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            ShipUpgradeOverlay overlay = OpenUpgradeScreen(server, null);
+
+            // Health 10 x base 10 + rarity 2 x 2 of 200; then damage 10 + 2 x 1 of 20.
+            Slot(overlay, "Armour").Click();
+            Assert.Equal(104f / 200f, BarFill(overlay, "max_health_upgrade"), 4);
+            Slot(overlay, "Weapons").Click();
+            Assert.Equal(0f, BarFill(overlay, "max_health_upgrade"));
+            Assert.Equal(12f / 20f, BarFill(overlay, "max_projectile_damage_upgrade"), 4);
+            // Speed 5 + 2 x 0.5 of 10; turning 2 + 2 x 0.25 of 5.
+            Slot(overlay, "Engine").Click();
+            Assert.Equal(0.6f, BarFill(overlay, "max_max_speed_upgrade"), 4);
+            Slot(overlay, "Thrusters").Click();
+            Assert.Equal(new[] { 0.5f, 0f }, new[] { BarFill(overlay, "max_turning_speed_upgrade"), BarFill(overlay, "max_max_speed_upgrade") });
+        }
+    }
+
+    [Fact]
+    public void TheMothershipInstallsGoldenSchematicsAndBuysItsAbilityThroughItsOwnCallsAndTheFourthInstallAnnouncesTheAbility()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            ShipUpgradeOverlay overlay = OpenUpgradeScreen(server, player =>
+            {
+                player["Profile"]["SoftCurrency"] = 2000;
+                Installed(player["Mothership"], 2, "golden_armour", null, "golden_thrusters", "golden_weapons");
+                Held(player, "engine_02", "golden_engine_01");
+            }, true);
+            Ship mothership = ShownShip(overlay);
+            Assert.All(Channels.Select(c => Slot(overlay, c)), slot => Assert.True(slot.IsGolden && slot.transform.FindChild("GoldenFrame").gameObject.activeSelf));
+            Assert.Equal("golden_engine_01", Slot(overlay, "Engine").SchematicID);
+
+            ClickPurchase(Slot(overlay, "Engine"));
+            ShownPrompt<PromptPayment>().ConfirmButton.Click();
+            Assert.Equal("Ability upgrade unlocked!", ShownPrompt<Prompt>().MessageText.text);
+            Assert.Contains("POST /mothership/upgrade", server.ApiCalls);
+            Assert.Equal("golden_engine_01", mothership.Upgrades[2].Engine);
+            Assert.Equal(new[] { "engine_02" }, User.Instance.Inventory.ShipSchematics.Select(s => s.Id));
+            Assert.Equal(GPGSids.achievement_gold_standard, PlayGamesPlatform.Instance.ReportedAchievements.Last());
+            Assert.Equal(AbilityUpgradeButton.State.Unlocked, Ability(overlay).ButtonState);
+            ShownPrompt<Prompt>().ConfirmButton.Click();
+            NoPromptShown();
+
+            ClickPurchase(Ability(overlay));
+            ShownPrompt<PromptPayment>().ConfirmButton.Click();
+            EngineSetup.RunUntil(() => Ability(overlay).Rarity == 3);
+            Assert.Contains("POST /mothership/ability", server.ApiCalls);
+            Assert.Same(mothership, User.Instance.GetMothership());
+            Assert.Equal(2, mothership.RarityUpgradeLevel);
+            Assert.Equal(500, User.Instance.Profile.GetCoins());
+        }
+    }
+
+    [Fact]
+    public void DeletingAHeldSchematicInTheInventoryRedrawsTheScreenAtOnceAndBackLeavesForTheShipUpgradeUI()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            ShipUpgradeOverlay overlay = OpenUpgradeScreen(server, player =>
+            {
+                Installed(player["Ships"][0], 2, "armour_02", null, null, null);
+                Held(player, "engine_02", "golden_engine_01");
+            });
+            EngineHost.RunFor(1.1f);
+            Assert.True(Slot(overlay, "Engine").IsOwned);
+
+            overlay.transform.FindChild("InventoryButton").GetComponent<tk2dUIItem>().Click();
+            Transform entries = overlay.transform.FindChild("SchematicInventory").FindChild("Entries");
+            Assert.True(entries.parent.gameObject.activeInHierarchy);
+            Assert.Equal(new[] { "Drive Mk II" }, entries.GetComponentsInChildren<TextMeshPro>().Select(t => t.text));
+
+            entries.GetComponentInChildren<tk2dUIItem>().Click();
+            EngineSetup.RunUntil(() => !Slot(overlay, "Engine").IsOwned);
+            Assert.Contains("POST /inventory/delete", server.ApiCalls);
+            Assert.Equal(new[] { "golden_engine_01" }, User.Instance.Inventory.ShipSchematics.Select(s => s.Id));
+            Assert.Equal(10f, overlay.transform.FindChild("ArmourMask").localPosition.x);
+            Assert.All(Channels, c => Assert.Null(overlay.transform.FindChild(c + "Mask").GetComponent<LeanTween>()));
+            EngineHost.RunFrame();
+            Assert.Empty(entries.GetComponentsInChildren<TextMeshPro>());
+
+            entries.parent.FindChild("CloseButton").GetComponent<tk2dUIItem>().Click();
+            Assert.False(entries.parent.gameObject.activeSelf);
+            overlay.transform.FindChild("BackButton").GetComponent<tk2dUIItem>().Click();
+            Assert.False(overlay.gameObject.activeSelf);
+            Assert.True(Field<GameObject>(overlay, "_shipUpgradeUI").activeSelf);
+        }
+    }
 }
