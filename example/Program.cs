@@ -18,6 +18,11 @@ static class Program
             EngineData.RegisterPrefabs();
             EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
             EngineHost.RegisterScene("Hub", EngineData.BuildHub);
+            EngineHost.RegisterScene("BountySelect", EngineData.BuildBountySelect);
+            // This device's player has recruited and bought a ship already (those screens are not in
+            // the build), so the hub's tutorial leads on to the campaign.
+            PlayerPrefs.SetInt("tutorial_completed_free_gacha", 1);
+            PlayerPrefs.SetInt("tutorial_completed_ship_shopping", 1);
 
             UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
             while (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Hub" && Time.time < 30f)
@@ -29,10 +34,19 @@ static class Program
             GUIHost.Press("Execute");
             EngineHost.RunFor(1f);
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub")
+            {
                 Console.WriteLine("Hub labels: " + string.Join(" | ", EngineData.HubLabels()).Replace("\n", " "));
+                UnityEngine.Object.FindObjectOfType<HubScene>().transform.FindChild("Campaign").GetComponent<tk2dUIItem>().Click();
+                EngineHost.RunFor(1f);
+            }
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "BountySelect")
+            {
+                Console.WriteLine("Bounty select: " + string.Join(" | ", EngineData.PickFirstBounty()).Replace("\n", " "));
+                EngineHost.RunFor(1f);
+            }
         }
 
         Console.WriteLine("Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + " after " + Time.time.ToString("0.0") + " s");
-        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub" ? 0 : 1;
+        return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "BountySelect" ? 0 : 1;
     }
 }

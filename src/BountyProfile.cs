@@ -35,6 +35,14 @@ public class BountyProfile
     }
 
     /// <summary>
+    /// This bounty's display name, as GetDisplayName below builds it from its three names.
+    /// </summary>
+    public string GetDisplayName(string forenameSeparator, string nicknameSeparator, string nicknameColour)
+    {
+        return GetDisplayName(Forename, Nickname, Surname, forenameSeparator, nicknameSeparator, nicknameColour);
+    }
+
+    /// <summary>
     /// The forename, the quoted nickname in the given colour and the surname, with the given
     /// separators between them; for example Vex, "The Knife", Morrow with "\n", "\n", "#FFFFFF"
     /// gives Vex\n&lt;color=#FFFFFF&gt;"The Knife"&lt;/color&gt;\nMorrow.

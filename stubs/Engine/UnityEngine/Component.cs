@@ -22,6 +22,10 @@ namespace UnityEngine
         {
             gameObject = owner;
             _awake = false;
+            // A copy made by Instantiate wakes, is enabled and starts on its own, as in the engine.
+            var behaviour = this as Behaviour;
+            if (behaviour != null)
+                behaviour._onEnableSent = behaviour._started = false;
             owner._components.Add(this);
         }
 
@@ -90,7 +94,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         private bool _enabled = true;
-        private bool _onEnableSent;
+        internal bool _onEnableSent;
         internal bool _started;
 
         public bool enabled

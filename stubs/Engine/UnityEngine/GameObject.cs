@@ -143,6 +143,9 @@ namespace UnityEngine
         {
             if (_destroyed)
                 return;
+            // Its behaviours and its children's hear OnDisable first, while every component is still
+            // there, as in the engine.
+            Deactivate();
             // The object's own components hear OnDestroy before its children go, so a child
             // unparented there survives, as in the engine; the transform goes last.
             foreach (var c in _components.Where(c => !(c is Transform)).ToList())

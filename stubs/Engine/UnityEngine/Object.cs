@@ -120,6 +120,9 @@ namespace UnityEngine
                 for (var t = component.GetType(); t != typeof(Component); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
+                        // Event subscriptions are not the object's data: the copy starts with none, as in the engine.
+                        if (typeof(Delegate).IsAssignableFrom(f.FieldType))
+                            f.SetValue(component, null);
                         var value = f.GetValue(component) as Object;
                         Object mapped;
                         if (value != null && map.TryGetValue(value, out mapped))
