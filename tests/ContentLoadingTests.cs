@@ -191,7 +191,7 @@ public class ContentLoadingTests
             var content = LoadContent();
 
             Assert.Equal(new[] { content.CrewMemberDefinitionData["001"], content.CrewMemberDefinitionData["002"] }, content.SectorsData["outer_rim"].AwardedCrewMemberPool);
-            Assert.Equal(ShippedContent, File.ReadAllText(CacheFile));
+            Assert.Equal(ShippedContent.Replace("127.0.0.1:5080", "127.0.0.1:" + server.Port), File.ReadAllText(CacheFile));
             Assert.Equal(server.ContentVersion, ObsatiaCMS.ContentVersion);
         }
     }
