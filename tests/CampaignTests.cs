@@ -128,16 +128,6 @@ public class CampaignTests
         Assert.Null(BountyRankUtils.FindBountyRankForBountyRankLevel(content.Ranks, 3));
     }
 
-    // The game as the program starts it: Bootstrap, the start with the server's login, content and
-    // user, until the hub loads.
-    private static void StartGame(StandInServer server)
-    {
-        EngineSetup.Fresh(server);
-        EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
-        EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
-    }
-
     // What the server has received so far, read under the lock it records them under.
     private static T Received<T>(StandInServer server, System.Func<T> read)
     {
@@ -177,7 +167,7 @@ public class CampaignTests
             server.NewPlayerCampaign["Streak"] = 3;
             server.NewPlayerCampaign["Cargo"] = HeldCargo("Weapon", "torpedo", "XpItem", "xp_small");
             server.NewPlayerCampaign["PreviousBounties"] = new JArray(CapturedBounty(2, 7));
-            StartGame(server);
+            GameStart.ToHub(server);
             CampaignData data = User.Instance.CampaignData;
 
             Assert.Equal(5, data.GetCampaignBountyRankLevel());
@@ -212,7 +202,7 @@ public class CampaignTests
         {
             server.NewPlayerCampaign["Bounty"] = JObject.FromObject(new { Active = true, UniqueId = "bounty-1", SectorId = "outer_rim", CurrentNodeId = 4, LatestBountyStep = 2, RollCount = 3 });
             server.NewPlayerCampaign["Cargo"] = HeldCargo("XpItem", "xp_small");
-            StartGame(server);
+            GameStart.ToHub(server);
             CampaignData data = User.Instance.CampaignData;
 
             data.AddCargoItem(new CargoItem(CargoType.Weapon, "torpedo"));
@@ -245,7 +235,7 @@ public class CampaignTests
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
             server.NewPlayerCampaign["Cargo"] = HeldCargo("Weapon", "torpedo", "XpItem", "xp_small", "Weapon", "torpedo");
-            StartGame(server);
+            GameStart.ToHub(server);
             CampaignData data = User.Instance.CampaignData;
             int cargoChanges = 0;
             data.RegisterOnCargoChangedCallback(() => cargoChanges++);
@@ -314,7 +304,7 @@ public class CampaignTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             var scene = new GameObject("CampaignScene").AddComponent<Campaign.CampaignScene>();
             var tutorial = new GameObject("TutorialController").AddComponent<TutorialController>();
             new GameObject("Analytics").AddComponent<CampaignSceneAnalyticsComponent>();

@@ -6,15 +6,6 @@ using Xunit;
 
 public class CrewBattleTests
 {
-    // The started game: logged in, with content and user, on the hub.
-    private static void StartGame(StandInServer server)
-    {
-        EngineSetup.Fresh(server);
-        EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
-        EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
-    }
-
     private static Transform MainCamera(Vector3 position)
     {
         var camera = new GameObject("Main Camera");
@@ -77,7 +68,7 @@ public class CrewBattleTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             Assert.False(User.Instance.MissionData.IsActive);
             new GameObject("DebugPlayCrewBattleWindow").AddComponent<DebugPlayCrewBattleWindow>();
 
@@ -104,7 +95,7 @@ public class CrewBattleTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             // The debug console draws its own buttons first.
             EngineHost.RunFrame();
             int console = GUIHost.Buttons.Count;
@@ -150,7 +141,7 @@ public class CrewBattleTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             EngineHost.RegisterScene("CrewBattle", BuildCrewBattle);
             BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.CrewBattle, BountyStars.SceneManager.SceneName.Bootstrap);
             EngineHost.RunFrame();
@@ -167,7 +158,7 @@ public class CrewBattleTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             EngineHost.RegisterScene("CrewBattle", BuildCrewBattle);
             BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.CrewBattle, BountyStars.SceneManager.SceneName.Bootstrap);
             EngineHost.RunFrame();

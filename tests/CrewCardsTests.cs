@@ -9,15 +9,6 @@ using Xunit;
 
 public class CrewCardsTests
 {
-    // A started, logged-in game (content and user from the server), in the hub.
-    private static void StartGame(StandInServer server)
-    {
-        EngineSetup.Fresh(server);
-        EngineHost.RegisterScene("Bootstrap", EngineData.BuildBootstrap);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Bootstrap");
-        EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
-    }
-
     private static GameObject Child(GameObject parent, string name)
     {
         var child = new GameObject(name);
@@ -117,7 +108,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             PlayerPrefs.SetInt("tutorial_completed_campaign_start", 1);
             var card = Card(LoadCrewSelect(), "crew-2");
 
@@ -141,7 +132,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             PlayerPrefs.SetInt("tutorial_completed_campaign_start", 1);
             var card = Card(LoadCrewSelect(), "crew-1");
 
@@ -163,7 +154,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             var crewMember = User.Instance.GetAllCrew().First();
             var cache = new Dictionary<string, Texture2D>();
             var cards = new[] { NewCard(true), NewCard(true) };
@@ -185,7 +176,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             var crewMember = User.Instance.GetAllCrew()[0];
             var cache = new Dictionary<string, Texture2D>();
             var owned = NewCard(true);
@@ -208,7 +199,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             List<CrewMember> crew = User.Instance.GetAllCrew();
             User.Instance.Inventory.ParseResponse(new UserInventoryResponse { ItemsEvoList = new List<string> { "evo_core" }, ItemsXpList = new List<string>(), SchematicList = new List<string>(), SchematicGoldenList = new List<string>() });
             var card = NewCard(true);
@@ -241,7 +232,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             var scene = LoadCrewSelect();
             var controller = Object.FindObjectOfType<TutorialController>();
             var stats = Object.FindObjectOfType<CrewStats>();
@@ -321,7 +312,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             PlayerPrefs.SetInt("tutorial_completed_campaign_start", 1);
             var scene = LoadCrewSelect();
             EngineHost.RunFor(1f);
@@ -340,7 +331,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             var scene = LoadCrewSelect();
             EngineSetup.RunUntil(() => Object.FindObjectOfType<TutorialPrompt>() != null);
             Card(scene, "crew-1").GetComponent<tk2dUIItem>().Click();
@@ -379,7 +370,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             Camera camera;
             var generator = NewPortraitGenerator(out camera);
             List<CrewMember> crew = User.Instance.GetAllCrew();
@@ -422,7 +413,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             Camera camera;
             var generator = NewPortraitGenerator(out camera);
             var renderer = Renderer(new GameObject("Portrait"));
@@ -440,7 +431,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             Camera camera;
             var generator = NewPortraitGenerator(out camera);
             var gone = Renderer(new GameObject("Gone"));
@@ -470,7 +461,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             Camera camera;
             var generator = NewPortraitGenerator(out camera);
             var renderer = Renderer(new GameObject("Bounty"));
@@ -493,7 +484,7 @@ public class CrewCardsTests
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
-            StartGame(server);
+            GameStart.ToHub(server);
             Camera camera;
             var generator = NewPortraitGenerator(out camera);
             var definition = User.Instance.GetAllCrew()[0].CMSDef;

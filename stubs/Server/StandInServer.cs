@@ -64,8 +64,14 @@ public partial class StandInServer : IDisposable
             }
             try
             {
+                // The body is read before the state is locked, so a test reading the state never
+                // waits on a client that is still sending.
+                string body = ReadAll(context.Request);
                 lock (this)
+                {
+                    _body = body;
                     Handle(context);
+                }
             }
             catch (Exception e)
             {
@@ -102,7 +108,15 @@ public partial class StandInServer : IDisposable
     partial void HandleContent(HttpListenerContext context, ref bool handled);
     partial void HandlePages(HttpListenerContext context, ref bool handled);
 
-    private static string ReadBody(HttpListenerRequest request)
+    private string _body;
+
+    /// <summary>The body of the request being handled.</summary>
+    private string ReadBody(HttpListenerRequest request)
+    {
+        return _body;
+    }
+
+    private static string ReadAll(HttpListenerRequest request)
     {
         using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
             return reader.ReadToEnd();
