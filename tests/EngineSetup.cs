@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,11 @@ public static class EngineSetup
     private static void Fresh(string resources)
     {
         EngineHost.Reset();
+        // Each test is a new launch of the game. An earlier test may have ended with a content load
+        // or a download under way; its coroutines are gone with the objects, so the static marks
+        // they would have cleared are cleared here, as a new launch starts without them.
+        typeof(Rennelor.Tools.Obsatia.ObsatiaCMS).GetField("requestInProgress", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        ((System.Collections.IDictionary)typeof(Rennelor.DownloadManager).GetField("_assetsCurrentlyLoading", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         EngineHost.SetFolders(resources, data);
         EngineData.RegisterPrefabs();
