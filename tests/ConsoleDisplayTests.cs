@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -53,6 +54,31 @@ public class ConsoleDisplayTests
         Assert.True(Cheats.Instance.DisableLCD);
         Execute("disable_lcd off");
         Assert.False(Cheats.Instance.DisableLCD);
+    }
+
+    [Fact]
+    public void ATypedSwitchActsInTheStartedGameWithTheShippedSettings()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            GameStart.ToHub(server);
+            Execute("disable_lcd on");
+            var log = new List<string>();
+            Application.LogCallback onLog = (text, stack, type) => log.Add(text);
+            Application.logMessageReceived += onLog;
+            try
+            {
+                BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.Startup, BountyStars.SceneManager.SceneName.Bootstrap);
+                EngineHost.RunFrame();
+                EngineSetup.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Hub");
+                Assert.Contains("CoreState skipping LCD", log);
+                Assert.DoesNotContain(log, line => line.StartsWith("CoreState LCDLogin End"));
+            }
+            finally
+            {
+                Application.logMessageReceived -= onLog;
+            }
+        }
     }
 
     [Fact]

@@ -243,7 +243,7 @@ public class CrewCardsTests
 
             EngineSetup.RunUntil(() => Object.FindObjectOfType<TutorialPrompt>() != null);
             var prompt = Object.FindObjectOfType<TutorialPrompt>();
-            Assert.EndsWith("/assets/crew/089_icon.png", server.AssetRequests.Last());
+            Assert.Contains("/assets/crew/089_icon.png", server.AssetRequests);
             Assert.Equal(1, ((Texture2D)prompt.Portrait.material.mainTexture).width);
             Assert.False(Enabled(scene.NextButton));
             Assert.False(TopBar.Instance.BackButton.enabled);

@@ -52,7 +52,7 @@ public class StartTests
         Assert.True(called);
         Assert.StartsWith("http://127.0.0.1:", Config.ServerURL);
         Assert.Equal("sandbox", Config.AdjustEnvironment);
-        Assert.False(Cheats.Enabled);
+        Assert.True(Cheats.Enabled);
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -78,8 +77,6 @@ public class StartupTests
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
             EngineSetup.Fresh(server);
-            string config = Path.Combine(EngineHost.ResourcesFolder, "Config.json");
-            File.WriteAllText(config, File.ReadAllText(config).Replace("\"CheatsEnabled\": false", "\"CheatsEnabled\": true"));
             Cheats.Instance.DisableLCD = true;
             PlayerPrefs.SetString("last_known_lcd_user", "returning-player");
             PlayerPrefs.SetString("last_known_lcd_token", "kept-token");
