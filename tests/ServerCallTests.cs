@@ -178,6 +178,33 @@ public class ServerCallTests
     }
 
     [Fact]
+    public void CallsExpiringWhileTheLoginWaitsAreAllResentAndALaterExpiryLogsInAgain()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            var api = LoggedIn(server);
+            server.ExpireSessions();
+            // The login that the first expired call starts is told to wait (429); a call made
+            // meanwhile goes out and meets the expired session too.
+            server.FailNext("/identity/login", 429);
+            bool loginWaits = false;
+            Application.LogCallback onLog = (message, trace, type) => loginWaits |= message.StartsWith("Too Many Requests");
+            Application.logMessageReceived += onLog;
+            int answers = 0;
+            api.GetUser(response => answers++, true);
+            EngineSetup.RunUntil(() => loginWaits);
+            Application.logMessageReceived -= onLog;
+            api.GetUser(response => answers++, true);
+            EngineSetup.RunUntil(() => answers == 2);
+
+            server.ExpireSessions();
+            api.GetUser(response => answers++, true);
+            EngineSetup.RunUntil(() => answers == 3);
+            Assert.Equal(4, server.ApiCalls.Count(call => call == "POST /identity/login"));
+        }
+    }
+
+    [Fact]
     public void AContentUpdateAtLoginStoresTheNewAddressAndCallsBack()
     {
         using (var server = new StandInServer(0, EngineSetup.Root))

@@ -296,6 +296,8 @@ public class SpaceBattleTests
         scan.Mask = new GameObject("Mask").AddComponent<tk2dUIMask>();
         scan.Target = marker;
         scan.Scanline = new GameObject("Scanline").AddComponent<tk2dSprite>();
+        scan.Clear();
+        EngineHost.RunFor(0.3f);
 
         scan.Scan();
         EngineHost.RunFor(0.1f);
@@ -553,6 +555,11 @@ public class SpaceBattleTests
         EngineHost.RunFor(0.5f);
         AssertClose(ship.transform.position, marker.transform.position);
         Assert.InRange(marker.Sprite.scale.x, 1f, 1.05f);
+        // One pulse, from the sprite's own scale: it comes back down to 1 within a swing.
+        float least = float.MaxValue;
+        for (int frame = 0; frame < 15; frame++, EngineHost.RunFrame())
+            least = Mathf.Min(least, marker.Sprite.scale.x);
+        Assert.Equal(1f, least, 4);
 
         Object.Destroy(ship);
         EngineHost.RunFor(0.2f);

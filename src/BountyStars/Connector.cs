@@ -543,8 +543,9 @@ namespace BountyStars
 
                 _reauthenicateCallback = reauthAttempt;
                 // The second argument is false only for requests ending in "/bounty/update". Every
-                // queued reauth callback fires from this single login call.
-                _gameAPI.Login( _reauthenicateCallback, (!request.Uri.EndsWith("/bounty/update")) );
+                // queued reauth callback fires from this single login call, which reads the
+                // delegate when it runs, after the later requests have joined it.
+                _gameAPI.Login( () => _reauthenicateCallback(), (!request.Uri.EndsWith("/bounty/update")) );
             } else {
                 _reauthCount++;
                 _reauthenicateCallback += reauthAttempt;

@@ -20,7 +20,7 @@ namespace SpaceBattle
 		public GameObject 			Target;
 		public tk2dSprite			Scanline;
 		
-		List<TargetClip>			_targets;
+		List<TargetClip>			_targets = new List<TargetClip>();
 		
 		bool 						_isScanRunning;
 
@@ -169,6 +169,8 @@ namespace SpaceBattle
 		IEnumerator Clear_Coroutine( float duration )
 		{
 			MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX( SoundEffects.Instance.sounds.BattleStart.Clip );
+			while( _isScanRunning )
+				yield return new WaitForEndOfFrame();
 			ClearAllTargets();
 		
 			float t = 0;

@@ -12,6 +12,7 @@ namespace SpaceBattle
 
 		public tk2dSprite			Sprite;
 		internal Transform			TargetShip;
+		Coroutine					_pulse;
 		
 		// --------------------------------------------------
 
@@ -25,7 +26,9 @@ namespace SpaceBattle
 
 		public void Start()
 		{
-			StartCoroutine( Run_Coroutine() );
+			// The engine calls Start again after Awake has; the pulse runs once.
+			if( _pulse == null )
+				_pulse = StartCoroutine( Run_Coroutine() );
 		}
 
 		IEnumerator Run_Coroutine()

@@ -17,6 +17,7 @@ namespace SpaceBattle
 
 		tk2dSprite			_sprite;
 		TextMeshPro			_text;
+		Coroutine			_run;
 
 		// --------------------------------------------------------------------
 
@@ -45,11 +46,13 @@ namespace SpaceBattle
 
 		public void Run()
 		{
-			StartCoroutine( Run_Coroutine() );
+			_run = StartCoroutine( Run_Coroutine() );
 		}
 
 		public void Stop()
 		{
+			// The pulse would go on setting the scale under the shrink.
+			StopCoroutine( _run );
 			StartCoroutine( Stop_Coroutine() );
 		}
 		
