@@ -518,13 +518,12 @@ public class AnalyticsController : MonoBehaviour
         trackingProps.Add("team", GetTeamData());
 
         var rewardProps = new Dictionary<string, object>();
-        var rewardExists = false;
+        var rewardExists = intel > 0 || credits > 0 || jumps > 0;
         // intel is divided by 100 and sent as a float. For example, 250 is sent as 2.5.
         rewardProps.Add("intel", intel / 100f);
         rewardProps.Add("campaign_currency", credits);
         rewardProps.Add("extra_jumps", jumps);
-        // The reward block is attached only when items are present. Intel, credits and jumps on
-        // their own are never sent.
+        // The reward block is attached when intel, credits, jumps or items are rewarded.
         if (itemIds != null && itemIds.Length > 0)
         {
             rewardProps.Add("items", itemIds);

@@ -89,11 +89,13 @@ public class CrewSelectTutorial : MonoBehaviour
     {
         var unselectedCrew = _sceneController.Tutorial_GetFirstUnselectedCrewMember();
         // Without a crew member to name in the prompt, the tutorial is removed and the quick
-        // access button is restored.
+        // access, next and back buttons are restored.
         if (unselectedCrew == null)
         {
             Debug.LogError("Could not find unselected crew member, aborting tutorial");
             TopBar.Instance.QuickAccessButton.GetComponent<Collider>().enabled = true;
+            _sceneController.NextButton.GetComponent<Collider>().enabled = true;
+            TopBar.Instance.SetBackButtonEnabled(true);
             Destroy(this);
             return;
         }

@@ -467,6 +467,7 @@ public class HubScene : MonoBehaviour
             PlayerPrefs.SetString("LastModified", www.responseHeaders["LAST-MODIFIED"].ToString());
             Debug.Log("last modified: " + www.responseHeaders["LAST-MODIFIED"]);
         }
+        www.Dispose();
     }
 
     void ShowUnavailablePopup()

@@ -69,9 +69,10 @@ public class PortraitGenerator : MonoBehaviour
     {
         if (renderTextureCamera.targetTexture != null)
         {
-            // The old texture is released before being replaced so its GPU memory is freed. The
-            // new one has a 24-bit depth buffer.
+            // The old texture is released and destroyed before being replaced so its GPU memory
+            // and the object are freed. The new one has a 24-bit depth buffer.
             renderTextureCamera.targetTexture.Release();
+            Destroy(renderTextureCamera.targetTexture);
         }
 
         renderTextureCamera.targetTexture = new RenderTexture(width, height, 24);

@@ -580,8 +580,11 @@ public class ShipUpgradeOverlay : MonoBehaviour
 			return;
 		}
 		
-		// First throws when no pathway entry exists for the next rarity; a MaxLevel button still
-		// reaches this line.
+		if(abilityUpgradeButton.ButtonState == AbilityUpgradeButton.State.MaxLevel)
+		{
+			return;
+		}
+		
 		CMS.RarityUpgradePathway upgrade = _currentShip.CmsDef.RarityUpgradePathway.First(item => item.UpgradeEntry.RarityLevel == _currentShip.RarityUpgradeLevel+1);
 		
 		string title = CMS.LocalisedStringsUtils.FindStringForKey("ability_upgrade_title");

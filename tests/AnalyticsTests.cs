@@ -29,6 +29,25 @@ public class AnalyticsTests
     }
 
     [Fact]
+    public void ANodeEndReportsItsRewardWhenOnlyIntelCreditsOrJumpsAreRewarded()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            GameStart.ToHub(server);
+            User.Instance.MissionData.Debug_SetPlayerData(new CrewMember[0], new BountyStars.UserModel.Ship[0]);
+            AnalyticsController.NodeStart(3, "battle", "scenario_1");
+            AnalyticsController.NodeEnd("win", -1, 250, 40, 1);
+
+            System.Func<Newtonsoft.Json.Linq.JToken> end = () => server.AnalyticsReceived.ToList()
+                .Where(e => (string)e.Value["event"] == "node").Select(e => e.Value["properties"]).FirstOrDefault(p => p["outcome"] != null);
+            EngineSetup.RunUntil(() => end() != null);
+            Assert.Equal(2.5, (double)end()["reward"]["intel"]);
+            Assert.Equal(40, (int)end()["reward"]["campaign_currency"]);
+            Assert.Equal(1, (int)end()["reward"]["extra_jumps"]);
+        }
+    }
+
+    [Fact]
     public void EventsThatFailToUploadStaySavedAndGoOnTheNextStart()
     {
         EngineSetup.Fresh();

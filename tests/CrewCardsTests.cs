@@ -327,7 +327,7 @@ public class CrewCardsTests
     }
 
     [Fact]
-    public void APlayerWhoFillsTheCrewBeforeTheFirstPromptClosesEndsTheTutorialWithQuickAccessBack()
+    public void APlayerWhoFillsTheCrewBeforeTheFirstPromptClosesEndsTheTutorialWithQuickAccessNextAndBackEnabledAgain()
     {
         using (var server = new StandInServer(0, EngineSetup.Root))
         {
@@ -342,6 +342,8 @@ public class CrewCardsTests
             Assert.Null(Object.FindObjectOfType<CrewSelectTutorial>());
             Assert.Null(Object.FindObjectOfType<TutorialPrompt>());
             Assert.True(Enabled(TopBar.Instance.QuickAccessButton));
+            Assert.True(Enabled(scene.NextButton));
+            Assert.True(TopBar.Instance.BackButton.enabled);
         }
     }
 

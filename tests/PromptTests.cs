@@ -43,6 +43,31 @@ public class PromptTests
     }
 
     [Fact]
+    public void AGiftOrRatePromptClosingLeavesTheVisiblePromptCurrentAndTheQueueWaitingForIt()
+    {
+        var popups = Popups();
+        popups.ShowPrompt("first", "OK");
+        popups.ShowPrompt("second", "OK");
+        popups.ShowPrompt("third", "OK");
+        var first = Visible();
+        popups.ShowCreatedPromptGift(new GameObject("Gift").AddComponent<PromptGift>());
+        popups.ShowCreatedPromptRate(new GameObject("Rate").AddComponent<PromptRate>());
+        EngineHost.RunFor(0.2f);
+        popups.HidePromptGift();
+        popups.HidePromptRate();
+        EngineHost.RunFor(0.2f);
+
+        first.ConfirmButton.Click();
+        var second = Visible();
+        Assert.False(first);
+        Assert.Equal("second", second.MessageText.text);
+        EngineHost.RunFor(0.2f);
+        second.ConfirmButton.Click();
+        Assert.Equal("third", Visible().MessageText.text);
+        Assert.False(second);
+    }
+
+    [Fact]
     public void TheSpinnerShowsItsConnectionMessageAndHides()
     {
         var popups = Popups();

@@ -202,7 +202,7 @@ namespace CrewSelect
             _levelText.textContainer.anchorPosition = TMPro.TextContainerAnchors.TopRight;
 			_levelText.rectTransform.pivot = new UnityEngine.Vector2(0.5f, 0.5f);
             var pos = _levelText.transform.localPosition;
-            _levelText.transform.localPosition = new UnityEngine.Vector3(pos.x, pos.y, -0.5f);
+            _levelText.transform.localPosition = new UnityEngine.Vector3(pos.x, pos.y, _isOwned ? -0.5f : -0.2f);
             
             // Pads the level to two digits, so 7 shows as "07" and 123 stays "123".
             _levelText.text = level.ToString().PadLeft(2, '0');
@@ -273,7 +273,7 @@ namespace CrewSelect
 			{
 				// The download can finish after this card is destroyed, and Unity's overloaded
 				// equality makes a destroyed object compare equal to null.
-				if (gameObject != null)
+				if (this != null)
 				{
 					SetIcon(www.texture);
 				}

@@ -29,6 +29,8 @@ namespace Popups
 
         private bool _skipHideGreyOut = false;
 
+        private Coroutine _showPromptCoroutine;
+
         private PromptGift _currentPromptGift;
         private bool _isPromptGiftVisible;
 
@@ -211,7 +213,7 @@ namespace Popups
 
             // Input stays disabled until the scale-in finishes, so a prompt cannot be confirmed
             // while it is still growing.
-            StartCoroutine(ShowPrompt_Coroutine(0.15f));
+            _showPromptCoroutine = StartCoroutine(ShowPrompt_Coroutine(0.15f));
         }
 
         /// <summary>
@@ -272,6 +274,7 @@ namespace Popups
             // Input is disabled before the shrink starts, so a second tap cannot fire the
             // callbacks again or start a second hide.
             _currentPrompt.SetEnabled(false);
+            StopCoroutine(_showPromptCoroutine);
 
             StartCoroutine(HidePrompt_Coroutine(0.15f));
         }
@@ -372,7 +375,7 @@ namespace Popups
             
             Destroy(_currentPromptGift.gameObject);
             
-            if (_greyOut != null)
+            if (_greyOut != null && !_isPromptVisible)
             {
                 Destroy(_greyOut);
             }
@@ -380,8 +383,8 @@ namespace Popups
             _isPromptGiftVisible = false;
             
             // Gift and rate prompts are not queued themselves, but closing one drains the shared
-            // prompt queue.
-            if (_queuedPrompts.Count > 0)
+            // prompt queue when no regular prompt is visible.
+            if (!_isPromptVisible && _queuedPrompts.Count > 0)
             {
                 ShowCreatedPrompt(_queuedPrompts.Dequeue());
             }
@@ -449,14 +452,14 @@ namespace Popups
             
             Destroy(_currentPromptRate.gameObject);
             
-            if (_greyOut != null)
+            if (_greyOut != null && !_isPromptVisible)
             {
                 Destroy(_greyOut);
             }
             
             _isPromptRateVisible = false;
             
-            if (_queuedPrompts.Count > 0)
+            if (!_isPromptVisible && _queuedPrompts.Count > 0)
             {
                 ShowCreatedPrompt(_queuedPrompts.Dequeue());
             }
