@@ -49,4 +49,21 @@ public class AnalyticsTests
             Assert.Equal("start", (string)server.AnalyticsReceived.Single().Value["event"]);
         }
     }
+
+    [Fact]
+    public void AnEventPushedAfterAClearDuringAnUploadIsKeptAndSent()
+    {
+        EngineSetup.Fresh();
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            new Connector(new GameObject("Root").AddComponent<CallbackSynchroniser>());
+            var buffer = new ObsatiaAnalyticsEventBuffer(server.Url, false, "agent", "track", false);
+            buffer.PushEvent(new System.Collections.Generic.Dictionary<string, object> { { "event", "cleared" } });
+            buffer.ClearAllEvents();
+            buffer.PushEvent(new System.Collections.Generic.Dictionary<string, object> { { "event", "kept" } });
+
+            EngineSetup.RunUntil(() => server.AnalyticsReceived.Count == 2);
+            Assert.Equal("kept", (string)server.AnalyticsReceived[1].Value["event"]);
+        }
+    }
 }

@@ -150,6 +150,36 @@ public class ContentLoadingTests
         }
     }
 
+    [Fact]
+    public void AStartUpThatQueuesNothingEndsSoLaterFilesStayLoaded()
+    {
+        Loader loader;
+        Setup(out loader);
+        Directory.CreateDirectory(Path.Combine(EngineHost.StreamingAssetsFolder, ":res"));
+        File.WriteAllText(Path.Combine(EngineHost.StreamingAssetsFolder, ":res", "shipped.txt"), "shipped");
+        FileManager.Init(5, loader, true);
+        FileManager.LoadObsatiaExternalFilesOnStartUp(new List<ObsatiaSource> { Source("/8/:res/uncached.png", "http://127.0.0.1:1") });
+
+        var shipped = Source("/3/:res/shipped.txt", "http://127.0.0.1:1");
+        LoadFiles(loader, new List<ObsatiaSource> { shipped }, new List<string>());
+        Assert.Equal("shipped", FileManager.GetLoadedText(shipped));
+    }
+
+    [Fact]
+    public void ClearingFilesWhileOneLoadsLetsTheNextFilesLoad()
+    {
+        Loader loader;
+        using (var server = new StandInServer(0, Setup(out loader)))
+        {
+            FileManager.Init(5, loader, false);
+            FileManager.LoadObsatiaExternalFiles(new List<ObsatiaSource> { Source("/8/:res/first.png", server.Url + "/assets") });
+            FileManager.ClearLoadedFilesFromMemory();
+
+            var loaded = LoadFiles(loader, new List<ObsatiaSource> { Source("/9/:res/next.png", server.Url + "/assets") }, new List<string>());
+            Assert.StartsWith("/9/:res/next.png", Assert.Single(loaded));
+        }
+    }
+
     // The game's services as the start has them when it comes to the content: the settings read,
     // a CallbackSynchroniser in the scene and the game API built.
     private static BountyStars.GameAPI StartServices(string serverUrl = null)

@@ -64,6 +64,25 @@ public class ContentParsingTests
         Assert.Equal("Boss wave", content.BlueprintTags["boss"].Description);
         Assert.Empty(content.QuestTags);
         Assert.Null(content.Optional);
+
+        var optional = new Dictionary<string, OptionalGroup>();
+        Parsing.ParseDictionary(optional, Data(), new CMSReferenceCache());
+        Assert.Empty(optional);
+    }
+
+    [Fact]
+    public void ParseDictionariesSkipsAMissingOrNonListRequiredGroupAndParsesTheRest()
+    {
+        var data = Data();
+        data.Remove("star_map_settings");
+        data["quest_tags"] = new Dictionary<string, object> { { "boss", Group("boss") } };
+        var content = new Content();
+
+        Parsing.ParseDictionaries(content, data, new CMSReferenceCache());
+
+        Assert.Null(content.StarMapSettings);
+        Assert.Null(content.QuestTags);
+        Assert.Equal("Boss wave", content.BlueprintTags["boss"].Description);
     }
 
     [Fact]

@@ -74,12 +74,14 @@ public class ContentTests
     }
 
     [Fact]
-    public void ARequiredGroupOrSettingsObjectMissingRefusesTheContent()
+    public void AMissingRequiredGroupIsLeftOutWhileAMissingSettingsObjectRefusesTheContent()
     {
         EngineSetup.Fresh();
         var withoutGroup = Shipped();
         withoutGroup.Remove("crew");
-        Assert.Throws<KeyNotFoundException>(() => new CMSData(withoutGroup));
+        var content = new CMSData(withoutGroup);
+        Assert.Null(content.CrewMemberDefinitionData);
+        Assert.NotEmpty(content.SectorsData);
 
         var withoutSettings = Shipped();
         withoutSettings.Remove("campaign_settings");

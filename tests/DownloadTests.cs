@@ -68,6 +68,22 @@ public class DownloadTests
     }
 
     [Fact]
+    public void APreloadedGroupCallsBackWhenOneOfItsAssetsIsAlreadyLoading()
+    {
+        using (var server = new StandInServer(0, EngineSetup.Root))
+        {
+            EngineSetup.Fresh(server);
+            var owner = new GameObject("Owner").AddComponent<Owner>();
+            var loading = Asset(server.Url + "/assets/crew/004_icon.png", "/crew/004_icon.png");
+            bool cached = false;
+
+            DownloadManager.LoadFromCacheOrDownload(owner, loading);
+            DownloadManager.PreloadGroupAndCache(owner, new List<ObsatiaAssetDefinition> { loading, Asset(server.Url + "/assets/crew/005_icon.png", "/crew/005_icon.png") }, () => cached = true);
+            EngineSetup.RunUntil(() => cached);
+        }
+    }
+
+    [Fact]
     public void ARequiredAssetThatFailsOffersRetryTwiceThenRestartAfterWhichItLoadsAgain()
     {
         var down = new StandInServer(0, EngineSetup.Root);

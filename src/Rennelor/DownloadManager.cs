@@ -39,8 +39,8 @@ namespace Rennelor
                     loadedAssets.Add( callbackAssetData, www );
 
                     // The group completes once every item has either loaded or failed. Items that
-                    // failed are simply absent from the dictionary passed on. An empty list never
-                    // calls back.
+                    // failed are simply absent from the dictionary passed on. An empty list calls
+                    // back at once, below.
                     if ( loadedAssets.Count + erroredAssets == assetData.Count )
                     {
                         onAllAssetsLoaded( loadedAssets );
@@ -56,6 +56,11 @@ namespace Rennelor
                     }
 
                 }, requiredAssets );
+            }
+
+            if ( assetData.Count == 0 )
+            {
+                onAllAssetsLoaded( loadedAssets );
             }
         }
 
@@ -102,8 +107,7 @@ namespace Rennelor
 
                 PreloadAndCache( context, assetDataItem, ( callbackAssetData ) =>
                 {
-                    // This only counts callbacks. Items skipped because they are already cached or
-                    // already loading never call back, so the group callback may never fire.
+                    // This only counts callbacks, so every item, cached or loading, has to call back.
                     loadedAssets.Add( assetDataItem );
 
                     if ( onAllAssetsCached != null && loadedAssets.Count == assetData.Count )
@@ -112,18 +116,24 @@ namespace Rennelor
                     }
                 } );
             }
+
+            if ( onAllAssetsCached != null && assetData.Count == 0 )
+            {
+                onAllAssetsCached();
+            }
         }
 
         public static void PreloadAndCache( MonoBehaviour context, CMS.ObsatiaAssetDefinition assetData, System.Action<CMS.ObsatiaAssetDefinition> onAssetCached = null )
         {
-            if ( _assetsCurrentlyLoading.ContainsKey( assetData.URL ) == true )
-            {
-                return;
-            }
-
+            // An asset already loading is not skipped: the load below joins it (LoadingCoroutine
+            // merges by URL), so it calls back once cached.
             // The check uses assetData.Path without the cache prefix that LoadingCoroutine adds.
-            if ( FileIO.DoesFileExist( assetData.Path ) == true )
+            if ( _assetsCurrentlyLoading.ContainsKey( assetData.URL ) == false && FileIO.DoesFileExist( assetData.Path ) == true )
             {
+                if ( onAssetCached != null )
+                {
+                    onAssetCached( assetData );
+                }
                 return;
             }
 

@@ -19,6 +19,7 @@ namespace Rennelor.Console
 
         private List<string> _logText;
         private Vector2 _scrollPosLogDisplay = Vector2.zero;
+        private Vector2 _scrollPosSuggestions = Vector2.zero;
         private Texture2D _scrollViewBackgroundTexture;
 
         [Conditional ( "CONSOLE_DISPLAY" )]
@@ -54,9 +55,13 @@ namespace Rennelor.Console
         /// </summary>
         private void LogCallback ( string condition, string stackTrace, LogType type )
         {
+            // Logs may come from any thread, so the list is locked while it changes or is drawn.
             if ( type == LogType.Log )
             {
-                _logText.Add ( condition );
+                lock ( _logText )
+                {
+                    _logText.Add ( condition );
+                }
             }
         }
 
@@ -95,6 +100,7 @@ namespace Rennelor.Console
                 GUILayout.BeginArea ( new Rect ( margin, margin, outputAreaWidth - ( margin * 2 ), outputAreaHeight - ( margin * 2 ) ) );
                 _scrollPosLogDisplay = GUILayout.BeginScrollView ( _scrollPosLogDisplay );
                 GUILayout.BeginVertical ( );
+                lock ( _logText )
                 {
                     for ( int i = 0; i < numLogCols; i++ )
                     {
@@ -111,9 +117,7 @@ namespace Rennelor.Console
 
                 // Debug autocomplete suggestions
                 GUILayout.BeginArea ( new Rect ( outputAreaWidth, margin, Screen.width - outputAreaWidth - margin, outputAreaHeight - ( margin * 2 ) ) );
-                // Uses the same scroll position as the log pane, so scrolling one pane also moves
-                // the other.
-                _scrollPosLogDisplay = GUILayout.BeginScrollView ( _scrollPosLogDisplay );
+                _scrollPosSuggestions = GUILayout.BeginScrollView ( _scrollPosSuggestions );
                 GUILayout.BeginVertical ( );
                 {
                     for ( int i = 0; i < _autoCompleteSuggestions.Count; i++ )
@@ -134,15 +138,13 @@ namespace Rennelor.Console
 
                 int textAreaWidth = Screen.width / 4;
 
-                // Only the length is compared, so an edit that keeps the same length does not
-                // refresh the suggestions.
-                int prevTextLength = _inputText.Length;
+                string prevText = _inputText;
 
                 _inputText = GUI.TextArea ( new Rect ( margin, ( 7 * ( Screen.height / 10 ) ), ( ( textAreaWidth * 3 ) - ( margin * 2 ) ), ( 2 * ( Screen.height / 10 ) ) ), _inputText, textAreaButtonStyle );
 
-                // Clicking a suggestion can also change the length. In that case the typed text
+                // Clicking a suggestion can also change the text. In that case the typed text
                 // and the suggestion take the same path here.
-                bool textValueChanged = prevTextLength != _inputText.Length;
+                bool textValueChanged = prevText != _inputText;
 
                 // Calculate AutoComplete suggestions
                 if ( autoCompleteButtonPressed || textValueChanged )

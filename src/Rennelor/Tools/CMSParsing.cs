@@ -206,12 +206,16 @@ namespace Rennelor.Tools
                             else
                             {
                                 Debug.LogError("Data does not contain: " + name);
+                                continue;
                             }
                         }
 
                         List<object> list = data[name] as List<object>;
                         if (list == null)
+                        {
                             Debug.LogError( "Data in non-group format for key: " + name + " type " + fieldType.ToString() );
+                            continue;
+                        }
 
                         Type dictType = field.FieldType;
                         if (!dictType.IsGenericType)
@@ -246,6 +250,9 @@ namespace Rennelor.Tools
                 key = attrib as CMSKey;
                 if (key != null)
                 {
+                    if (key.Optional && !data.ContainsKey(key.Key))
+                        continue;
+
                     List<object> list = (List<object>)data[key.Key];
                     ParseListToDictionary<TKey, TDataGroup>(dict, list, referenceCache );
                 }

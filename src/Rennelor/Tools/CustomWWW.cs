@@ -227,9 +227,9 @@ namespace Rennelor.Tools
         /// </summary>
         public void Cancel()
         {
-            // Cancel only acts when the object is not in the Loading state. It marks the object
-            // Cancelled and releases the WWW together with the request data.
-            if ( _status != Status.Loading )
+            // Cancel acts on anything not yet completed. It marks the object Cancelled, which ends
+            // the load coroutine, and releases the WWW together with the request data.
+            if ( _status != Status.Completed )
             {
                 _status = Status.Cancelled;
                 Dispose();

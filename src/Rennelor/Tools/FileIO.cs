@@ -10,15 +10,21 @@ namespace Rennelor.Tools
         {
             string dirPath = Path.GetDirectoryName(path);
             // CreateDirectory does nothing if the folder already exists, so the write never fails
-            // because a folder is missing.
-            Directory.CreateDirectory(dirPath);
+            // because a folder is missing. A plain file name has no folder to create.
+            if (!string.IsNullOrEmpty(dirPath))
+            {
+                Directory.CreateDirectory(dirPath);
+            }
             File.WriteAllBytes(path, bytes);
         }
 
         public static void WriteFile(string path, string text) 
         {
             string dirPath = Path.GetDirectoryName(path);
-            Directory.CreateDirectory(dirPath);
+            if (!string.IsNullOrEmpty(dirPath))
+            {
+                Directory.CreateDirectory(dirPath);
+            }
             File.WriteAllText(path, text);
         }
 

@@ -101,6 +101,12 @@ namespace Rennelor.Tools
                 }
             }
 
+            // With nothing queued no file finishes, so the start-up phase ends here.
+            if (AreAllFilesLoaded() && fileManagerState == FileManagerState.AttemptingToUpdateObsatiaExternalFilesOnStartUp)
+            {
+                fileManagerState = FileManagerState.ReadyForNormalUse;
+            }
+
             if (AreAllFilesLoaded() && OnFinishedLoadingFilesWithOrWithoutErrors != null)
             {
                 OnFinishedLoadingFilesWithOrWithoutErrors();
@@ -387,6 +393,7 @@ namespace Rennelor.Tools
 
             files.Clear();
             sources.Clear();
+            currentlyLoadingFile = false;
         }
 
         public static void ClearLoadedFileFromMemory(CustomWWW customWWW)
@@ -416,6 +423,9 @@ namespace Rennelor.Tools
 
             filesSentForLoading--;
 
+            // A file still loading is cancelled first, so its load stops instead of reading the
+            // released WWW.
+            customWWW.Cancel();
             customWWW.Dispose();
 
             if (!batchClearing)

@@ -99,6 +99,8 @@ namespace Rennelor.Tools.Net
                 // release its submit lock.
                 callback.Invoke(result);
             }
+
+            www.Dispose();
         }
     }
 }

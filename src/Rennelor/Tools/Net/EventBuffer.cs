@@ -44,6 +44,10 @@ namespace Rennelor.Tools.Net
         // Submission data
         protected bool m_isSubmitting;
         /// <summary>
+        /// Set when ClearAllEvents drops the batch in flight, so its result removes nothing.
+        /// </summary>
+        protected bool m_submittedBatchCleared;
+        /// <summary>
         /// Failures are never reset here, so once the limit is reached uploads stay stopped until
         /// SetUp runs again.
         /// </summary>
@@ -142,8 +146,11 @@ namespace Rennelor.Tools.Net
         {
             if (result.m_success)
             {
-                // Remove sent batch from queue
-                m_bufferedEvents.RemoveRange(0, result.m_numBatchEvents);
+                // Remove sent batch from queue, unless ClearAllEvents has already removed it
+                if (!m_submittedBatchCleared)
+                {
+                    m_bufferedEvents.RemoveRange(0, result.m_numBatchEvents);
+                }
 
                 // Sync data changes to disk
                 Save();
@@ -162,6 +169,7 @@ namespace Rennelor.Tools.Net
 
             // Completed processing result, released lock
             m_isSubmitting = false;
+            m_submittedBatchCleared = false;
 
             // Try again if we have more data waiting
             TrySubmit();
@@ -172,6 +180,7 @@ namespace Rennelor.Tools.Net
             Assert.That(m_setUpRan, "Check stack trace");
 
             m_bufferedEvents.Clear();
+            m_submittedBatchCleared = m_isSubmitting;
             Save();
         }
 

@@ -140,6 +140,8 @@ namespace Rennelor.Tools.Obsatia
                 {
                     Debug.Log("Cant load locally, revert to remote");
                     local = false;
+                    // The result reports where the data really came from.
+                    ObsatiaCMS.local = false;
                 }
             }
 

@@ -19,8 +19,9 @@ namespace Rennelor.Tools.Obsatia
             if (www.error == null)
             {
                 Debug.LogError("Error in WWW instance is null!");
-                // -1 is the shared "no code found" value, also returned by GetErrorCodeFromString.
-                return -1;
+                // The status header still holds the HTTP code; with no header this gives -1, the
+                // shared "no code found" value.
+                return GetErrorCodeFromString(TryGetStatusFromHeader(www));
             }
 
             // Attempt to get the HTTP status code from the header, if this didn't work we'll attempt to parse the error
