@@ -113,8 +113,8 @@ namespace CMS
         }
 
         /// <summary>
-        /// A settings group is one object under its CMSKey, not a list; a missing one throws, as a
-        /// missing required list does.
+        /// A settings group is one object under its CMSKey, not a list; a missing one throws, where
+        /// a missing required list is logged and left out.
         /// </summary>
         private static T ParseSettings<T>(Dictionary<string, object> data, CMSReferenceCache referenceCache) where T : CMSDataGroup, new()
         {
