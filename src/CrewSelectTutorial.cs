@@ -47,7 +47,8 @@ public class CrewSelectTutorial : MonoBehaviour
     
     /// <summary>
     /// Begins the portrait download as early as possible. WaitForPortraitRoutine polls the same
-    /// flag, so the opening prompt never appears without its portrait.
+    /// flag, so the opening prompt waits for its portrait; a portrait that cannot be had leaves it
+    /// blank.
     /// </summary>
     IEnumerator Start()
     {
@@ -60,7 +61,7 @@ public class CrewSelectTutorial : MonoBehaviour
             {
                 www.LoadImageIntoTexture(_portrait);
                 _portraitLoaded = true;
-            }, null, true);
+            }, (assetDef, www) => _portraitLoaded = true, true);
             
         while (!_portraitLoaded)
         {

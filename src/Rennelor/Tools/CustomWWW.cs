@@ -245,9 +245,9 @@ namespace Rennelor.Tools
 				yield break;
 			}
 			
-			// CreateWWW returns null if a WWW already exists, so calling TryLoad a second time
-			// would fail on _www.isDone.
-			_www = CreateWWW();
+			// CreateWWW returns null if a WWW already exists, so a second TryLoad goes on waiting
+			// for the WWW already created.
+			_www = CreateWWW() ?? _www;
             float lastProgressUpdate = Time.time;
             float progress = 0.0f;
 
