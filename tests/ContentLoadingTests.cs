@@ -177,6 +177,13 @@ public class ContentLoadingTests
 
             var loaded = LoadFiles(loader, new List<ObsatiaSource> { Source("/9/:res/next.png", server.Url + "/assets") }, new List<string>());
             Assert.StartsWith("/9/:res/next.png", Assert.Single(loaded));
+
+            // One file cleared while it loads lets the file queued behind it load.
+            var first = Source("/10/:res/first.png", server.Url + "/assets");
+            FileManager.LoadObsatiaExternalFiles(new List<ObsatiaSource> { first, Source("/11/:res/after.png", server.Url + "/assets") });
+            FileManager.ClearLoadedFileFromMemory(FileManager.GetLoadedFile(first));
+            EngineSetup.RunUntil(() => loaded.Count == 2);
+            Assert.StartsWith("/11/:res/after.png", loaded[1]);
         }
     }
 

@@ -40,6 +40,7 @@ public class PromptTests
         Assert.Equal("second", second.MessageText.text);
         Assert.Equal("Cancel", second.CancelLabel.text);
         Assert.False(first);
+        Assert.True(popups.IsGreyOutVisible());
     }
 
     [Fact]

@@ -111,6 +111,7 @@ namespace Popups
             if (_greyOut != null)
             {
                 Destroy(_greyOut);
+                _greyOut = null;
             }
         }
 
@@ -298,6 +299,7 @@ namespace Popups
             if (_greyOut != null)
             {
                 Destroy(_greyOut);
+                _greyOut = null;
             }
 
             // The flag is cleared before dequeuing. Otherwise ShowCreatedPrompt's caller would see
@@ -378,6 +380,7 @@ namespace Popups
             if (_greyOut != null && !_isPromptVisible)
             {
                 Destroy(_greyOut);
+                _greyOut = null;
             }
             
             _isPromptGiftVisible = false;
@@ -455,6 +458,7 @@ namespace Popups
             if (_greyOut != null && !_isPromptVisible)
             {
                 Destroy(_greyOut);
+                _greyOut = null;
             }
             
             _isPromptRateVisible = false;

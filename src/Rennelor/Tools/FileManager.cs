@@ -424,7 +424,11 @@ namespace Rennelor.Tools
             filesSentForLoading--;
 
             // A file still loading is cancelled first, so its load stops instead of reading the
-            // released WWW.
+            // released WWW, and the next queued file may start.
+            if (customWWW.GetStatus() == CustomWWW.Status.Loading)
+            {
+                currentlyLoadingFile = false;
+            }
             customWWW.Cancel();
             customWWW.Dispose();
 
@@ -433,6 +437,7 @@ namespace Rennelor.Tools
                 FilePath src = sources[customWWW];
                 files.Remove(src);
                 sources.Remove(customWWW);
+                TryLoadNextFile();
             }
         }
 
