@@ -44,7 +44,7 @@ namespace BountyStars
         Popups.PopupController _popupController;
 
         int _reauthCount;
-        Action _reauthenicateCallback;
+        Action _reauthenticateCallback;
 
         public Connector(string uri, GameAPI gameAPI, Popups.PopupController popupController) {
             _gameAPI = gameAPI;
@@ -378,7 +378,7 @@ namespace BountyStars
                     // generic error handling also runs.
                     if(request.Uri.EndsWith("/identity/login") == false && request.Uri.EndsWith("/identity/register") == false) {
                         statusCodeHandled = true;
-                        Reauthenicate(request);
+                        Reauthenticate(request);
                     } else {
 						string message = LocalisedStrings.FindStringForKey ("communication_error_message");
                         _popupController.ShowErrorPrompt(message, "connection_error", status.ToString(), string.Empty,
@@ -522,7 +522,7 @@ namespace BountyStars
             }
         }
 
-        public void Reauthenicate(HttpUtilsRequest request)
+        public void Reauthenticate(HttpUtilsRequest request)
         {
             // Each request that hit 401/419 during a login adds its own resubmit action to the
             // multicast delegate, so all of them are sent once login succeeds. The count reaches
@@ -532,7 +532,7 @@ namespace BountyStars
                 SubmitRequest(request); 
                 _reauthCount--;
                 if (_reauthCount == 0) {
-                    _reauthenicateCallback = null;
+                    _reauthenticateCallback = null;
                 }
             };
 
@@ -541,14 +541,14 @@ namespace BountyStars
             if (_reauthCount == 0) {
                 _reauthCount++;
 
-                _reauthenicateCallback = reauthAttempt;
+                _reauthenticateCallback = reauthAttempt;
                 // The second argument is false only for requests ending in "/bounty/update". Every
                 // queued reauth callback fires from this single login call, which reads the
                 // delegate when it runs, after the later requests have joined it.
-                _gameAPI.Login( () => _reauthenicateCallback(), (!request.Uri.EndsWith("/bounty/update")) );
+                _gameAPI.Login( () => _reauthenticateCallback(), (!request.Uri.EndsWith("/bounty/update")) );
             } else {
                 _reauthCount++;
-                _reauthenicateCallback += reauthAttempt;
+                _reauthenticateCallback += reauthAttempt;
             }
         }
 
