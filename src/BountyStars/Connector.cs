@@ -370,7 +370,7 @@ namespace BountyStars
         private bool HandleCustomHttpStatusCode(int status, HttpUtilsRequest request, string response)
         {
             bool statusCodeHandled = false;
-            switch ((int)status) {
+            switch (status) {
                 case 401: // Invalid Access Key or Unauthorized
                 case 419:
                     // Login and register themselves are never reauthenticated, because that could
