@@ -176,7 +176,7 @@ namespace BountyStars
                     }
 
                     // A 400 is never auto-retried. The only option offered is a restart.
-                    if ((int)statusCode == 400) {
+                    if (statusCode == HttpStatusCode.BadRequest) {
                         string message = LocalisedStrings.FindStringForKey("communication_error_message");
 
                         _popupController.ShowErrorPrompt(message, "connection_error", statusCode.ToString(), ((errorInfo != null && errorInfo.Error != null) ? errorInfo.Error.Code.ToString() : string.Empty),
@@ -222,7 +222,7 @@ namespace BountyStars
                 info.Error = new Error();
                 info.Error.Code = -1;
                 info.Error.Message = "Connectivity Issue";
-            } else if ((int)statusCode == 403) {
+            } else if (statusCode == HttpStatusCode.Forbidden) {
                 //Forbidden
                 info = new ErrorResponse();
                 info.Error = new Error();
