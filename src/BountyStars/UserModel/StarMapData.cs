@@ -312,16 +312,15 @@ namespace BountyStars.UserModel {
                 }
             }, settings.ClueNodeTargetDistanceFromPlayer.Max);
             if (potentialNodes.Count > 0) {
-                // Despite the name, this holds a node id, not an index.
-                var newClueNodeIndex = potentialNodes[Random.Range(0, potentialNodes.Count)];
+                var newClueNodeId = potentialNodes[Random.Range(0, potentialNodes.Count)];
                 if (logPickLogic) {
-                    Debug.LogFormat("Picked node '{0}' from list of {1} nodes", newClueNodeIndex, potentialNodes.Count);
+                    Debug.LogFormat("Picked node '{0}' from list of {1} nodes", newClueNodeId, potentialNodes.Count);
                 }
-                var newClueNode = _gridNodes[newClueNodeIndex];
+                var newClueNode = _gridNodes[newClueNodeId];
                 newClueNode.EventType = EventType.Clue;
                 newClueNode.ClueNode = crime.PickRandomClueNode();
                 newClueNode.Theme = newClueNode.ClueNode.Tag;
-                BFSDistance(newClueNodeIndex, (node, distance) => {
+                BFSDistance(newClueNodeId, (node, distance) => {
                     // Updates clue distances incrementally. A 0 that is not on a clue node is
                     // unset, so it is replaced, as in CalculateDistanceToClueNodes.
                     node.MinimumDistanceToClueNode = node.MinimumDistanceToClueNode == 0 && node.EventType != EventType.Clue ? distance : Mathf.Min(node.MinimumDistanceToClueNode, distance);
