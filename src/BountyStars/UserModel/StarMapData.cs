@@ -340,8 +340,8 @@ namespace BountyStars.UserModel {
             foreach (var node in _gridNodes.Values) {
                 if (node.HasSeen)
                     continue;
-                var dist = (node.VisualPosition - currentNodePos).sqrMagnitude;
-                if (dist < distanceSquared) {
+                var nodeDistanceSquared = (node.VisualPosition - currentNodePos).sqrMagnitude;
+                if (nodeDistanceSquared < distanceSquared) {
                     node.HasSeen = true;
                 }
             }
@@ -367,13 +367,13 @@ namespace BountyStars.UserModel {
         }
 
         public float GetFurthestNodeVisualDistance(Vector2 centre) {
-            float val = 0;
+            float maxDistanceSquared = 0;
             foreach (var node in _gridNodes.Values) {
                 // Compares squared lengths and takes one square root at the end. An empty map
                 // gives 0.
-                val = Mathf.Max(val, (centre - node.VisualPosition).sqrMagnitude);
+                maxDistanceSquared = Mathf.Max(maxDistanceSquared, (centre - node.VisualPosition).sqrMagnitude);
             }
-            return Mathf.Sqrt(val);
+            return Mathf.Sqrt(maxDistanceSquared);
         }
 
         public Vector2 GetVisualCentre() {
