@@ -312,16 +312,15 @@ namespace BountyStars.UserModel {
                 }
             }, settings.ClueNodeTargetDistanceFromPlayer.Max);
             if (potentialNodes.Count > 0) {
-                // Despite the name, this holds a node id, not an index.
-                var newClueNodeIndex = potentialNodes[Random.Range(0, potentialNodes.Count)];
+                var newClueNodeId = potentialNodes[Random.Range(0, potentialNodes.Count)];
                 if (logPickLogic) {
-                    Debug.LogFormat("Picked node '{0}' from list of {1} nodes", newClueNodeIndex, potentialNodes.Count);
+                    Debug.LogFormat("Picked node '{0}' from list of {1} nodes", newClueNodeId, potentialNodes.Count);
                 }
-                var newClueNode = _gridNodes[newClueNodeIndex];
+                var newClueNode = _gridNodes[newClueNodeId];
                 newClueNode.EventType = EventType.Clue;
                 newClueNode.ClueNode = crime.PickRandomClueNode();
                 newClueNode.Theme = newClueNode.ClueNode.Tag;
-                BFSDistance(newClueNodeIndex, (node, distance) => {
+                BFSDistance(newClueNodeId, (node, distance) => {
                     // Updates clue distances incrementally. A 0 that is not on a clue node is
                     // unset, so it is replaced, as in CalculateDistanceToClueNodes.
                     node.MinimumDistanceToClueNode = node.MinimumDistanceToClueNode == 0 && node.EventType != EventType.Clue ? distance : Mathf.Min(node.MinimumDistanceToClueNode, distance);
@@ -341,8 +340,8 @@ namespace BountyStars.UserModel {
             foreach (var node in _gridNodes.Values) {
                 if (node.HasSeen)
                     continue;
-                var dist = (node.VisualPosition - currentNodePos).sqrMagnitude;
-                if (dist < distanceSquared) {
+                var nodeDistanceSquared = (node.VisualPosition - currentNodePos).sqrMagnitude;
+                if (nodeDistanceSquared < distanceSquared) {
                     node.HasSeen = true;
                 }
             }
@@ -368,13 +367,13 @@ namespace BountyStars.UserModel {
         }
 
         public float GetFurthestNodeVisualDistance(Vector2 centre) {
-            float val = 0;
+            float maxDistanceSquared = 0;
             foreach (var node in _gridNodes.Values) {
                 // Compares squared lengths and takes one square root at the end. An empty map
                 // gives 0.
-                val = Mathf.Max(val, (centre - node.VisualPosition).sqrMagnitude);
+                maxDistanceSquared = Mathf.Max(maxDistanceSquared, (centre - node.VisualPosition).sqrMagnitude);
             }
-            return Mathf.Sqrt(val);
+            return Mathf.Sqrt(maxDistanceSquared);
         }
 
         public Vector2 GetVisualCentre() {
