@@ -152,11 +152,11 @@ namespace CMS
         /// </summary>
         public static object ParseStringGroup(object data)
         {
-            List<object> objList = (List<object>)data;
-            string[] strArray = new string[objList.Count];
-            for (int index = 0; index < objList.Count; ++index)
-                strArray[index] = ((Dictionary<string, object>)objList[index])["description"] as string;
-            return (object)strArray;
+            List<object> entries = (List<object>)data;
+            string[] descriptions = new string[entries.Count];
+            for (int index = 0; index < entries.Count; ++index)
+                descriptions[index] = ((Dictionary<string, object>)entries[index])["description"] as string;
+            return descriptions;
         }
 
         public Color GetSectorColour()
