@@ -385,9 +385,7 @@ namespace CMS
             // 5.4..6.6. A percentage of 0 gives infinity.
             float baseMultiplier = sector.JumpsGained * (1f / sector.IntelJumpPercentage);
             float variance = 1f + Random.Range(-sector.IntelVariance, sector.IntelVariance);
-            int returnVal = Mathf.RoundToInt(baseMultiplier * variance);
-
-            return returnVal;
+            return Mathf.RoundToInt(baseMultiplier * variance);
         }
 
         public static int GetValueFromBounds(WeightingBounds weightingBounds)
