@@ -284,18 +284,17 @@ namespace CMS
 
         /// <summary>
         /// Keeps the configured rarity weightings that at least one pool member can satisfy, so a
-        /// chosen rarity always has a candidate. Despite its name, invalidCrewRarityIds holds the
-        /// rarity ids present in the pool.
+        /// chosen rarity always has a candidate.
         /// </summary>
         private List<RarityWeighting> CreateValidRarityList()
         {
-            HashSet<string> invalidCrewRarityIds = new HashSet<string>();
+            HashSet<string> poolRarityIds = new HashSet<string>();
             for (int index = 0, length = this.AwardedCrewMemberPool.Length; index < length; ++index)
             {
                 string rarityId = this.AwardedCrewMemberPool[index].Rarity.Id;
-                if (!invalidCrewRarityIds.Contains(rarityId))
+                if (!poolRarityIds.Contains(rarityId))
                 {
-                    invalidCrewRarityIds.Add(rarityId);
+                    poolRarityIds.Add(rarityId);
                 }
             }
 
@@ -303,7 +302,7 @@ namespace CMS
             for (int index = 0, length = this.AwardedCrewRarityWeightings.Length; index < length; ++index)
             {
                 RarityWeighting rarityWeighting = this.AwardedCrewRarityWeightings[index];
-                if (invalidCrewRarityIds.Contains(rarityWeighting.Rarity.Id))
+                if (poolRarityIds.Contains(rarityWeighting.Rarity.Id))
                 {
                     validRarityWeightings.Add(this.AwardedCrewRarityWeightings[index]);
                 }
