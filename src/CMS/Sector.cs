@@ -600,9 +600,9 @@ namespace CMS
             return null;
         }
 
-        public static CrewBattleBlueprint GetCrewBattleBlueprint(Sector sector, CrewBattleParameters crewBattleParamters)
+        public static CrewBattleBlueprint GetCrewBattleBlueprint(Sector sector, CrewBattleParameters crewBattleParameters)
         {
-            List<CrewBattleBlueprint> qualifyingBlueprints = GetQualifyingCrewBattleBlueprintsFromParameters(crewBattleParamters, sector.CrewBattleBlueprints);
+            List<CrewBattleBlueprint> qualifyingBlueprints = GetQualifyingCrewBattleBlueprintsFromParameters(crewBattleParameters, sector.CrewBattleBlueprints);
 
             int sector_total_weighting = 0;
             // count total sector weighting
@@ -633,14 +633,14 @@ namespace CMS
         /// Keeps blueprints whose crew class count lies in EnemiesBetween.Min..Max inclusive; if
         /// none match, all are returned instead of an empty list.
         /// </summary>
-        public static List<CrewBattleBlueprint> GetQualifyingCrewBattleBlueprintsFromParameters(CrewBattleParameters crewBattleParamters, CrewBattleBlueprint[] blueprints)
+        public static List<CrewBattleBlueprint> GetQualifyingCrewBattleBlueprintsFromParameters(CrewBattleParameters crewBattleParameters, CrewBattleBlueprint[] blueprints)
         {
             // calculate my potential blueprints for this battle
             List<CrewBattleBlueprint> qualifyingBlueprints = new List<CrewBattleBlueprint>();
             foreach (CrewBattleBlueprint a_blueprint in blueprints)
             {
-                if (a_blueprint.CrewClasses.Length > (crewBattleParamters.EnemiesBetween.Min - 1) &&
-                    a_blueprint.CrewClasses.Length < (crewBattleParamters.EnemiesBetween.Max + 1))
+                if (a_blueprint.CrewClasses.Length > (crewBattleParameters.EnemiesBetween.Min - 1) &&
+                    a_blueprint.CrewClasses.Length < (crewBattleParameters.EnemiesBetween.Max + 1))
                 {
                     qualifyingBlueprints.Add(a_blueprint);
                 }
@@ -660,10 +660,10 @@ namespace CMS
         /// Without parameters the pick is uniform over every ship blueprint in the content data and
         /// ignores the sector's list.
         /// </summary>
-        public static ShipBattleBlueprint GetShipBattleBlueprint(Sector sector, ShipBattleParameters shipBattleParamters)
+        public static ShipBattleBlueprint GetShipBattleBlueprint(Sector sector, ShipBattleParameters shipBattleParameters)
         {
             // if we don't have a battle paramters
-            if (shipBattleParamters == null)
+            if (shipBattleParameters == null)
             {
                 // return the whole lot
                 ShipBattleBlueprintsData dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
@@ -671,7 +671,7 @@ namespace CMS
                 return wholeKVP.Value;
             }
 
-            List<ShipBattleBlueprint> qualifyingBlueprints = GetQualifyingShipBattleBlueprintsFromParameters(shipBattleParamters, sector.ShipBattleBlueprints);
+            List<ShipBattleBlueprint> qualifyingBlueprints = GetQualifyingShipBattleBlueprintsFromParameters(shipBattleParameters, sector.ShipBattleBlueprints);
 
             int sector_total_weighting = 0;
             // count total sector weighting
@@ -701,7 +701,7 @@ namespace CMS
             return _wholeKVP.Value;
         }
 
-        public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParamters, ShipBattleBlueprint[] blueprints)
+        public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParameters, ShipBattleBlueprint[] blueprints)
         {
             // calculate my potential blueprints for this battle
             List<ShipBattleBlueprint> qualifyingBlueprints = new List<ShipBattleBlueprint>();
@@ -709,7 +709,7 @@ namespace CMS
             {
                 // A blueprint is added once for each matching tag, so duplicate tags in the
                 // parameters give it extra weight.
-                foreach (ShipBattleBlueprintTag specifiedTag in shipBattleParamters.BlueprintTags)
+                foreach (ShipBattleBlueprintTag specifiedTag in shipBattleParameters.BlueprintTags)
                 {
                     if (a_blueprint.Tag == specifiedTag)
                     {
