@@ -243,7 +243,7 @@ namespace CMS
         {
             // The saved bonus is keyed by rarity id only, so the growth is shared by every sector
             // that awards that rarity.
-            string playerPrefKeyPattern = "dynamic_rarity_sector_award_";
+            string playerPrefKeyPrefix = "dynamic_rarity_sector_award_";
             List<RarityWeighting> validRarityWeightings = CreateValidRarityList();
             int validRarityLength = validRarityWeightings.Count;
             float totalWeighting = 0.0f;
@@ -252,7 +252,7 @@ namespace CMS
             {
                 // The total must use the same base-plus-bonus values as the walk below, or the
                 // roll can fall past the end and return null.
-                totalWeighting += validRarityWeightings[index]. Weighting + PlayerPrefs.GetFloat(playerPrefKeyPattern + validRarityWeightings[index].Rarity.Id);
+                totalWeighting += validRarityWeightings[index]. Weighting + PlayerPrefs.GetFloat(playerPrefKeyPrefix + validRarityWeightings[index].Rarity.Id);
             }
 
             float randomNumber = Random.value * totalWeighting;
@@ -261,7 +261,7 @@ namespace CMS
             float currentWeightingTotal = 0.0f;
             for (int index = 0; index < validRarityLength; ++index)
             {
-                string playerPrefKey = playerPrefKeyPattern + validRarityWeightings[index].Rarity.Id;
+                string playerPrefKey = playerPrefKeyPrefix + validRarityWeightings[index].Rarity.Id;
                 float currentRarityWeightingIncrement = PlayerPrefs.GetFloat(playerPrefKey);
                 currentWeightingTotal += validRarityWeightings[index].Weighting + currentRarityWeightingIncrement;
 
