@@ -152,11 +152,11 @@ namespace CMS
         /// </summary>
         public static object ParseStringGroup(object data)
         {
-            List<object> objList = (List<object>)data;
-            string[] strArray = new string[objList.Count];
-            for (int index = 0; index < objList.Count; ++index)
-                strArray[index] = ((Dictionary<string, object>)objList[index])["description"] as string;
-            return (object)strArray;
+            List<object> entries = (List<object>)data;
+            string[] descriptions = new string[entries.Count];
+            for (int index = 0; index < entries.Count; ++index)
+                descriptions[index] = ((Dictionary<string, object>)entries[index])["description"] as string;
+            return descriptions;
         }
 
         public Color GetSectorColour()
@@ -243,7 +243,7 @@ namespace CMS
         {
             // The saved bonus is keyed by rarity id only, so the growth is shared by every sector
             // that awards that rarity.
-            string playerPrefKeyPattern = "dynamic_rarity_sector_award_";
+            string playerPrefKeyPrefix = "dynamic_rarity_sector_award_";
             List<RarityWeighting> validRarityWeightings = CreateValidRarityList();
             int validRarityLength = validRarityWeightings.Count;
             float totalWeighting = 0.0f;
@@ -252,7 +252,7 @@ namespace CMS
             {
                 // The total must use the same base-plus-bonus values as the walk below, or the
                 // roll can fall past the end and return null.
-                totalWeighting += validRarityWeightings[index]. Weighting + PlayerPrefs.GetFloat(playerPrefKeyPattern + validRarityWeightings[index].Rarity.Id);
+                totalWeighting += validRarityWeightings[index]. Weighting + PlayerPrefs.GetFloat(playerPrefKeyPrefix + validRarityWeightings[index].Rarity.Id);
             }
 
             float randomNumber = Random.value * totalWeighting;
@@ -261,7 +261,7 @@ namespace CMS
             float currentWeightingTotal = 0.0f;
             for (int index = 0; index < validRarityLength; ++index)
             {
-                string playerPrefKey = playerPrefKeyPattern + validRarityWeightings[index].Rarity.Id;
+                string playerPrefKey = playerPrefKeyPrefix + validRarityWeightings[index].Rarity.Id;
                 float currentRarityWeightingIncrement = PlayerPrefs.GetFloat(playerPrefKey);
                 currentWeightingTotal += validRarityWeightings[index].Weighting + currentRarityWeightingIncrement;
 
@@ -284,18 +284,17 @@ namespace CMS
 
         /// <summary>
         /// Keeps the configured rarity weightings that at least one pool member can satisfy, so a
-        /// chosen rarity always has a candidate. Despite its name, invalidCrewRarityIds holds the
-        /// rarity ids present in the pool.
+        /// chosen rarity always has a candidate.
         /// </summary>
         private List<RarityWeighting> CreateValidRarityList()
         {
-            HashSet<string> invalidCrewRarityIds = new HashSet<string>();
+            HashSet<string> poolRarityIds = new HashSet<string>();
             for (int index = 0, length = this.AwardedCrewMemberPool.Length; index < length; ++index)
             {
                 string rarityId = this.AwardedCrewMemberPool[index].Rarity.Id;
-                if (!invalidCrewRarityIds.Contains(rarityId))
+                if (!poolRarityIds.Contains(rarityId))
                 {
-                    invalidCrewRarityIds.Add(rarityId);
+                    poolRarityIds.Add(rarityId);
                 }
             }
 
@@ -303,7 +302,7 @@ namespace CMS
             for (int index = 0, length = this.AwardedCrewRarityWeightings.Length; index < length; ++index)
             {
                 RarityWeighting rarityWeighting = this.AwardedCrewRarityWeightings[index];
-                if (invalidCrewRarityIds.Contains(rarityWeighting.Rarity.Id))
+                if (poolRarityIds.Contains(rarityWeighting.Rarity.Id))
                 {
                     validRarityWeightings.Add(this.AwardedCrewRarityWeightings[index]);
                 }
@@ -385,9 +384,7 @@ namespace CMS
             // 5.4..6.6. A percentage of 0 gives infinity.
             float baseMultiplier = sector.JumpsGained * (1f / sector.IntelJumpPercentage);
             float variance = 1f + Random.Range(-sector.IntelVariance, sector.IntelVariance);
-            int returnVal = Mathf.RoundToInt(baseMultiplier * variance);
-
-            return returnVal;
+            return Mathf.RoundToInt(baseMultiplier * variance);
         }
 
         public static int GetValueFromBounds(WeightingBounds weightingBounds)
@@ -603,9 +600,9 @@ namespace CMS
             return null;
         }
 
-        public static CrewBattleBlueprint GetCrewBattleBlueprint(Sector sector, CrewBattleParameters crewBattleParamters)
+        public static CrewBattleBlueprint GetCrewBattleBlueprint(Sector sector, CrewBattleParameters crewBattleParameters)
         {
-            List<CrewBattleBlueprint> qualifyingBlueprints = GetQualifyingCrewBattleBlueprintsFromParameters(crewBattleParamters, sector.CrewBattleBlueprints);
+            List<CrewBattleBlueprint> qualifyingBlueprints = GetQualifyingCrewBattleBlueprintsFromParameters(crewBattleParameters, sector.CrewBattleBlueprints);
 
             int sector_total_weighting = 0;
             // count total sector weighting
@@ -636,14 +633,14 @@ namespace CMS
         /// Keeps blueprints whose crew class count lies in EnemiesBetween.Min..Max inclusive; if
         /// none match, all are returned instead of an empty list.
         /// </summary>
-        public static List<CrewBattleBlueprint> GetQualifyingCrewBattleBlueprintsFromParameters(CrewBattleParameters crewBattleParamters, CrewBattleBlueprint[] blueprints)
+        public static List<CrewBattleBlueprint> GetQualifyingCrewBattleBlueprintsFromParameters(CrewBattleParameters crewBattleParameters, CrewBattleBlueprint[] blueprints)
         {
             // calculate my potential blueprints for this battle
             List<CrewBattleBlueprint> qualifyingBlueprints = new List<CrewBattleBlueprint>();
             foreach (CrewBattleBlueprint a_blueprint in blueprints)
             {
-                if (a_blueprint.CrewClasses.Length > (crewBattleParamters.EnemiesBetween.Min - 1) &&
-                    a_blueprint.CrewClasses.Length < (crewBattleParamters.EnemiesBetween.Max + 1))
+                if (a_blueprint.CrewClasses.Length > (crewBattleParameters.EnemiesBetween.Min - 1) &&
+                    a_blueprint.CrewClasses.Length < (crewBattleParameters.EnemiesBetween.Max + 1))
                 {
                     qualifyingBlueprints.Add(a_blueprint);
                 }
@@ -663,10 +660,10 @@ namespace CMS
         /// Without parameters the pick is uniform over every ship blueprint in the content data and
         /// ignores the sector's list.
         /// </summary>
-        public static ShipBattleBlueprint GetShipBattleBlueprint(Sector sector, ShipBattleParameters shipBattleParamters)
+        public static ShipBattleBlueprint GetShipBattleBlueprint(Sector sector, ShipBattleParameters shipBattleParameters)
         {
             // if we don't have a battle paramters
-            if (shipBattleParamters == null)
+            if (shipBattleParameters == null)
             {
                 // return the whole lot
                 ShipBattleBlueprintsData dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
@@ -674,7 +671,7 @@ namespace CMS
                 return wholeKVP.Value;
             }
 
-            List<ShipBattleBlueprint> qualifyingBlueprints = GetQualifyingShipBattleBlueprintsFromParameters(shipBattleParamters, sector.ShipBattleBlueprints);
+            List<ShipBattleBlueprint> qualifyingBlueprints = GetQualifyingShipBattleBlueprintsFromParameters(shipBattleParameters, sector.ShipBattleBlueprints);
 
             int sector_total_weighting = 0;
             // count total sector weighting
@@ -704,7 +701,7 @@ namespace CMS
             return _wholeKVP.Value;
         }
 
-        public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParamters, ShipBattleBlueprint[] blueprints)
+        public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParameters, ShipBattleBlueprint[] blueprints)
         {
             // calculate my potential blueprints for this battle
             List<ShipBattleBlueprint> qualifyingBlueprints = new List<ShipBattleBlueprint>();
@@ -712,7 +709,7 @@ namespace CMS
             {
                 // A blueprint is added once for each matching tag, so duplicate tags in the
                 // parameters give it extra weight.
-                foreach (ShipBattleBlueprintTag specifiedTag in shipBattleParamters.BlueprintTags)
+                foreach (ShipBattleBlueprintTag specifiedTag in shipBattleParameters.BlueprintTags)
                 {
                     if (a_blueprint.Tag == specifiedTag)
                     {
