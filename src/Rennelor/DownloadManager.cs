@@ -147,7 +147,7 @@ namespace Rennelor
         }
 
         private static List<CMS.ObsatiaAssetDefinition> _pendingRetries = new List<CMS.ObsatiaAssetDefinition>();
-        private static int _attemptedRetriesSinceLastSucess = 0;
+        private static int _attemptedRetriesSinceLastSuccess = 0;
         private static bool _retryPromptShown = false;
 
         private static IEnumerator LoadingCoroutine( CMS.ObsatiaAssetDefinition assetData, AssetLoadedDelegate onAssetLoaded = null, AssetErrorDelegate onError = null, bool requiredAsset = false, bool isRetry = false )
@@ -212,7 +212,7 @@ namespace Rennelor
             }
             else
             {
-                _attemptedRetriesSinceLastSucess = 0;
+                _attemptedRetriesSinceLastSuccess = 0;
                 
                 // Only data fetched from the network is written, so loads from the cache are not
                 // rewritten.
@@ -243,11 +243,11 @@ namespace Rennelor
 
             // Counts prompts, not individual failures. Two retry prompts are offered, then a
             // restart. Any successful load resets the count.
-            _attemptedRetriesSinceLastSucess++;
+            _attemptedRetriesSinceLastSuccess++;
 
             _retryPromptShown = true;
             
-            if ( _attemptedRetriesSinceLastSucess < 3 )
+            if ( _attemptedRetriesSinceLastSuccess < 3 )
             {
 					MonoBehaviourSingleton<MainController>.Instance.PopupController.ShowErrorPrompt(
 						CMS.LocalisedStringsUtils.FindStringForKey("obsatia_connection_error"),
@@ -277,7 +277,7 @@ namespace Rennelor
 						    _pendingRetries.ForEach( assetDef => _assetsCurrentlyLoading.Remove( assetDef.URL ) );
 						    _pendingRetries.Clear();
 						    _retryPromptShown = false;
-						    _attemptedRetriesSinceLastSucess = 0;
+						    _attemptedRetriesSinceLastSuccess = 0;
 						    BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.Startup, BountyStars.SceneManager.SceneName.Bootstrap);
 						}, 
 						string.Empty,
