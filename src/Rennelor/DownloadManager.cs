@@ -202,9 +202,9 @@ namespace Rennelor
                 }
                 else if ( _assetsCurrentlyLoading.ContainsKey( assetData.URL ) )
                 {
-                    foreach ( var callbackPair in _assetsCurrentlyLoading[assetData.URL] )
+                    foreach ( var callbackInfo in _assetsCurrentlyLoading[assetData.URL] )
                     {
-                        callbackPair.OnError( assetData, www );
+                        callbackInfo.OnError( assetData, www );
                     }
 
                     _assetsCurrentlyLoading.Remove( assetData.URL );
@@ -224,9 +224,9 @@ namespace Rennelor
                 
                 if ( _assetsCurrentlyLoading.ContainsKey( assetData.URL ) )
                 {
-                    foreach ( var callbackPair in _assetsCurrentlyLoading[assetData.URL] )
+                    foreach ( var callbackInfo in _assetsCurrentlyLoading[assetData.URL] )
                     {
-                        callbackPair.OnLoaded( assetData, www );
+                        callbackInfo.OnLoaded( assetData, www );
                     }
 
                     _assetsCurrentlyLoading.Remove( assetData.URL );
