@@ -33,8 +33,8 @@ namespace Rennelor
 
             for ( int i = 0; i < assetData.Count; i++ )
             { 
-                CMS.ObsatiaAssetDefinition a = assetData[i];
-                LoadFromCacheOrDownload( context, a, (callbackAssetData, www) =>
+                CMS.ObsatiaAssetDefinition asset = assetData[i];
+                LoadFromCacheOrDownload( context, asset, (callbackAssetData, www) =>
                 {
                     loadedAssets.Add( callbackAssetData, www );
 
