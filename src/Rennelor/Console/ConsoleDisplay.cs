@@ -91,7 +91,7 @@ namespace Rennelor.Console
 
                 GUI.SetNextControlName ( "LogOutput" );
 
-                int numLogCols = _logText.Count;
+                int numLogLines = _logText.Count;
 
                 // An eighth of a column. For example, a width of 1920 gives 192 / 8 = 24 pixels.
                 float margin = ( eachColWidth * 0.125f );
@@ -102,7 +102,7 @@ namespace Rennelor.Console
                 GUILayout.BeginVertical ( );
                 lock ( _logText )
                 {
-                    for ( int i = 0; i < numLogCols; i++ )
+                    for ( int i = 0; i < numLogLines; i++ )
                     {
                         GUILayout.Label ( _logText[i] );
                     }
