@@ -166,8 +166,8 @@ namespace Rennelor.Console
                 {
                     // The whole token array is passed on, including the command name at index 0.
                     // An empty input gives one empty token.
-                    string[] strs = _inputText.Split ( ' ' );
-                    ConsoleCommand command = ConsoleRegistry.Instance.FindCommand ( strs[0] );
+                    string[] tokens = _inputText.Split ( ' ' );
+                    ConsoleCommand command = ConsoleRegistry.Instance.FindCommand ( tokens[0] );
 
                     if ( command == null )
                     {
@@ -175,7 +175,7 @@ namespace Rennelor.Console
                     }
                     else 
                     {
-                        command.Invoke ( strs );
+                        command.Invoke ( tokens );
                     }
                     // Clear the input field
                     _inputText = string.Empty;
