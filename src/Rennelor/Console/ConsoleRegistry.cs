@@ -57,11 +57,7 @@ namespace Rennelor.Console
 
         public ConsoleCommand FindCommand ( string name )
         {
-            ConsoleCommand command = null;
-
-            command = _commands.Find ( name );
-
-            return command;
+            return _commands.Find ( name );
         }
 
         /// <summary>
