@@ -42,7 +42,7 @@ namespace Rennelor.Tools
             int i = 0;
             foreach (string str in list)
             {
-                outputArray[i++] = (string) str;
+                outputArray[i++] = str;
             }
             return outputArray;
         }
