@@ -62,8 +62,7 @@ namespace Rennelor.Tools
 
         public static objType ParseCollection<objType>(Dictionary<string, object> input, string key, Func<Dictionary<string, object>, objType> f)
         {
-            objType result = f.Invoke(input[key] as Dictionary<string, object>);
-            return result;
+            return f.Invoke(input[key] as Dictionary<string, object>);
         }
 
         public static int ParseEnum<enumType>(Dictionary<string, object> input, string key)
