@@ -83,8 +83,8 @@ namespace Rennelor.Tools
                         // Lookup by name relies on CrossReference being the only public method
                         // with that name. Adding an overload makes GetMethod ambiguous.
                         MethodInfo crossRefGeneric = typeof(Parsing).GetMethod("CrossReference");
-                        MethodInfo cnRefSpecific = crossRefGeneric.MakeGenericMethod(new Type[] { dictType.GetGenericArguments()[1] } );
-                        cnRefSpecific.Invoke(null, new object[] { dict, referenceCache } );
+                        MethodInfo crossRefSpecific = crossRefGeneric.MakeGenericMethod(new Type[] { dictType.GetGenericArguments()[1] } );
+                        crossRefSpecific.Invoke(null, new object[] { dict, referenceCache } );
                     }
                 }
             }
