@@ -662,12 +662,12 @@ namespace Rennelor.Tools
         /// </summary>
         public static System.Object ParseArrayNonGeneric(Type t, System.Object data, CMSReferenceCache referenceCache)
         {
-            List<System.Object> obj = data as List<System.Object>;
+            List<System.Object> list = data as List<System.Object>;
 
-            Array arr = Array.CreateInstance(t, obj.Count);
+            Array arr = Array.CreateInstance(t, list.Count);
 
             int i = 0;
-            foreach (var objElement in obj)
+            foreach (var objElement in list)
             {
                 arr.SetValue(ParseByType(t,objElement, referenceCache), i++);
             }
@@ -677,12 +677,12 @@ namespace Rennelor.Tools
 
         public static T[] ParseArray<T>(System.Object data, CMSReferenceCache referenceCache)
         {
-            List<System.Object> obj = data as List<System.Object>;
+            List<System.Object> list = data as List<System.Object>;
 
-            T[] arr = new T[obj.Count];
+            T[] arr = new T[list.Count];
 
             int i = 0;
-            foreach (var objElement in obj)
+            foreach (var objElement in list)
             {
                 arr[i++] = (T)ParseByType(typeof(T), objElement, referenceCache);
             }
@@ -703,12 +703,12 @@ namespace Rennelor.Tools
 
         private static string[] ParseStringArray(object objArray)
         {
-            var obj = objArray as List<System.Object>;
+            var list = objArray as List<System.Object>;
 
-            string[] stringArray = new string[obj.Count];
+            string[] stringArray = new string[list.Count];
 
             int i = 0;
-            foreach (string objElement in obj)
+            foreach (string objElement in list)
             {
                 stringArray[i++] = objElement;
             }
