@@ -107,21 +107,21 @@ namespace Rennelor.Tools
 
                 foreach (Attribute attrib in attribs)
                 {
-                    CMSStringDictionary dict = attrib as CMSStringDictionary;
-                    if (dict != null)
+                    CMSStringDictionary dictAttrib = attrib as CMSStringDictionary;
+                    if (dictAttrib != null)
                     {
                         var fieldDict = new Dictionary<string, string>();
                         // The field gets an empty map even when data lacks the group, so it is
                         // never left null.
                         field.SetValue(obj, fieldDict);
 
-                        string name = dict.Group;
+                        string name = dictAttrib.Group;
                         if (!data.ContainsKey(name))
                             continue;
 
                         // Registration happens only when data has the group. Dictionary.Add throws
                         // if two fields name the same group.
-                        referenceCache.StringDictionaries.Add( dict.Group, fieldDict );
+                        referenceCache.StringDictionaries.Add( dictAttrib.Group, fieldDict );
                         
                         if (data[name] is Dictionary<string, object> )
                         {
