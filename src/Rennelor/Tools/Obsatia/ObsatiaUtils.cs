@@ -49,8 +49,7 @@ namespace Rennelor.Tools.Obsatia
                 message = message.Remove(urlStartIndex, www.url.Length);
             }
 
-            int code2 = GetErrorCodeFromString(message);
-            return code2;
+            return GetErrorCodeFromString(message);
         }
 
         /// <summary>
