@@ -62,9 +62,9 @@ namespace Rennelor.Tools.Obsatia
         {
             List<object> jsonObjects = new List<object>();
             
-            foreach (var tmp in m_bufferedEvents)
+            foreach (var bufferedEvent in m_bufferedEvents)
             {
-                BufferedObsatiaAnalyticsEvent analyticEvent = tmp as BufferedObsatiaAnalyticsEvent;
+                BufferedObsatiaAnalyticsEvent analyticEvent = bufferedEvent as BufferedObsatiaAnalyticsEvent;
 
                 // Add queue duration only when event is batched
                 if (m_batchCalls)
