@@ -46,13 +46,13 @@ namespace Rennelor.Tools.Net
 
         public static Connector Instance { get { return m_instance; } }
 
-        public void SubmitAnalytic(string userAgent, string url, byte[] analyticsBufferToByteArray, int numEvents, System.Action<LoadDataResult> callback = null)
+        public void SubmitAnalytic(string userAgent, string url, byte[] analytic, int numEvents, System.Action<LoadDataResult> callback = null)
         {
             if (m_root.isActiveAndEnabled)
             {
                 // StartCoroutine on a disabled behaviour would not run the upload, so that case is
                 // asserted instead.
-                m_root.StartCoroutine(SendAnalytic(userAgent, url, analyticsBufferToByteArray, numEvents, callback));
+                m_root.StartCoroutine(SendAnalytic(userAgent, url, analytic, numEvents, callback));
             }
             else
             {
