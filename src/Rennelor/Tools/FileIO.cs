@@ -90,11 +90,11 @@ namespace Rennelor.Tools
             return streamingAssetPath;
         }
 
-        public static string GetLoadPath(string path, bool relativePath = false)
+        public static string GetLoadPath(string path, bool insideArchive = false)
         {
             string loadPath;
 
-            if(relativePath)
+            if(insideArchive)
             {
                 // When the flag is set, the result is a jar URL for reading from inside an
                 // archive.
