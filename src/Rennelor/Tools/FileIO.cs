@@ -85,9 +85,7 @@ namespace Rennelor.Tools
         public static string GetStreamingAssetsPath()
         {
             // Builds a path that points inside the application archive.
-            string streamingAssetPath = Application.dataPath + "!/assets";
-
-            return streamingAssetPath;
+            return Application.dataPath + "!/assets";
         }
 
         public static string GetLoadPath(string path, bool insideArchive = false)
