@@ -36,8 +36,7 @@ namespace Rennelor.Tools
         {
             string filePath = Application.temporaryCachePath;
             string fullFilePath = System.IO.Path.Combine(filePath, relativePath);
-            bool exists = FileIO.DoesFileExist(fullFilePath);
-            return exists;
+            return FileIO.DoesFileExist(fullFilePath);
         }
 
         public static string FindObsatiaExternalFilePath(ObsatiaSource src)
@@ -49,8 +48,7 @@ namespace Rennelor.Tools
             int prefixLength = src.Path.IndexOf('/', startIndex); // skip the "/"
 
             // return :res/8/Unlocker.unity3d
-            string startFilePath = src.Path.Substring(prefixLength + 1);
-            return startFilePath;
+            return src.Path.Substring(prefixLength + 1);
         }
 
         public static int FindObsatiaExternalFileRevisionNumber(ObsatiaSource src)
@@ -64,8 +62,7 @@ namespace Rennelor.Tools
             string startRevisionString = src.Path.Substring(startIndex, prefixLength - startIndex);
             // Throws FormatException if the segment between the first two slashes is not an
             // integer.
-            int startRevision = Convert.ToInt32(startRevisionString);
-            return startRevision;
+            return Convert.ToInt32(startRevisionString);
         }
     }
 }
