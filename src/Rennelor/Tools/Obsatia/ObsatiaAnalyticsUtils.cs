@@ -14,14 +14,12 @@ namespace Rennelor.Tools.Obsatia
         public static long GetTimestampWithMilliseconds()
         {
             // Milliseconds since the Unix epoch in UTC, rounded by Convert.ToInt64.
-            long epochTimeMilliseconds = Convert.ToInt64((DateTime.UtcNow - m_epoch).TotalMilliseconds);
-            return epochTimeMilliseconds;
+            return Convert.ToInt64((DateTime.UtcNow - m_epoch).TotalMilliseconds);
         }
 
         public static string GetUserAgent()
         {
-            string userAgent = string.Format(kUserAgentFormat, SystemInfo.deviceModel, SystemInfo.operatingSystem);
-            return userAgent;
+            return string.Format(kUserAgentFormat, SystemInfo.deviceModel, SystemInfo.operatingSystem);
         }
 
         public static string GetPlatform()
