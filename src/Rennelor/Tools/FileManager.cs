@@ -376,8 +376,7 @@ namespace Rennelor.Tools
         /// </summary>
         public static bool AreAllFilesLoaded()
         {
-            bool isLoadingComplete = filesLoaded >= filesSentForLoading;
-            return isLoadingComplete;
+            return filesLoaded >= filesSentForLoading;
         }
 
         /// <summary>
