@@ -34,8 +34,8 @@ namespace Rennelor.Tools
 
         public static bool DoesFileExistInCache(string relativePath)
         {
-            string filePath = Application.temporaryCachePath;
-            string fullFilePath = System.IO.Path.Combine(filePath, relativePath);
+            string path = Application.temporaryCachePath;
+            string fullFilePath = System.IO.Path.Combine(path, relativePath);
             return FileIO.DoesFileExist(fullFilePath);
         }
 
