@@ -33,8 +33,8 @@ namespace Rennelor
 
             for ( int i = 0; i < assetData.Count; i++ )
             { 
-                CMS.ObsatiaAssetDefinition a = assetData[i];
-                LoadFromCacheOrDownload( context, a, (callbackAssetData, www) =>
+                CMS.ObsatiaAssetDefinition asset = assetData[i];
+                LoadFromCacheOrDownload( context, asset, (callbackAssetData, www) =>
                 {
                     loadedAssets.Add( callbackAssetData, www );
 
@@ -147,7 +147,7 @@ namespace Rennelor
         }
 
         private static List<CMS.ObsatiaAssetDefinition> _pendingRetries = new List<CMS.ObsatiaAssetDefinition>();
-        private static int _attemptedRetriesSinceLastSucess = 0;
+        private static int _attemptedRetriesSinceLastSuccess = 0;
         private static bool _retryPromptShown = false;
 
         private static IEnumerator LoadingCoroutine( CMS.ObsatiaAssetDefinition assetData, AssetLoadedDelegate onAssetLoaded = null, AssetErrorDelegate onError = null, bool requiredAsset = false, bool isRetry = false )
@@ -202,9 +202,9 @@ namespace Rennelor
                 }
                 else if ( _assetsCurrentlyLoading.ContainsKey( assetData.URL ) )
                 {
-                    foreach ( var callbackPair in _assetsCurrentlyLoading[assetData.URL] )
+                    foreach ( var callbackInfo in _assetsCurrentlyLoading[assetData.URL] )
                     {
-                        callbackPair.OnError( assetData, www );
+                        callbackInfo.OnError( assetData, www );
                     }
 
                     _assetsCurrentlyLoading.Remove( assetData.URL );
@@ -212,7 +212,7 @@ namespace Rennelor
             }
             else
             {
-                _attemptedRetriesSinceLastSucess = 0;
+                _attemptedRetriesSinceLastSuccess = 0;
                 
                 // Only data fetched from the network is written, so loads from the cache are not
                 // rewritten.
@@ -224,9 +224,9 @@ namespace Rennelor
                 
                 if ( _assetsCurrentlyLoading.ContainsKey( assetData.URL ) )
                 {
-                    foreach ( var callbackPair in _assetsCurrentlyLoading[assetData.URL] )
+                    foreach ( var callbackInfo in _assetsCurrentlyLoading[assetData.URL] )
                     {
-                        callbackPair.OnLoaded( assetData, www );
+                        callbackInfo.OnLoaded( assetData, www );
                     }
 
                     _assetsCurrentlyLoading.Remove( assetData.URL );
@@ -243,11 +243,11 @@ namespace Rennelor
 
             // Counts prompts, not individual failures. Two retry prompts are offered, then a
             // restart. Any successful load resets the count.
-            _attemptedRetriesSinceLastSucess++;
+            _attemptedRetriesSinceLastSuccess++;
 
             _retryPromptShown = true;
             
-            if ( _attemptedRetriesSinceLastSucess < 3 )
+            if ( _attemptedRetriesSinceLastSuccess < 3 )
             {
 					MonoBehaviourSingleton<MainController>.Instance.PopupController.ShowErrorPrompt(
 						CMS.LocalisedStringsUtils.FindStringForKey("obsatia_connection_error"),
@@ -277,7 +277,7 @@ namespace Rennelor
 						    _pendingRetries.ForEach( assetDef => _assetsCurrentlyLoading.Remove( assetDef.URL ) );
 						    _pendingRetries.Clear();
 						    _retryPromptShown = false;
-						    _attemptedRetriesSinceLastSucess = 0;
+						    _attemptedRetriesSinceLastSuccess = 0;
 						    BountyStars.SceneManager.LoadScene(BountyStars.SceneManager.SceneName.Startup, BountyStars.SceneManager.SceneName.Bootstrap);
 						}, 
 						string.Empty,

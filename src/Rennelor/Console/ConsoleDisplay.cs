@@ -91,7 +91,7 @@ namespace Rennelor.Console
 
                 GUI.SetNextControlName ( "LogOutput" );
 
-                int numLogCols = _logText.Count;
+                int numLogLines = _logText.Count;
 
                 // An eighth of a column. For example, a width of 1920 gives 192 / 8 = 24 pixels.
                 float margin = ( eachColWidth * 0.125f );
@@ -102,7 +102,7 @@ namespace Rennelor.Console
                 GUILayout.BeginVertical ( );
                 lock ( _logText )
                 {
-                    for ( int i = 0; i < numLogCols; i++ )
+                    for ( int i = 0; i < numLogLines; i++ )
                     {
                         GUILayout.Label ( _logText[i] );
                     }
@@ -166,8 +166,8 @@ namespace Rennelor.Console
                 {
                     // The whole token array is passed on, including the command name at index 0.
                     // An empty input gives one empty token.
-                    string[] strs = _inputText.Split ( ' ' );
-                    ConsoleCommand command = ConsoleRegistry.Instance.FindCommand ( strs[0] );
+                    string[] tokens = _inputText.Split ( ' ' );
+                    ConsoleCommand command = ConsoleRegistry.Instance.FindCommand ( tokens[0] );
 
                     if ( command == null )
                     {
@@ -175,7 +175,7 @@ namespace Rennelor.Console
                     }
                     else 
                     {
-                        command.Invoke ( strs );
+                        command.Invoke ( tokens );
                     }
                     // Clear the input field
                     _inputText = string.Empty;

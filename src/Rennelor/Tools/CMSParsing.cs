@@ -83,8 +83,8 @@ namespace Rennelor.Tools
                         // Lookup by name relies on CrossReference being the only public method
                         // with that name. Adding an overload makes GetMethod ambiguous.
                         MethodInfo crossRefGeneric = typeof(Parsing).GetMethod("CrossReference");
-                        MethodInfo cnRefSpecific = crossRefGeneric.MakeGenericMethod(new Type[] { dictType.GetGenericArguments()[1] } );
-                        cnRefSpecific.Invoke(null, new object[] { dict, referenceCache } );
+                        MethodInfo crossRefSpecific = crossRefGeneric.MakeGenericMethod(new Type[] { dictType.GetGenericArguments()[1] } );
+                        crossRefSpecific.Invoke(null, new object[] { dict, referenceCache } );
                     }
                 }
             }
@@ -107,21 +107,21 @@ namespace Rennelor.Tools
 
                 foreach (Attribute attrib in attribs)
                 {
-                    CMSStringDictionary dict = attrib as CMSStringDictionary;
-                    if (dict != null)
+                    CMSStringDictionary dictAttrib = attrib as CMSStringDictionary;
+                    if (dictAttrib != null)
                     {
                         var fieldDict = new Dictionary<string, string>();
                         // The field gets an empty map even when data lacks the group, so it is
                         // never left null.
                         field.SetValue(obj, fieldDict);
 
-                        string name = dict.Group;
+                        string name = dictAttrib.Group;
                         if (!data.ContainsKey(name))
                             continue;
 
                         // Registration happens only when data has the group. Dictionary.Add throws
                         // if two fields name the same group.
-                        referenceCache.StringDictionaries.Add( dict.Group, fieldDict );
+                        referenceCache.StringDictionaries.Add( dictAttrib.Group, fieldDict );
                         
                         if (data[name] is Dictionary<string, object> )
                         {
@@ -662,12 +662,12 @@ namespace Rennelor.Tools
         /// </summary>
         public static System.Object ParseArrayNonGeneric(Type t, System.Object data, CMSReferenceCache referenceCache)
         {
-            List<System.Object> obj = data as List<System.Object>;
+            List<System.Object> list = data as List<System.Object>;
 
-            Array arr = Array.CreateInstance(t, obj.Count);
+            Array arr = Array.CreateInstance(t, list.Count);
 
             int i = 0;
-            foreach (var objElement in obj)
+            foreach (var objElement in list)
             {
                 arr.SetValue(ParseByType(t,objElement, referenceCache), i++);
             }
@@ -677,12 +677,12 @@ namespace Rennelor.Tools
 
         public static T[] ParseArray<T>(System.Object data, CMSReferenceCache referenceCache)
         {
-            List<System.Object> obj = data as List<System.Object>;
+            List<System.Object> list = data as List<System.Object>;
 
-            T[] arr = new T[obj.Count];
+            T[] arr = new T[list.Count];
 
             int i = 0;
-            foreach (var objElement in obj)
+            foreach (var objElement in list)
             {
                 arr[i++] = (T)ParseByType(typeof(T), objElement, referenceCache);
             }
@@ -703,12 +703,12 @@ namespace Rennelor.Tools
 
         private static string[] ParseStringArray(object objArray)
         {
-            var obj = objArray as List<System.Object>;
+            var list = objArray as List<System.Object>;
 
-            string[] stringArray = new string[obj.Count];
+            string[] stringArray = new string[list.Count];
 
             int i = 0;
-            foreach (string objElement in obj)
+            foreach (string objElement in list)
             {
                 stringArray[i++] = objElement;
             }

@@ -85,16 +85,14 @@ namespace Rennelor.Tools
         public static string GetStreamingAssetsPath()
         {
             // Builds a path that points inside the application archive.
-            string streamingAssetPath = Application.dataPath + "!/assets";
-
-            return streamingAssetPath;
+            return Application.dataPath + "!/assets";
         }
 
-        public static string GetLoadPath(string path, bool relativePath = false)
+        public static string GetLoadPath(string path, bool insideArchive = false)
         {
             string loadPath;
 
-            if(relativePath)
+            if(insideArchive)
             {
                 // When the flag is set, the result is a jar URL for reading from inside an
                 // archive.
