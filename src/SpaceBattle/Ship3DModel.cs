@@ -41,7 +41,7 @@ namespace SpaceBattle
             foreach ( Transform t in transforms )
             {
                 MeshRenderer m = t.GetComponent<MeshRenderer> ();
-                if( ( bool ) m )
+                if( m )
                 {
                     list.Add( m );
                 }
@@ -133,7 +133,7 @@ namespace SpaceBattle
 				Transform t = mr.transform;
 			
 				Rigidbody body = mr.gameObject.AddComponent< Rigidbody >();
-				if( ( bool ) body )
+				if( body )
 				{
 					body.velocity = Random.insideUnitCircle;
 					body.angularVelocity = Random.onUnitSphere;
