@@ -86,11 +86,11 @@ namespace SpaceBattle
 			List< T > list = new List< T >();
 			foreach( Transform t in root )
 			{
-				T[] x = t.GetComponentsInChildren< T >();
-				if( x != null )
+				T[] components = t.GetComponentsInChildren< T >();
+				if( components != null )
 				{
-					foreach( T y in x )
-						list.Add( y );
+					foreach( T component in components )
+						list.Add( component );
 				}
 			}
 			return list.ToArray();			
