@@ -206,12 +206,12 @@ namespace SpaceBattle
 
 		public float CalculateSize()
 		{
-			MeshFilter[] transforms = GetComponentNoRoot< MeshFilter >( Model );
+			MeshFilter[] meshFilters = GetComponentNoRoot< MeshFilter >( Model );
 
 			Bounds bounds = new Bounds(Vector3.zero, Vector3.zero);
-			foreach( MeshFilter t in transforms )
+			foreach( MeshFilter meshFilter in meshFilters )
 			{
-				bounds.Encapsulate(t.mesh.bounds);
+				bounds.Encapsulate(meshFilter.mesh.bounds);
 			}
 			
 			// Bounds start at the origin, so the radius always covers the pivot as well as the
