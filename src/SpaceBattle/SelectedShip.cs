@@ -54,12 +54,12 @@ namespace SpaceBattle
 		{
 			// Needs TargetShip set before Show is called.
 			transform.position = TargetShip.position;
-			Sprite.color = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+			Sprite.color = new Color32(255, 255, 255, 255);
 		}
 		
 		public void Hide()
 		{
-			Sprite.color = new Color32((byte)0, (byte)0, (byte)0, (byte)0);
+			Sprite.color = new Color32(0, 0, 0, 0);
 		}
 		
 		// --------------------------------------------------
