@@ -58,10 +58,10 @@ namespace SpaceBattle
                 colorToUse = Color.white;
             }
 
-            var projetileRenderer = ParticleSystem.GetComponent<ParticleSystemRenderer>();
+            var projectileRenderer = ParticleSystem.GetComponent<ParticleSystemRenderer>();
             // Reading .material gives this renderer its own material instance, so the tint does
             // not spread to other shots.
-            projetileRenderer.material.SetColor("_TintColor", colorToUse);
+            projectileRenderer.material.SetColor("_TintColor", colorToUse);
         }
 
         /// <summary>
