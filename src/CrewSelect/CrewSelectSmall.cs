@@ -292,13 +292,13 @@ namespace CrewSelect
 		/// <summary>
 		/// Sets the validity of the crew member. Will set a mask on the crew member avatar
 		/// </summary>
-		/// <param name="isValid">true if the crew is to be invalid</param>
-		public void SetInvalid(bool isValid)
+		/// <param name="isInvalid">true if the crew is to be invalid</param>
+		public void SetInvalid(bool isInvalid)
 		{
 			if (_invalidCrewMask != null)
 			{
-				_invalidCrewMask.SetActive(isValid);
-				_isValid = !isValid; 
+				_invalidCrewMask.SetActive(isInvalid);
+				_isValid = !isInvalid; 
 			}
 		}
 
