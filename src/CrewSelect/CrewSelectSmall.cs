@@ -84,7 +84,7 @@ namespace CrewSelect
 		/// <summary>
 		/// Initialize the component with the crew member to use
 		/// </summary>
-		/// <param name="crew">Crew.</param>
+		/// <param name="crewDef">Crew def.</param>
 		public void Init(CMS.CrewMemberDefinition crewDef)
 		{
 			// A definition alone has no level, so the card shows level 1.
@@ -266,7 +266,7 @@ namespace CrewSelect
 		/// <summary>
 		/// Loads the texture from an asset
 		/// </summary>
-		/// <param name="asset">Asset.</param>
+		/// <param name="icon">Icon.</param>
 		private void LoadTexture(CMS.ObsatiaAssetDefinition icon)
 		{
 			Rennelor.DownloadManager.LoadFromCacheOrDownload(this, icon, delegate(CMS.ObsatiaAssetDefinition callbackAssetData, WWW www)
