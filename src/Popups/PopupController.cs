@@ -498,14 +498,14 @@ namespace Popups
                     // returns an empty string.
                     double lastUserRatedTime =	double.Parse(strLastUserRatedTime);
                     TimeSpan span			 =	DateTime.Now - (new DateTime(1970,1,1,0,0,0,0)).ToLocalTime();
-                    double cur_sec			 =	span.TotalSeconds;
+                    double currentSeconds	 =	span.TotalSeconds;
                     
-                    double net				=	cur_sec - lastUserRatedTime;
+                    double elapsedSeconds	=	currentSeconds - lastUserRatedTime;
                     int days = PlayerPrefs.GetInt("UserRatedDays");
                     // The wait grows with each LATER answer. Days is 2 after the first LATER
                     // following a reset, giving 172800 seconds. The next LATER makes it 3, giving
                     // 259200 seconds.
-                    if(net > 86400*days)
+                    if(elapsedSeconds > 86400*days)
                     {               
                         return true;
                     }
@@ -530,11 +530,11 @@ namespace Popups
             if(state == RateState.LATER)
             {
                 TimeSpan span   =	DateTime.Now - (new DateTime(1970,1,1,0,0,0,0)).ToLocalTime();
-                double cur_sec  =	span.TotalSeconds;
+                double currentSeconds  =	span.TotalSeconds;
                 // The time is stored as text because PlayerPrefs has no double setter. It must
                 // stay parseable by double.Parse in GetCanUserRate, so both sides use the current
                 // culture.
-                string timeStr	=	String.Format("{0}", cur_sec);			
+                string timeStr	=	String.Format("{0}", currentSeconds);			
                 PlayerPrefs.SetString("UserRatedTime", timeStr);
                 
                 // Each LATER lengthens the next wait by one day. GetCanUserRate resets the count
