@@ -65,10 +65,10 @@ namespace BountySelect
       WantedTitle.text = CMS.LocalisedStringsUtils.FindStringForKey("bounty_select_wanted_title");
       
       // Each call adds a new portrait, so calling Init again on the same panel stacks portraits.
-      var b = Instantiate(BountyPortraitPrefab);
-      b.transform.parent = BountyPortraitContainer;
-      b.transform.localPosition = Vector3.zero;
-      b.SetBounty(bountyProfile.BountyVisuals);
+      var portrait = Instantiate(BountyPortraitPrefab);
+      portrait.transform.parent = BountyPortraitContainer;
+      portrait.transform.localPosition = Vector3.zero;
+      portrait.SetBounty(bountyProfile.BountyVisuals);
     }
 
     public void AddSelectionDelegate(Action<BountySelectPanel> SelectPanel)
