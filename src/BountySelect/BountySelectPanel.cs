@@ -71,10 +71,10 @@ namespace BountySelect
       portrait.SetBounty(bountyProfile.BountyVisuals);
     }
 
-    public void AddSelectionDelegate(Action<BountySelectPanel> SelectPanel)
+    public void AddSelectionDelegate(Action<BountySelectPanel> onSelected)
     {
       // Replaces any earlier delegate; only one listener is kept.
-      _onSelected = SelectPanel;
+      _onSelected = onSelected;
     }
 
     public void SetSelected(bool selected)
