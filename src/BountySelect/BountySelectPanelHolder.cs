@@ -123,23 +123,23 @@ namespace BountySelect
 
       SelectedBounty = bountySelectPanel;
       SectorInfoContainer.SetActive(true);
-      var cs = MainController.Instance.CMSData.CampaignSettings;
-      var s = bountySelectPanel.BountyProfile.Sector;
+      var campaignSettings = MainController.Instance.CMSData.CampaignSettings;
+      var sector = bountySelectPanel.BountyProfile.Sector;
 
       Supplies.text = CMS.LocalisedStringsUtils.FindStringForKey("bounty_select_supplies");
       Jumps.text =
-        CMS.LocalisedStringsUtils.FindStringForKey("bounty_select_jumps").Replace("[jumps]", (cs.BaseJumpsGainedPerBounty + s.JumpsGained).ToString());
+        CMS.LocalisedStringsUtils.FindStringForKey("bounty_select_jumps").Replace("[jumps]", (campaignSettings.BaseJumpsGainedPerBounty + sector.JumpsGained).ToString());
       // Same base-plus-sector sum for credits, formatted with thousands separators.
-      Credits.text = (cs.BaseCreditsGainedPerBounty + s.CreditsGained).ToString("n0");
+      Credits.text = (campaignSettings.BaseCreditsGainedPerBounty + sector.CreditsGained).ToString("n0");
 
       System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
       
       // Heading in the sector's colour, followed by one description per line.
-      stringBuilder.AppendLine($"<b><color=#{s.HexColour}>{s.SectorName}</color></b>:");
+      stringBuilder.AppendLine($"<b><color=#{sector.HexColour}>{sector.SectorName}</color></b>:");
       
-      foreach (string d in s.Descriptions)
+      foreach (string description in sector.Descriptions)
       {
-        stringBuilder.AppendLine(d);
+        stringBuilder.AppendLine(description);
       }
 
       SectorInfo.text = stringBuilder.ToString();
