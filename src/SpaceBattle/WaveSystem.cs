@@ -52,33 +52,33 @@ namespace SpaceBattle
     {
       // Each entry contributes the id of its first non-null condition, checked in the order below;
       // an entry with no condition adds nothing.
-      HashSet<int> numOfPossibleWaves = new HashSet<int>();
+      HashSet<int> waveIds = new HashSet<int>();
       
       for (int i = 0; i < _waves.Count; i++)
       {
         if (_waves[i].GetDestroyAllShips() != null)
         {
-          numOfPossibleWaves.Add(_waves[i].GetDestroyAllShips().WaveId);
+          waveIds.Add(_waves[i].GetDestroyAllShips().WaveId);
         }
         else if(_waves[i].GetDestroyTheTargets() != null)
         {
-          numOfPossibleWaves.Add(_waves[i].GetDestroyTheTargets().WaveId);
+          waveIds.Add(_waves[i].GetDestroyTheTargets().WaveId);
         }
         else if (_waves[i].GetDestroyPercentOfShips() != null)
         {
-          numOfPossibleWaves.Add(_waves[i].GetDestroyPercentOfShips().WaveId);
+          waveIds.Add(_waves[i].GetDestroyPercentOfShips().WaveId);
         }
         else if (_waves[i].GetDestroyXNumberOfShips() != null)
         {
-          numOfPossibleWaves.Add(_waves[i].GetDestroyXNumberOfShips().WaveId);
+          waveIds.Add(_waves[i].GetDestroyXNumberOfShips().WaveId);
         }
         else if (_waves[i].GetSurviveXNumberOfTurns() != null)
         {
-          numOfPossibleWaves.Add(_waves[i].GetSurviveXNumberOfTurns().WaveId);
+          waveIds.Add(_waves[i].GetSurviveXNumberOfTurns().WaveId);
         }
       }
 
-      return numOfPossibleWaves.Count;
+      return waveIds.Count;
     }
 
     /// <summary>
