@@ -41,7 +41,7 @@ namespace SpaceBattle
             foreach ( Transform t in transforms )
             {
                 MeshRenderer m = t.GetComponent<MeshRenderer> ();
-                if( ( bool ) m )
+                if( m )
                 {
                     list.Add( m );
                 }
@@ -86,11 +86,11 @@ namespace SpaceBattle
 			List< T > list = new List< T >();
 			foreach( Transform t in root )
 			{
-				T[] x = t.GetComponentsInChildren< T >();
-				if( x != null )
+				T[] components = t.GetComponentsInChildren< T >();
+				if( components != null )
 				{
-					foreach( T y in x )
-						list.Add( y );
+					foreach( T component in components )
+						list.Add( component );
 				}
 			}
 			return list.ToArray();			
@@ -133,7 +133,7 @@ namespace SpaceBattle
 				Transform t = mr.transform;
 			
 				Rigidbody body = mr.gameObject.AddComponent< Rigidbody >();
-				if( ( bool ) body )
+				if( body )
 				{
 					body.velocity = Random.insideUnitCircle;
 					body.angularVelocity = Random.onUnitSphere;
@@ -206,12 +206,12 @@ namespace SpaceBattle
 
 		public float CalculateSize()
 		{
-			MeshFilter[] transforms = GetComponentNoRoot< MeshFilter >( Model );
+			MeshFilter[] meshFilters = GetComponentNoRoot< MeshFilter >( Model );
 
 			Bounds bounds = new Bounds(Vector3.zero, Vector3.zero);
-			foreach( MeshFilter t in transforms )
+			foreach( MeshFilter meshFilter in meshFilters )
 			{
-				bounds.Encapsulate(t.mesh.bounds);
+				bounds.Encapsulate(meshFilter.mesh.bounds);
 			}
 			
 			// Bounds start at the origin, so the radius always covers the pivot as well as the
