@@ -229,18 +229,18 @@ public class CampaignData
 
 	public bool IsCargoOverloaded()
 	{
-		int num = _protectedData.GetCargoCount();
+		int cargoCount = _protectedData.GetCargoCount();
 		int cargoSlots = User.Instance.GetMothership().CargoSlots;
 		// Overloaded means strictly more items than the mothership's cargo slots, while
 		// IsCargoFull is also true when the count equals the slots.
-		return num > cargoSlots;
+		return cargoCount > cargoSlots;
 	}
 
 	public bool IsCargoFull()
 	{
-		int num = _protectedData.GetCargoCount();
+		int cargoCount = _protectedData.GetCargoCount();
 		int cargoSlots = User.Instance.GetMothership().CargoSlots;
-		return num >= cargoSlots;
+		return cargoCount >= cargoSlots;
 	}
 
 	public void TrashCargoItem(CargoItem cargoItem)
