@@ -250,7 +250,7 @@ public class CampaignData
 		if (!User.Instance.MissionData.IsActive)
 		{
 			Debug.Log("Trashing cargo item: " + cargoItem.Name);
-			MonoBehaviourSingleton<MainController>.Instance.GameAPI.TrashCargoItems(new List<BountyStars.Api.State.Campaigns.Requests.CargoRequest>
+			MainController.Instance.GameAPI.TrashCargoItems(new List<BountyStars.Api.State.Campaigns.Requests.CargoRequest>
 			{
 				cargoItem.ToRequest()
 			}, delegate(CampaignResponse campaignResponse)
