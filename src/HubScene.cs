@@ -176,17 +176,16 @@ public class HubScene : MonoBehaviour
         {
             _iconLeague.gameObject.SetActive(false);
             _buttonLeagueBG.SetSprite("league_button_unranked");
-            // Index 6 is ButtonIndex.Leaderboards. This text is set after
-            // PopulateButtonLabelsWithLocalisedText, so the rank suffix replaces the plain label
-            // written there.
-            _buttonLabels[6].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + CMS.LocalisedStringsUtils.FindStringForKey("leaderboards_unranked") + ")";
+            // This text is set after PopulateButtonLabelsWithLocalisedText, so the rank suffix
+            // replaces the plain label written there.
+            _buttonLabels[(int)ButtonIndex.Leaderboards].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + CMS.LocalisedStringsUtils.FindStringForKey("leaderboards_unranked") + ")";
         }
         else
         {
             _iconLeague.gameObject.SetActive(true);
             _buttonLeagueBG.SetSprite("main_menu_league_button");
             _iconLeague.SetSprite(User.Instance.LeaderboardsData.League.IconBadge);
-            _buttonLabels[6].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + User.Instance.LeaderboardsData.GetRankLabel() + ")";
+            _buttonLabels[(int)ButtonIndex.Leaderboards].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + User.Instance.LeaderboardsData.GetRankLabel() + ")";
         }
 
         // ParseMessages returns true only while the daily rewards popup is open. The news feed is
