@@ -190,9 +190,9 @@ public class HubScene : MonoBehaviour
 
         // ParseMessages returns true only while the daily rewards popup is open. The news feed is
         // then skipped for this pass.
-        bool showNewsFeed = ParseMessages();
+        bool dailyRewardsShown = ParseMessages();
 
-        if (!showNewsFeed)
+        if (!dailyRewardsShown)
         {
             StartCoroutine(SetupNewsFeed());
         }
