@@ -313,7 +313,7 @@ public class HubScene : MonoBehaviour
 
         _giftBoxPanel.Show(numGiftMessages > 0);
 
-        bool handleCanIUpdate = false;
+        bool showRateAppPrompt = false;
         if (User.Instance.Profile.IsRecentPromotion())
         {
             // check for unlocking leagues
@@ -328,10 +328,10 @@ public class HubScene : MonoBehaviour
             if (User.Instance.Profile.GetBountyRankLevel() == MainController.Instance.CMSData.RateMyAppSettings.BountyRankToReach
              && MainController.Instance.PopupController.GetCanUserRate())
             {
-                handleCanIUpdate = true;
+                showRateAppPrompt = true;
             }
         }
-        if (handleCanIUpdate)
+        if (showRateAppPrompt)
         {
             // Each button callback is empty, so the prompt only shows the localized texts.
             GameObject rateObject = Instantiate(Resources.Load("Popups/PromptRateThisApp") as GameObject) as GameObject;
