@@ -252,8 +252,8 @@ public class HubScene : MonoBehaviour
             }
 
             var popup = Resources.Load("DailyRewardsPopup") as GameObject;
-            GameObject ob = Instantiate(popup);
-            ob.GetComponent<DailyRewardsPopup>().Init(User.Instance.StampBooks.Values.ToList(), rewardMessages, () =>
+            GameObject popupObject = Instantiate(popup);
+            popupObject.GetComponent<DailyRewardsPopup>().Init(User.Instance.StampBooks.Values.ToList(), rewardMessages, () =>
             {
                 if (TopBar.Instance)
                 {
