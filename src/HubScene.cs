@@ -334,7 +334,7 @@ public class HubScene : MonoBehaviour
         if (showRateAppPrompt)
         {
             // Each button callback is empty, so the prompt only shows the localized texts.
-            GameObject rateObject = Instantiate(Resources.Load("Popups/PromptRateThisApp") as GameObject) as GameObject;
+            GameObject rateObject = Instantiate(Resources.Load("Popups/PromptRateThisApp") as GameObject);
 
             Popups.PromptRate rate = rateObject.GetComponent<Popups.PromptRate>();
             rate.Init(LocalisedStringsUtils.FindStringForKey("rate_reason_bounty_rank"),
