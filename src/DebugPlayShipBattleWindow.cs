@@ -149,8 +149,7 @@ public class DebugPlayShipBattleWindow : MonoBehaviour
 
     private string BuildCrewAbilitiesString(string crewId)
     {
-        string str = "!!!MISSING!!!";
-        return str;
+        return "!!!MISSING!!!";
     }
 
     private void PlayButton()
