@@ -30,9 +30,9 @@ public class DebugPlayCrewBattleWindow : MonoBehaviour
     void Awake()
     {
         // Needs MainController.Instance and its CMS data ready before Awake runs.
-        foreach (CMS.CrewMemberDefinition ddef in MainController.Instance.CMSData.CrewMemberDefinitionData.Values)
+        foreach (CMS.CrewMemberDefinition definition in MainController.Instance.CMSData.CrewMemberDefinitionData.Values)
         {
-            _crew.Add(ddef);
+            _crew.Add(definition);
         }
     }
 
