@@ -114,14 +114,14 @@ public class DebugPlayCrewBattleWindow : MonoBehaviour
     {
         // One dummy crew member and ship per slot, named by index: "0", "1", and so on.
         CrewMember[] crew = new CrewMember[_selectedCrew.Count];
-        Ship[] ship = new Ship[_selectedCrew.Count];
+        Ship[] ships = new Ship[_selectedCrew.Count];
         for (int i = 0; i < _selectedCrew.Count; i++)
         {
             crew[i] = CrewMember.GenerateDummyCrewMember(i.ToString(), _selectedCrew[i].Id, 1, 0);
-            ship[i] = BountyStars.UserModel.Ship.GenerateDummyShip(i.ToString(), "test_assaultling");
+            ships[i] = BountyStars.UserModel.Ship.GenerateDummyShip(i.ToString(), "test_assaultling");
         }
 
-        User.Instance.MissionData.Debug_SetPlayerData(crew, ship);
+        User.Instance.MissionData.Debug_SetPlayerData(crew, ships);
 
         // we'll set up a simple starmap that just has a crewbattle as the first event node and a bounty battle as the second
         StarMapNode[] nodes = new StarMapNode[2];
