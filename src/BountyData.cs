@@ -56,7 +56,7 @@ public class BountyData
         return _latestBountyStep;
     }
 
-    public void SetCurrentPointId(int nodeId)
+    public void SetCurrentNodeId(int nodeId)
     {
         _currentNodeId = nodeId;
     }

@@ -133,7 +133,7 @@ public class DebugPlayCrewBattleWindow : MonoBehaviour
         nodes[1].EventType = CMS.Events.EventType.BountyBattle;
 
         // Bounty state and player data are set before the mission starts and the scene loads.
-        User.Instance.MissionData.BountyData.SetCurrentPointId(0);
+        User.Instance.MissionData.BountyData.SetCurrentNodeId(0);
         User.Instance.MissionData.BountyData.SetBountyId(1);
         User.Instance.MissionData.Debug_AssignNavData(-1, 0, nodes, null);
         User.Instance.MissionData.Debug_StartMission(new BountyProfile());

@@ -179,7 +179,7 @@ public class DebugPlayShipBattleWindow : MonoBehaviour
         nodes[1] = new StarMapNode(); // just to make sure there are 2 nodes
         nodes[1].Id = 1;
 
-        User.Instance.MissionData.BountyData.SetCurrentPointId(0);
+        User.Instance.MissionData.BountyData.SetCurrentNodeId(0);
         User.Instance.MissionData.BountyData.SetBountyId(1);
 
         User.Instance.MissionData.Debug_AssignNavData(-1, 0, nodes, null);
