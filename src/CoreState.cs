@@ -71,9 +71,7 @@ public class CoreState
         _onStartupComplete = onStartupComplete;
         _onStartupProgress = onStartupProgress;
        
-        var dpi = Screen.dpi;
-        
-        Debug.Log("Screen.dpi: " + dpi);
+        Debug.Log("Screen.dpi: " + Screen.dpi);
 
         if (_state != State.LoadConfig)
         {
