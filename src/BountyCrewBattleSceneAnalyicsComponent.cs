@@ -56,7 +56,7 @@ public class BountyCrewBattleSceneAnalyicsComponent : MonoBehaviour
 			return;
 		}
 
-		Debug.Log("OnTutorialPromptContinue " + _idsArray[_promptIndexTracker].ToString());
+		Debug.Log("OnTutorialPromptContinue " + _idsArray[_promptIndexTracker]);
 		var trackingProps = new System.Collections.Generic.Dictionary<string, object>()
 		{
 			{ "type", "onboarding" },
@@ -81,7 +81,7 @@ public class BountyCrewBattleSceneAnalyicsComponent : MonoBehaviour
 			return;
 		}
 
-		Debug.Log("OnTutorialPromptClosed " + _idsArray[_promptIndexTracker].ToString());
+		Debug.Log("OnTutorialPromptClosed " + _idsArray[_promptIndexTracker]);
 		var trackingProps = new System.Collections.Generic.Dictionary<string, object>()
 		{
 			{ "type", "onboarding" },

@@ -84,7 +84,7 @@ public class BountyShipBattleSceneAnalyticsComponent : MonoBehaviour
 			return;
 		}
 
-		Debug.Log("OnTutorialPromptContinue " + _idsArrayRef[_promptIndexTracker].ToString());
+		Debug.Log("OnTutorialPromptContinue " + _idsArrayRef[_promptIndexTracker]);
 		var trackingProps = new System.Collections.Generic.Dictionary<string, object>()
 		{
 			{ "type", "onboarding" },
@@ -108,7 +108,7 @@ public class BountyShipBattleSceneAnalyticsComponent : MonoBehaviour
 			return;
 		}
 
-		Debug.Log("OnTutorialPromptClosed " + _idsArrayRef[_promptIndexTracker].ToString());
+		Debug.Log("OnTutorialPromptClosed " + _idsArrayRef[_promptIndexTracker]);
 		var trackingProps = new System.Collections.Generic.Dictionary<string, object>()
 		{
 			{ "type", "onboarding" },
