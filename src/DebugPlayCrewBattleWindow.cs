@@ -30,9 +30,9 @@ public class DebugPlayCrewBattleWindow : MonoBehaviour
     void Awake()
     {
         // Needs MainController.Instance and its CMS data ready before Awake runs.
-        foreach (CMS.CrewMemberDefinition ddef in MainController.Instance.CMSData.CrewMemberDefinitionData.Values)
+        foreach (CMS.CrewMemberDefinition definition in MainController.Instance.CMSData.CrewMemberDefinitionData.Values)
         {
-            _crew.Add(ddef);
+            _crew.Add(definition);
         }
     }
 
@@ -114,14 +114,14 @@ public class DebugPlayCrewBattleWindow : MonoBehaviour
     {
         // One dummy crew member and ship per slot, named by index: "0", "1", and so on.
         CrewMember[] crew = new CrewMember[_selectedCrew.Count];
-        Ship[] ship = new Ship[_selectedCrew.Count];
+        Ship[] ships = new Ship[_selectedCrew.Count];
         for (int i = 0; i < _selectedCrew.Count; i++)
         {
             crew[i] = CrewMember.GenerateDummyCrewMember(i.ToString(), _selectedCrew[i].Id, 1, 0);
-            ship[i] = BountyStars.UserModel.Ship.GenerateDummyShip(i.ToString(), "test_assaultling");
+            ships[i] = BountyStars.UserModel.Ship.GenerateDummyShip(i.ToString(), "test_assaultling");
         }
 
-        User.Instance.MissionData.Debug_SetPlayerData(crew, ship);
+        User.Instance.MissionData.Debug_SetPlayerData(crew, ships);
 
         // we'll set up a simple starmap that just has a crewbattle as the first event node and a bounty battle as the second
         StarMapNode[] nodes = new StarMapNode[2];
@@ -133,7 +133,7 @@ public class DebugPlayCrewBattleWindow : MonoBehaviour
         nodes[1].EventType = CMS.Events.EventType.BountyBattle;
 
         // Bounty state and player data are set before the mission starts and the scene loads.
-        User.Instance.MissionData.BountyData.SetCurrentPointId(0);
+        User.Instance.MissionData.BountyData.SetCurrentNodeId(0);
         User.Instance.MissionData.BountyData.SetBountyId(1);
         User.Instance.MissionData.Debug_AssignNavData(-1, 0, nodes, null);
         User.Instance.MissionData.Debug_StartMission(new BountyProfile());

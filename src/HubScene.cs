@@ -176,24 +176,23 @@ public class HubScene : MonoBehaviour
         {
             _iconLeague.gameObject.SetActive(false);
             _buttonLeagueBG.SetSprite("league_button_unranked");
-            // Index 6 is ButtonIndex.Leaderboards. This text is set after
-            // PopulateButtonLabelsWithLocalisedText, so the rank suffix replaces the plain label
-            // written there.
-            _buttonLabels[6].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + CMS.LocalisedStringsUtils.FindStringForKey("leaderboards_unranked") + ")";
+            // This text is set after PopulateButtonLabelsWithLocalisedText, so the rank suffix
+            // replaces the plain label written there.
+            _buttonLabels[(int)ButtonIndex.Leaderboards].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + CMS.LocalisedStringsUtils.FindStringForKey("leaderboards_unranked") + ")";
         }
         else
         {
             _iconLeague.gameObject.SetActive(true);
             _buttonLeagueBG.SetSprite("main_menu_league_button");
             _iconLeague.SetSprite(User.Instance.LeaderboardsData.League.IconBadge);
-            _buttonLabels[6].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + User.Instance.LeaderboardsData.GetRankLabel() + ")";
+            _buttonLabels[(int)ButtonIndex.Leaderboards].text = CMS.LocalisedStringsUtils.FindStringForKey("hub_button_label_leaderboards") + "\n(" + User.Instance.LeaderboardsData.GetRankLabel() + ")";
         }
 
         // ParseMessages returns true only while the daily rewards popup is open. The news feed is
         // then skipped for this pass.
-        bool showNewsFeed = ParseMessages();
+        bool dailyRewardsShown = ParseMessages();
 
-        if (!showNewsFeed)
+        if (!dailyRewardsShown)
         {
             StartCoroutine(SetupNewsFeed());
         }
@@ -253,8 +252,8 @@ public class HubScene : MonoBehaviour
             }
 
             var popup = Resources.Load("DailyRewardsPopup") as GameObject;
-            GameObject ob = Instantiate(popup);
-            ob.GetComponent<DailyRewardsPopup>().Init(User.Instance.StampBooks.Values.ToList(), rewardMessages, () =>
+            GameObject popupObject = Instantiate(popup);
+            popupObject.GetComponent<DailyRewardsPopup>().Init(User.Instance.StampBooks.Values.ToList(), rewardMessages, () =>
             {
                 if (TopBar.Instance)
                 {
@@ -314,7 +313,7 @@ public class HubScene : MonoBehaviour
 
         _giftBoxPanel.Show(numGiftMessages > 0);
 
-        bool handleCanIUpdate = false;
+        bool showRateAppPrompt = false;
         if (User.Instance.Profile.IsRecentPromotion())
         {
             // check for unlocking leagues
@@ -329,13 +328,13 @@ public class HubScene : MonoBehaviour
             if (User.Instance.Profile.GetBountyRankLevel() == MainController.Instance.CMSData.RateMyAppSettings.BountyRankToReach
              && MainController.Instance.PopupController.GetCanUserRate())
             {
-                handleCanIUpdate = true;
+                showRateAppPrompt = true;
             }
         }
-        if (handleCanIUpdate)
+        if (showRateAppPrompt)
         {
             // Each button callback is empty, so the prompt only shows the localized texts.
-            GameObject rateObject = Instantiate(Resources.Load("Popups/PromptRateThisApp") as GameObject) as GameObject;
+            GameObject rateObject = Instantiate(Resources.Load("Popups/PromptRateThisApp") as GameObject);
 
             Popups.PromptRate rate = rateObject.GetComponent<Popups.PromptRate>();
             rate.Init(LocalisedStringsUtils.FindStringForKey("rate_reason_bounty_rank"),
