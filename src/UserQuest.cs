@@ -45,9 +45,9 @@ public class UserQuest
         SetProgressState(State.Incomplete);
 
 		QuestObjectives = new Dictionary<string, UserQuestObjective>(quest.Objectives.Length);
-		foreach (CMS.QuestObjective obj in quest.Objectives)
+		foreach (CMS.QuestObjective objective in quest.Objectives)
 		{
-			QuestObjectives[obj.Id] = new UserQuestObjective(obj.Id);
+			QuestObjectives[objective.Id] = new UserQuestObjective(objective.Id);
 		}
 	}
 
