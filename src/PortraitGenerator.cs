@@ -341,22 +341,22 @@ public class PortraitGenerator : MonoBehaviour
     }
 
 
-    public IEnumerator GetPortraitFromCrewMemberDefinition(bool isEnemy, Texture2D portraitTexture, CrewMemberDefinition CrewMember, bool isAbilitySnapshot = false)
+    public IEnumerator GetPortraitFromCrewMemberDefinition(bool isEnemy, Texture2D portraitTexture, CrewMemberDefinition crewDef, bool isAbilitySnapshot = false)
     {
         // Ability snapshots skip the cache in both directions. They are never read from it and
         // never stored in it.
-        if (_crewCache.ContainsKey(CrewMember.Id) && !isAbilitySnapshot)
+        if (_crewCache.ContainsKey(crewDef.Id) && !isAbilitySnapshot)
         {
             // This copies pixels rather than sharing the cached texture, so the target texture
             // must be the same size as the cached one (256x256 from the routines).
-            portraitTexture.SetPixels(_crewCache[CrewMember.Id].GetPixels());
+            portraitTexture.SetPixels(_crewCache[crewDef.Id].GetPixels());
             portraitTexture.Apply();
             yield return new WaitForEndOfFrame();
 
         }
         else
         {
-            Character CMScharacter = CrewMember.CharacterPortrait;
+            Character CMScharacter = crewDef.CharacterPortrait;
             Init(CMScharacter.Rig,isEnemy, isAbilitySnapshot);
             
             //Overwrite the bool is enemy by checking the data
@@ -373,7 +373,7 @@ public class PortraitGenerator : MonoBehaviour
 
             bool isLoaded = false;
 
-            AssetBundleManager.LoadFromCacheOrDownload(CrewMember.ObsaTiaAsset.URL, CrewMember.ObsaTiaAsset.Version, (string id, AssetBundle assetBundle) =>
+            AssetBundleManager.LoadFromCacheOrDownload(crewDef.ObsaTiaAsset.URL, crewDef.ObsaTiaAsset.Version, (string id, AssetBundle assetBundle) =>
             {
                 procChar.GenerateCharacterFromCMSCharacter(CMScharacter, assetBundle, false);
                 isLoaded = true;
@@ -407,7 +407,7 @@ public class PortraitGenerator : MonoBehaviour
             // also change the cache entry.
             if (!isAbilitySnapshot)
             {
-                _crewCache[CrewMember.Id] = portraitTexture;
+                _crewCache[crewDef.Id] = portraitTexture;
             }
         }
     }
