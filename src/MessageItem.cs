@@ -191,8 +191,7 @@ public class MessageItem : MonoBehaviour
                 Debug.LogWarning("Unexcepted Gift Item Type: " + type.ToString());
                 //fallback, make sure there is a space between lowercase and uppercase letters and trim the first space
                 string pattern = @"([a-z?])[_ ]?([A-Z])";
-                string result = Regex.Replace(type.ToString(), pattern, "$1 $2").TrimStart(' ');
-                return result;
+                return Regex.Replace(type.ToString(), pattern, "$1 $2").TrimStart(' ');
         }
     }
 }
