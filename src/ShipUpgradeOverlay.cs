@@ -355,7 +355,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 			{
 				// With none owned, the icon comes from the first matching CMS schematic so the
 				// player sees what is needed. The state is still NotOwned.
-				var values = MonoBehaviourSingleton<MainController>.Instance.CMSData.ShipSchematicData
+				var values = MainController.Instance.CMSData.ShipSchematicData
 					.Where(item => item.Value.IsGolden == _currentShip.IsMothership)
 						.Where(item => item.Value.Rarity.NumberOfStars == upgradeEntry.RarityLevel)
 						.Where(item => item.Value.Type == buttonType);
@@ -376,21 +376,21 @@ public class ShipUpgradeOverlay : MonoBehaviour
 
 	private void HandleBackButtonClick()
 	{
-		MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(MonoBehaviourSingleton<GlobalAudio>.Instance.Click, 1.0f);
+		AudioLib.Instance.PlayOneShotSFX(GlobalAudio.Instance.Click, 1.0f);
 		gameObject.SetActive(false);
 		_shipUpgradeUI.SetActive(true);
 	}
 
 	private void HandleInventoryButtonClick()
 	{
-		MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(MonoBehaviourSingleton<GlobalAudio>.Instance.Click, 1.0f);
+		AudioLib.Instance.PlayOneShotSFX(GlobalAudio.Instance.Click, 1.0f);
 
 		_schematicInventory.Open(_currentShip.IsMothership);
 	}
 	
 	private void HandleSchematicButtonClick(tk2dUIItem uiItem)
 	{
-		MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(MonoBehaviourSingleton<GlobalAudio>.Instance.Click, 1.0f);
+		AudioLib.Instance.PlayOneShotSFX(GlobalAudio.Instance.Click, 1.0f);
 		SchematicButton schematicButton = uiItem as SchematicButton;
 		SchematicType type = schematicButton.SchematicType;
 
@@ -401,7 +401,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 		_shipStats.SetBarStat("max_rate_of_fire", 0.0f, true);
 		_shipStats.SetBarStat("max_projectile_damage", 0.0f, true);
 		
-		CMS.ShipBaseStatsData shipBaseStatsData = MonoBehaviourSingleton<MainController>.Instance.CMSData.ShipBaseStatsData;
+		CMS.ShipBaseStatsData shipBaseStatsData = MainController.Instance.CMSData.ShipBaseStatsData;
 		
 		switch(type)
 		{
@@ -440,7 +440,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 
 	private void HandleSchematicPurchaseButtonClick(SchematicButton schematicButton)
 	{
-		MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(MonoBehaviourSingleton<GlobalAudio>.Instance.Confirm, 1.0f);
+		AudioLib.Instance.PlayOneShotSFX(GlobalAudio.Instance.Confirm, 1.0f);
 
 		// Unowned schematics get an explanatory prompt and no purchase; the coin cost is only
 		// shown in the install confirmation.
@@ -489,7 +489,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 			
 			{
 				AnalyticsController.SoftPurchase(User.Instance.Profile.GetCoins(), "soft", schematicID, price, "schematic");
-				MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
+				AudioLib.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
 				
 				// The profile, ship and inventory are parsed before SetShip, so the redraw reads
 				// the post-purchase data.
@@ -505,7 +505,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 				// into place.
 				SetShip(_currentShip);
 				
-				MonoBehaviourSingleton<TopBar>.Instance.UpdateValues(); 
+				TopBar.Instance.UpdateValues(); 
 				
 				// Must run after SetShip, which has just recounted the channels and may have moved
 				// the ability button to Unlocked.
@@ -526,7 +526,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 		if (_abilityUpgradeButton.ButtonState != AbilityUpgradeButton.State.Unlocked)
 		return;
 
-		MonoBehaviourSingleton<MainController>.Instance.PopupController.ShowPrompt(CMS.LocalisedStringsUtils.FindStringForKey("ability_upgrade_unlocked"), CMS.LocalisedStringsUtils.FindStringForKey("label_continue"));
+		MainController.Instance.PopupController.ShowPrompt(CMS.LocalisedStringsUtils.FindStringForKey("ability_upgrade_unlocked"), CMS.LocalisedStringsUtils.FindStringForKey("label_continue"));
 	}
 
 	private void PurchaseGoldenSchematicUpgrade(string schematicID, int price)
@@ -542,7 +542,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 			
 			{
 				AnalyticsController.SoftPurchase(User.Instance.Profile.GetCoins(), "soft", schematicID, price, "golden_schematic");
-				MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
+				AudioLib.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
 				
 				User.Instance.ParseUserProfileResponse(response.UserProfileResponse);
 				User.Instance.ParseShip(response.MothershipResponse, true);
@@ -550,11 +550,11 @@ public class ShipUpgradeOverlay : MonoBehaviour
 				
 				SetShip(_currentShip);
 				
-				MonoBehaviourSingleton<TopBar>.Instance.UpdateValues(); 
+				TopBar.Instance.UpdateValues(); 
 				
 				ShowPopupIfNewAbilityUnlocked();
 				
-				MonoBehaviourSingleton<MainController>.Instance.AchievementsController.CompleteAchievement(MonoBehaviourSingleton<MainController>.Instance.AchievementsController.ACHIEVEMENT_ID_8);
+				MainController.Instance.AchievementsController.CompleteAchievement(MainController.Instance.AchievementsController.ACHIEVEMENT_ID_8);
 
 				QuestController.ShipUpgraded(response.QuestsUpdate);
 
@@ -619,7 +619,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 			
 			{
 				AnalyticsController.SoftPurchase(User.Instance.Profile.GetCoins(), "soft", upgradeId, price, "ability_upgrade");
-				MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
+				AudioLib.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
 				
 				User.Instance.ParseUserProfileResponse(response.UserProfileResponse);
 				User.Instance.ParseShip(response.ShipResponse);
@@ -630,9 +630,9 @@ public class ShipUpgradeOverlay : MonoBehaviour
                 ShipUpgradeAnimation anim = Instantiate(ShipUpgradeAnimationPrefab);
                 anim.Init(_currentShip.CmsDef, rarityLevel, this);
 
-				MonoBehaviourSingleton<TopBar>.Instance.UpdateValues(); 
+				TopBar.Instance.UpdateValues(); 
 				
-				MonoBehaviourSingleton<MainController>.Instance.AchievementsController.CompleteAchievement(MonoBehaviourSingleton<MainController>.Instance.AchievementsController.ACHIEVEMENT_ID_7);
+				MainController.Instance.AchievementsController.CompleteAchievement(MainController.Instance.AchievementsController.ACHIEVEMENT_ID_7);
 
 				QuestController.ShipAbilityUpgraded(response.QuestsUpdate);
 
@@ -650,7 +650,7 @@ public class ShipUpgradeOverlay : MonoBehaviour
 			
 			{
 				AnalyticsController.SoftPurchase(User.Instance.Profile.GetCoins(), "soft", upgradeId, price, "ability_upgrade");
-				MonoBehaviourSingleton<AudioLib>.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
+				AudioLib.Instance.PlayOneShotSFX(_upgradeClip, 1.0f);
 				
 				User.Instance.ParseUserProfileResponse(response.UserProfileResponse);
 				User.Instance.ParseShip(response.MothershipResponse, true);
@@ -659,9 +659,9 @@ public class ShipUpgradeOverlay : MonoBehaviour
                 ShipUpgradeAnimation anim = Instantiate(ShipUpgradeAnimationPrefab);
                 anim.Init(_currentShip.CmsDef, rarityLevel, this);
 
-				MonoBehaviourSingleton<TopBar>.Instance.UpdateValues(); 
+				TopBar.Instance.UpdateValues(); 
 				
-				MonoBehaviourSingleton<MainController>.Instance.AchievementsController.CompleteAchievement(MonoBehaviourSingleton<MainController>.Instance.AchievementsController.ACHIEVEMENT_ID_7);
+				MainController.Instance.AchievementsController.CompleteAchievement(MainController.Instance.AchievementsController.ACHIEVEMENT_ID_7);
 
 				QuestController.ShipAbilityUpgraded(response.QuestsUpdate);
 
