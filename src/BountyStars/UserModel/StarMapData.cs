@@ -248,13 +248,13 @@ namespace BountyStars.UserModel {
         /// Chooses an unvisited, event-free node within the configured distance range from the
         /// player, then turns it into a clue. The lowest score wins, and ties are broken at random.
         /// </summary>
-        public void AddClueNode(BountyCrime crime, int playerPosition, bool logPickLogic = false) {
-            var playerNode = _gridNodes[playerPosition];
+        public void AddClueNode(BountyCrime crime, int playerNodeId, bool logPickLogic = false) {
+            var playerNode = _gridNodes[playerNodeId];
             var currentDistanceToBounty = playerNode.DistanceToBounty;
             var settings = MainController.Instance.CMSData.StarMapSettings;
             var minimumScore = int.MaxValue;
             var potentialNodes = new List<int>();
-            BFSDistance(playerPosition, (node, distance) => {
+            BFSDistance(playerNodeId, (node, distance) => {
                 // not close nodes, or bounty battle nodes, or nodes that are already events
                 if (distance >= settings.ClueNodeTargetDistanceFromPlayer.Min &&
                     !node.HasVisited &&
