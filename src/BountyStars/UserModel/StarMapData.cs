@@ -508,10 +508,10 @@ namespace BountyStars.UserModel {
         }
 
         private int CalculateDistanceToClueNodes() {
-            var clueNodes = 0;
+            var clueNodeCount = 0;
             foreach (var nodeId in _gridNodes.Keys) {
                 if (_gridNodes[nodeId].EventType == EventType.Clue) {
-                    clueNodes += 1;
+                    clueNodeCount += 1;
                     BFSDistance(nodeId, (node, distance) => {
                         // A 0 that is not on a clue node is treated as unset, so it is replaced
                         // rather than kept under Min.
@@ -524,7 +524,7 @@ namespace BountyStars.UserModel {
                     });
                 }
             }
-            return clueNodes;
+            return clueNodeCount;
         }
 
         /// <summary>
