@@ -379,7 +379,7 @@ public class ShipUpgradeTests
             // A dummy ship starts at its content's raw health, short of its maximum.
             Ship dummy = Ship.GenerateDummyShip("dummy", "test_assaultling");
             Assert.Equal(10f, dummy.Health);
-            Assert.Equal(92f, dummy.GetDamage());
+            Assert.Equal(92f, dummy.GetDamageTaken());
         }
     }
 

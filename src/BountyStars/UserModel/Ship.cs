@@ -199,9 +199,8 @@ namespace BountyStars.UserModel
             if (isNew) Health = MaxHealth;
         }
 
-        public float GetDamage()
+        public float GetDamageTaken()
         {
-            // Health missing from the maximum, not weapon damage.
             return MaxHealth - Health;
         }
 
