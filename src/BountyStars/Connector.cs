@@ -423,14 +423,14 @@ namespace BountyStars
                     PlayerPrefs.SetString("cms_lang", DeviceUtils.GetLanguage());
                     PlayerPrefs.SetString("cms_locale", DeviceUtils.GetLocale());
 
-                    bool contentUpdate = false;
+                    bool contentUpdateHandled = false;
                     if (request.ContentUpdateCallback != null) {
-                        contentUpdate = request.ContentUpdateCallback(url);
+                        contentUpdateHandled = request.ContentUpdateCallback(url);
                     }
 
                     // A restart is prompted unless the request's content-update callback reports
                     // that it applied the update itself.
-                    if (contentUpdate == false) {
+                    if (contentUpdateHandled == false) {
 						string contentVersionMessage = LocalisedStrings.FindStringForKey ("max_retry_message");
                         _popupController.ShowErrorPrompt(contentVersionMessage, "content_update", status.ToString(), string.Empty,
                                                          LocalisedStrings.FindStringForKey("restart"), () => { SceneManager.LoadScene(SceneManager.SceneName.Startup, SceneManager.SceneName.Bootstrap); });
