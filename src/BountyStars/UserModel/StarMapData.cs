@@ -248,13 +248,13 @@ namespace BountyStars.UserModel {
         /// Chooses an unvisited, event-free node within the configured distance range from the
         /// player, then turns it into a clue. The lowest score wins, and ties are broken at random.
         /// </summary>
-        public void AddClueNode(BountyCrime crime, int playerPosition, bool logPickLogic = false) {
-            var playerNode = _gridNodes[playerPosition];
+        public void AddClueNode(BountyCrime crime, int playerNodeId, bool logPickLogic = false) {
+            var playerNode = _gridNodes[playerNodeId];
             var currentDistanceToBounty = playerNode.DistanceToBounty;
             var settings = MainController.Instance.CMSData.StarMapSettings;
             var minimumScore = int.MaxValue;
             var potentialNodes = new List<int>();
-            BFSDistance(playerPosition, (node, distance) => {
+            BFSDistance(playerNodeId, (node, distance) => {
                 // not close nodes, or bounty battle nodes, or nodes that are already events
                 if (distance >= settings.ClueNodeTargetDistanceFromPlayer.Min &&
                     !node.HasVisited &&
@@ -508,10 +508,10 @@ namespace BountyStars.UserModel {
         }
 
         private int CalculateDistanceToClueNodes() {
-            var clueNodes = 0;
+            var clueNodeCount = 0;
             foreach (var nodeId in _gridNodes.Keys) {
                 if (_gridNodes[nodeId].EventType == EventType.Clue) {
-                    clueNodes += 1;
+                    clueNodeCount += 1;
                     BFSDistance(nodeId, (node, distance) => {
                         // A 0 that is not on a clue node is treated as unset, so it is replaced
                         // rather than kept under Min.
@@ -524,7 +524,7 @@ namespace BountyStars.UserModel {
                     });
                 }
             }
-            return clueNodes;
+            return clueNodeCount;
         }
 
         /// <summary>
