@@ -382,9 +382,9 @@ namespace CMS
             // Jumps divided by the jump percentage, then varied by up to ±IntelVariance. With 3
             // jumps, 0.5 and a variance of 0.1, the base is 6 and the result is rounded from
             // 5.4..6.6. A percentage of 0 gives infinity.
-            float baseMultiplier = sector.JumpsGained * (1f / sector.IntelJumpPercentage);
-            float variance = 1f + Random.Range(-sector.IntelVariance, sector.IntelVariance);
-            return Mathf.RoundToInt(baseMultiplier * variance);
+            float baseReward = sector.JumpsGained * (1f / sector.IntelJumpPercentage);
+            float varianceMultiplier = 1f + Random.Range(-sector.IntelVariance, sector.IntelVariance);
+            return Mathf.RoundToInt(baseReward * varianceMultiplier);
         }
 
         public static int GetValueFromBounds(WeightingBounds weightingBounds)
