@@ -411,13 +411,13 @@ namespace CMS
                 }
 
                 float randomWeight = Random.value * maxWeight;
-                float weightingsIteration = 0.0f;
+                float runningWeight = 0.0f;
                 foreach (var countWeighting in countWeightings)
                 {
-                    weightingsIteration += countWeighting.Weighting;
+                    runningWeight += countWeighting.Weighting;
                     // Uses >= so that a roll of exactly 0 selects the first entry; zero-weight
                     // entries at the start can still win that case.
-                    if (weightingsIteration >= randomWeight)
+                    if (runningWeight >= randomWeight)
                     {
                         for (int j = 0; j < countWeighting.Count; ++j)
                         {
@@ -470,11 +470,11 @@ namespace CMS
                 }
 
                 float randomWeight = Random.value * maxWeight;
-                float weightingsIteration = 0.0f;
+                float runningWeight = 0.0f;
                 foreach (var countWeighting in countWeightings)
                 {
-                    weightingsIteration += countWeighting.Weighting;
-                    if (weightingsIteration >= randomWeight)
+                    runningWeight += countWeighting.Weighting;
+                    if (runningWeight >= randomWeight)
                     {
                         for (int i = 0; i < countWeighting.Count; ++i)
                         {
