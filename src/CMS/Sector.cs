@@ -667,8 +667,7 @@ namespace CMS
             {
                 // return the whole lot
                 ShipBattleBlueprintsData dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
-                KeyValuePair<string, ShipBattleBlueprint> wholeKVP = dataDict.ToList()[UnityEngine.Random.Range(0, dataDict.Count)];
-                return wholeKVP.Value;
+                return dataDict.ToList()[UnityEngine.Random.Range(0, dataDict.Count)].Value;
             }
 
             List<ShipBattleBlueprint> qualifyingBlueprints = GetQualifyingShipBattleBlueprintsFromParameters(shipBattleParameters, sector.ShipBattleBlueprints);
@@ -697,8 +696,7 @@ namespace CMS
             // matches.
             Debug.LogWarning("No blueprints found for sector: " + sector.Id + " (Falling back to a random blueprint)");
             ShipBattleBlueprintsData _dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
-            KeyValuePair<string, ShipBattleBlueprint> _wholeKVP = _dataDict.ToList()[UnityEngine.Random.Range(0, _dataDict.Count)];
-            return _wholeKVP.Value;
+            return _dataDict.ToList()[UnityEngine.Random.Range(0, _dataDict.Count)].Value;
         }
 
         public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParameters, ShipBattleBlueprint[] blueprints)
