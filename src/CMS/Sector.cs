@@ -695,8 +695,8 @@ namespace CMS
             // Reached when the sector's qualifying list is empty, because the walk then never
             // matches.
             Debug.LogWarning("No blueprints found for sector: " + sector.Id + " (Falling back to a random blueprint)");
-            ShipBattleBlueprintsData _dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
-            return _dataDict.ToList()[UnityEngine.Random.Range(0, _dataDict.Count)].Value;
+            ShipBattleBlueprintsData fallbackDataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
+            return fallbackDataDict.ToList()[UnityEngine.Random.Range(0, fallbackDataDict.Count)].Value;
         }
 
         public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParameters, ShipBattleBlueprint[] blueprints)
