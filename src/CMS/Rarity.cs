@@ -58,11 +58,11 @@ namespace CMS
         /// </summary>
         public float GetValueForCrewSkill(CrewSkill skill)
         {
-            foreach (CrewSkillDefinition csd in CrewSkillMultipliers)
+            foreach (CrewSkillDefinition skillMultiplier in CrewSkillMultipliers)
             {
-                if (csd.Skill.Id == skill.Id)
+                if (skillMultiplier.Skill.Id == skill.Id)
                 {
-                    return csd.Value;
+                    return skillMultiplier.Value;
                 }
             }
 
