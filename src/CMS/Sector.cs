@@ -394,12 +394,12 @@ namespace CMS
 
         /// <summary>
         /// For each point-of-interest weighting, rolls a count and then creates that many
-        /// blueprints, each with its own event type and theme. maxSize only presets capacity.
+        /// blueprints, each with its own event type and theme.
         /// </summary>
-        public static List<PointOfInterestGenerationBlueprint> CalcPointOfInterestBlueprints(PointOfInterestWeighting[] weightings, int maxSize)
+        public static List<PointOfInterestGenerationBlueprint> CalcPointOfInterestBlueprints(PointOfInterestWeighting[] weightings, int initialCapacity)
         {
             List<PointOfInterestGenerationBlueprint> pointsOfInterest = new List<PointOfInterestGenerationBlueprint>();
-            pointsOfInterest.Capacity = maxSize;
+            pointsOfInterest.Capacity = initialCapacity;
             int newSize = 0;
             foreach (var pointOfInterestWeighting in weightings)
             {
@@ -455,10 +455,10 @@ namespace CMS
         /// Same count pick as for points of interest, but each zone gets NodeSize event types and
         /// themes, rolled separately per node.
         /// </summary>
-        public static List<ZoneGenerationBlueprint> CalcZoneBlueprints(ZoneWeighting[] weightings, int maxSize)
+        public static List<ZoneGenerationBlueprint> CalcZoneBlueprints(ZoneWeighting[] weightings, int initialCapacity)
         {
             List<ZoneGenerationBlueprint> zones = new List<ZoneGenerationBlueprint>();
-            zones.Capacity = maxSize;
+            zones.Capacity = initialCapacity;
             int newSize = 0;
             foreach (var zoneWeighting in weightings)
             {
