@@ -382,9 +382,9 @@ namespace CMS
             // Jumps divided by the jump percentage, then varied by up to ±IntelVariance. With 3
             // jumps, 0.5 and a variance of 0.1, the base is 6 and the result is rounded from
             // 5.4..6.6. A percentage of 0 gives infinity.
-            float baseMultiplier = sector.JumpsGained * (1f / sector.IntelJumpPercentage);
-            float variance = 1f + Random.Range(-sector.IntelVariance, sector.IntelVariance);
-            return Mathf.RoundToInt(baseMultiplier * variance);
+            float baseReward = sector.JumpsGained * (1f / sector.IntelJumpPercentage);
+            float varianceMultiplier = 1f + Random.Range(-sector.IntelVariance, sector.IntelVariance);
+            return Mathf.RoundToInt(baseReward * varianceMultiplier);
         }
 
         public static int GetValueFromBounds(WeightingBounds weightingBounds)
@@ -394,12 +394,12 @@ namespace CMS
 
         /// <summary>
         /// For each point-of-interest weighting, rolls a count and then creates that many
-        /// blueprints, each with its own event type and theme. maxSize only presets capacity.
+        /// blueprints, each with its own event type and theme.
         /// </summary>
-        public static List<PointOfInterestGenerationBlueprint> CalcPointOfInterestBlueprints(PointOfInterestWeighting[] weightings, int maxSize)
+        public static List<PointOfInterestGenerationBlueprint> CalcPointOfInterestBlueprints(PointOfInterestWeighting[] weightings, int initialCapacity)
         {
             List<PointOfInterestGenerationBlueprint> pointsOfInterest = new List<PointOfInterestGenerationBlueprint>();
-            pointsOfInterest.Capacity = maxSize;
+            pointsOfInterest.Capacity = initialCapacity;
             int newSize = 0;
             foreach (var pointOfInterestWeighting in weightings)
             {
@@ -411,13 +411,13 @@ namespace CMS
                 }
 
                 float randomWeight = Random.value * maxWeight;
-                float weightingsIteration = 0.0f;
+                float runningWeight = 0.0f;
                 foreach (var countWeighting in countWeightings)
                 {
-                    weightingsIteration += countWeighting.Weighting;
+                    runningWeight += countWeighting.Weighting;
                     // Uses >= so that a roll of exactly 0 selects the first entry; zero-weight
                     // entries at the start can still win that case.
-                    if (weightingsIteration >= randomWeight)
+                    if (runningWeight >= randomWeight)
                     {
                         for (int j = 0; j < countWeighting.Count; ++j)
                         {
@@ -455,10 +455,10 @@ namespace CMS
         /// Same count pick as for points of interest, but each zone gets NodeSize event types and
         /// themes, rolled separately per node.
         /// </summary>
-        public static List<ZoneGenerationBlueprint> CalcZoneBlueprints(ZoneWeighting[] weightings, int maxSize)
+        public static List<ZoneGenerationBlueprint> CalcZoneBlueprints(ZoneWeighting[] weightings, int initialCapacity)
         {
             List<ZoneGenerationBlueprint> zones = new List<ZoneGenerationBlueprint>();
-            zones.Capacity = maxSize;
+            zones.Capacity = initialCapacity;
             int newSize = 0;
             foreach (var zoneWeighting in weightings)
             {
@@ -470,11 +470,11 @@ namespace CMS
                 }
 
                 float randomWeight = Random.value * maxWeight;
-                float weightingsIteration = 0.0f;
+                float runningWeight = 0.0f;
                 foreach (var countWeighting in countWeightings)
                 {
-                    weightingsIteration += countWeighting.Weighting;
-                    if (weightingsIteration >= randomWeight)
+                    runningWeight += countWeighting.Weighting;
+                    if (runningWeight >= randomWeight)
                     {
                         for (int i = 0; i < countWeighting.Count; ++i)
                         {
@@ -667,8 +667,7 @@ namespace CMS
             {
                 // return the whole lot
                 ShipBattleBlueprintsData dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
-                KeyValuePair<string, ShipBattleBlueprint> wholeKVP = dataDict.ToList()[UnityEngine.Random.Range(0, dataDict.Count)];
-                return wholeKVP.Value;
+                return dataDict.ToList()[UnityEngine.Random.Range(0, dataDict.Count)].Value;
             }
 
             List<ShipBattleBlueprint> qualifyingBlueprints = GetQualifyingShipBattleBlueprintsFromParameters(shipBattleParameters, sector.ShipBattleBlueprints);
@@ -696,9 +695,8 @@ namespace CMS
             // Reached when the sector's qualifying list is empty, because the walk then never
             // matches.
             Debug.LogWarning("No blueprints found for sector: " + sector.Id + " (Falling back to a random blueprint)");
-            ShipBattleBlueprintsData _dataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
-            KeyValuePair<string, ShipBattleBlueprint> _wholeKVP = _dataDict.ToList()[UnityEngine.Random.Range(0, _dataDict.Count)];
-            return _wholeKVP.Value;
+            ShipBattleBlueprintsData fallbackDataDict = MainController.Instance.CMSData.ShipBattleBlueprintsData;
+            return fallbackDataDict.ToList()[UnityEngine.Random.Range(0, fallbackDataDict.Count)].Value;
         }
 
         public static List<ShipBattleBlueprint> GetQualifyingShipBattleBlueprintsFromParameters(ShipBattleParameters shipBattleParameters, ShipBattleBlueprint[] blueprints)
