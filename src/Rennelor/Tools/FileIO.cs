@@ -45,9 +45,8 @@ namespace Rennelor.Tools
             }
         }
 
-        public static void DeleteAllFilesInDirectory(string dirPath)
+        public static void ClearDirectory(string dirPath)
         {
-            // Despite the name, this removes the whole folder tree and then recreates it empty.
             DirectoryInfo directory = new DirectoryInfo(dirPath);
             
             if ( directory.Exists )

@@ -29,7 +29,7 @@ namespace Rennelor.Tools
             // and delete helpers above.
             string path = Application.temporaryCachePath;
             string fullDirPath = System.IO.Path.Combine(path, relativeDirPath);
-            FileIO.DeleteAllFilesInDirectory(fullDirPath);
+            FileIO.ClearDirectory(fullDirPath);
         }
 
         public static bool DoesFileExistInCache(string relativePath)
