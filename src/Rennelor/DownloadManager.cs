@@ -29,7 +29,7 @@ namespace Rennelor
         public static void LoadGroupFromCacheOrDownload( MonoBehaviour context, List<CMS.ObsatiaAssetDefinition> assetData, AssetGroupLoadedDelegate onAllAssetsLoaded, bool requiredAssets = false )
         {
             Dictionary<CMS.ObsatiaAssetDefinition, WWW> loadedAssets = new Dictionary<CMS.ObsatiaAssetDefinition, WWW>();
-            int erroredAssets = 0;
+            int erroredAssetCount = 0;
 
             for ( int i = 0; i < assetData.Count; i++ )
             { 
@@ -41,16 +41,16 @@ namespace Rennelor
                     // The group completes once every item has either loaded or failed. Items that
                     // failed are simply absent from the dictionary passed on. An empty list calls
                     // back at once, below.
-                    if ( loadedAssets.Count + erroredAssets == assetData.Count )
+                    if ( loadedAssets.Count + erroredAssetCount == assetData.Count )
                     {
                         onAllAssetsLoaded( loadedAssets );
                     }
 
                 }, (callbackAssetData, www) =>
                 {
-                    erroredAssets += 1;
+                    erroredAssetCount += 1;
 
-                    if ( loadedAssets.Count + erroredAssets == assetData.Count )
+                    if ( loadedAssets.Count + erroredAssetCount == assetData.Count )
                     {
                         onAllAssetsLoaded( loadedAssets );
                     }
