@@ -125,21 +125,21 @@ namespace Rennelor.Tools
                         
                         if (data[name] is Dictionary<string, object> )
                         {
-                            Dictionary<string, object> d = (Dictionary<string, object>)data[name];
-                            foreach (KeyValuePair<string, object> kvp in d)
+                            Dictionary<string, object> groupDict = (Dictionary<string, object>)data[name];
+                            foreach (KeyValuePair<string, object> kvp in groupDict)
                                 fieldDict.Add(kvp.Key, (string)kvp.Value);
                         }
                         else
                         {
-                            List<object> l = (List<object>)data[name];
-                            foreach (var o in l)
+                            List<object> groupList = (List<object>)data[name];
+                            foreach (var item in groupList)
                             {
                                 string keyVal = null;
                                 string stringValue = null;
 
                                 // Every non-"id" entry overwrites stringValue, so with several the
                                 // last one enumerated wins. {"id":"x","text":"Hi"} maps x to Hi.
-                                foreach (var kvp in (Dictionary<string, object>)o)
+                                foreach (var kvp in (Dictionary<string, object>)item)
                                 {
                                     if (kvp.Key == "id")
                                         keyVal = (string)kvp.Value;
