@@ -719,11 +719,11 @@ namespace Rennelor.Tools
         public static DateTime ParseDateTime(object obj)
         {
             string utcTimeString = (string)obj;
-            DateTime utcStartTime;
+            DateTime utcTime;
             // The format carries no zone and the text is read as UTC. Without AdjustToUniversal
             // the result comes back as local time. A failed parse leaves DateTime.MinValue.
-            DateTime.TryParseExact(utcTimeString, "yyyy-MM-ddTHH:mm:ss", null, System.Globalization.DateTimeStyles.AssumeUniversal, out utcStartTime);
-            return utcStartTime;
+            DateTime.TryParseExact(utcTimeString, "yyyy-MM-ddTHH:mm:ss", null, System.Globalization.DateTimeStyles.AssumeUniversal, out utcTime);
+            return utcTime;
         }
     }
 
