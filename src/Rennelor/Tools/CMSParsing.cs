@@ -297,7 +297,7 @@ namespace Rennelor.Tools
            
             CMSField field;
             CMSParseFunction parseFunction;
-            CMSReference referenceKey;
+            CMSReference reference;
             CMSIndexedDictionary idxDict;
             CMSDefault defaultVal;
             CMSStringGroupReference stringKeyRef;
@@ -312,7 +312,7 @@ namespace Rennelor.Tools
 
                 field = null;
                 parseFunction = null;
-                referenceKey = null;
+                reference = null;
                 idxDict = null;
                 defaultVal = null;
                 stringKeyRef = null;
@@ -328,7 +328,7 @@ namespace Rennelor.Tools
                     if (attrib is CMSParseFunction)
                         parseFunction = (CMSParseFunction)attrib;
                     if( attrib is CMSReference )
-                        referenceKey = (CMSReference)attrib;
+                        reference = (CMSReference)attrib;
                     if( attrib is CMSIndexedDictionary )
                         idxDict = (CMSIndexedDictionary)attrib;
                     if (attrib is CMSDefault)
@@ -387,7 +387,7 @@ namespace Rennelor.Tools
                 // String references are not resolved here. They are queued under the referenced
                 // type and assigned later by CrossReference, so the member is still unset when
                 // PostParse runs.
-                if (!hasValue && referenceKey != null)
+                if (!hasValue && reference != null)
                 {
                     if (elementType != null)
                     {
@@ -397,7 +397,7 @@ namespace Rennelor.Tools
                         // references.
                         if (dataList.Count > 0 && dataList[0] != null && !(dataList[0] is string))
                         {
-                            if (!referenceKey.Optional)
+                            if (!reference.Optional)
                             {
                                 Debug.LogError("field " + field.Name + " is a non-optional reference but the CMS is returning a non-string value");
                                 continue;
@@ -432,7 +432,7 @@ namespace Rennelor.Tools
                     {
                         if (currentData[field.Name] != null && !(currentData[field.Name] is string))
                         {
-                            if (!referenceKey.Optional)
+                            if (!reference.Optional)
                             {
                                 Debug.LogError("field " + field.Name + " is a non-optional reference but the CMS is returning a non-string value");
                                 continue;
