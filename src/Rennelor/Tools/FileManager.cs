@@ -163,8 +163,7 @@ namespace Rennelor.Tools
             string fullPath = System.IO.Path.Combine(streamingAssetsPath, relativePath);
             // The same completion handler is used for StreamingAssets and cache loads; only
             // downloads go through the caching step first.
-            CustomWWW.PostLoadCallback callback = HandleFileLoaded;
-            CustomWWW cwww = new CustomWWW(callback, fullPath, root);
+            CustomWWW cwww = new CustomWWW(HandleFileLoaded, fullPath, root);
             AddNewLoadingFile(cwww, key);
         }
 
@@ -190,8 +189,7 @@ namespace Rennelor.Tools
             {
                 string cachePath = FileIO.GetCachePath(true);
                 string fullPath = System.IO.Path.Combine(cachePath, src.Path.TrimStart('/'));
-                CustomWWW.PostLoadCallback callback = HandleFileLoaded;
-                CustomWWW cwww = new CustomWWW(callback, fullPath, root);
+                CustomWWW cwww = new CustomWWW(HandleFileLoaded, fullPath, root);
                 AddNewLoadingFile(cwww, src);
             }
         }
@@ -276,8 +274,7 @@ namespace Rennelor.Tools
         private static void DownloadAndCacheFile(ObsatiaSource src)
         {
             string url = src.FileBase + src.Path;
-            CustomWWW.PostLoadCallback callback = OnFileDownloadedAndReadyToBeCached;
-            CustomWWW www = new CustomWWW(callback, url, root);
+            CustomWWW www = new CustomWWW(OnFileDownloadedAndReadyToBeCached, url, root);
             AddNewLoadingFile(www, src);
         }
 
