@@ -430,8 +430,7 @@ namespace Rennelor.Tools
 
             if (!batchClearing)
             {
-                FilePath src = sources[customWWW];
-                files.Remove(src);
+                files.Remove(sources[customWWW]);
                 sources.Remove(customWWW);
                 TryLoadNextFile();
             }
