@@ -42,8 +42,7 @@ namespace Rennelor.Tools.Obsatia
 
         public void PushEvent(Dictionary<string, object> body)
         {
-            BufferedObsatiaAnalyticsEvent analyticEvent = new BufferedObsatiaAnalyticsEvent(m_endpoint, body);
-            Push(analyticEvent);
+            Push(new BufferedObsatiaAnalyticsEvent(m_endpoint, body));
         }
 
         protected override void SubmitData()
@@ -72,8 +71,7 @@ namespace Rennelor.Tools.Obsatia
                     analyticEvent.UpdateBatchEventQueueDuration();
                 }
 
-                Dictionary<string, object> json = analyticEvent.GenerateJsonForSending();
-                jsonObjects.Add(json);
+                jsonObjects.Add(analyticEvent.GenerateJsonForSending());
             }
 
             return jsonObjects;
