@@ -163,22 +163,22 @@ namespace Rennelor.Tools.Obsatia
             }
             else
             {
-                bool pathQuestionMark = false;
+                bool pathHasQuery = false;
 
                 if (!string.IsNullOrEmpty(queryString))
                 {
                     Assert.That(queryString.StartsWith("?"), string.Format("Invalid Provided Query String {0}", queryString));
                     path += queryString;
-                    pathQuestionMark = true;
+                    pathHasQuery = true;
                 }
 
                 if(localisationDebug)
                 {
                 	// Adds "&" if a query string is already present, otherwise "?", e.g.
                 	// "?content-version=3&localisation_debug=true".
-                	path += pathQuestionMark ? "&" : "?";
+                	path += pathHasQuery ? "&" : "?";
                     path += "localisation_debug=true";
-                    pathQuestionMark = true;
+                    pathHasQuery = true;
                 }
 
                 // If eTag prefs are set then we have already downloaded+saved this data before
