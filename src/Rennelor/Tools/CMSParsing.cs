@@ -340,8 +340,7 @@ namespace Rennelor.Tools
                     {
                         try
                         {
-                            object collection = currentData[(attrib as CMSCollectionField).Name];
-                            currentData = (Dictionary<string, object>)collection;
+                            currentData = (Dictionary<string, object>)currentData[(attrib as CMSCollectionField).Name];
                         }
                         catch (InvalidCastException)
                         {
