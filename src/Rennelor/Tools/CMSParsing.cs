@@ -125,21 +125,21 @@ namespace Rennelor.Tools
                         
                         if (data[name] is Dictionary<string, object> )
                         {
-                            Dictionary<string, object> d = (Dictionary<string, object>)data[name];
-                            foreach (KeyValuePair<string, object> kvp in d)
+                            Dictionary<string, object> groupDict = (Dictionary<string, object>)data[name];
+                            foreach (KeyValuePair<string, object> kvp in groupDict)
                                 fieldDict.Add(kvp.Key, (string)kvp.Value);
                         }
                         else
                         {
-                            List<object> l = (List<object>)data[name];
-                            foreach (var o in l)
+                            List<object> groupList = (List<object>)data[name];
+                            foreach (var item in groupList)
                             {
                                 string keyVal = null;
                                 string stringValue = null;
 
                                 // Every non-"id" entry overwrites stringValue, so with several the
                                 // last one enumerated wins. {"id":"x","text":"Hi"} maps x to Hi.
-                                foreach (var kvp in (Dictionary<string, object>)o)
+                                foreach (var kvp in (Dictionary<string, object>)item)
                                 {
                                     if (kvp.Key == "id")
                                         keyVal = (string)kvp.Value;
@@ -297,7 +297,7 @@ namespace Rennelor.Tools
            
             CMSField field;
             CMSParseFunction parseFunction;
-            CMSReference referenceKey;
+            CMSReference reference;
             CMSIndexedDictionary idxDict;
             CMSDefault defaultVal;
             CMSStringGroupReference stringKeyRef;
@@ -312,7 +312,7 @@ namespace Rennelor.Tools
 
                 field = null;
                 parseFunction = null;
-                referenceKey = null;
+                reference = null;
                 idxDict = null;
                 defaultVal = null;
                 stringKeyRef = null;
@@ -328,7 +328,7 @@ namespace Rennelor.Tools
                     if (attrib is CMSParseFunction)
                         parseFunction = (CMSParseFunction)attrib;
                     if( attrib is CMSReference )
-                        referenceKey = (CMSReference)attrib;
+                        reference = (CMSReference)attrib;
                     if( attrib is CMSIndexedDictionary )
                         idxDict = (CMSIndexedDictionary)attrib;
                     if (attrib is CMSDefault)
@@ -340,8 +340,7 @@ namespace Rennelor.Tools
                     {
                         try
                         {
-                            object collection = currentData[(attrib as CMSCollectionField).Name];
-                            currentData = (Dictionary<string, object>)collection;
+                            currentData = (Dictionary<string, object>)currentData[(attrib as CMSCollectionField).Name];
                         }
                         catch (InvalidCastException)
                         {
@@ -387,7 +386,7 @@ namespace Rennelor.Tools
                 // String references are not resolved here. They are queued under the referenced
                 // type and assigned later by CrossReference, so the member is still unset when
                 // PostParse runs.
-                if (!hasValue && referenceKey != null)
+                if (!hasValue && reference != null)
                 {
                     if (elementType != null)
                     {
@@ -397,7 +396,7 @@ namespace Rennelor.Tools
                         // references.
                         if (dataList.Count > 0 && dataList[0] != null && !(dataList[0] is string))
                         {
-                            if (!referenceKey.Optional)
+                            if (!reference.Optional)
                             {
                                 Debug.LogError("field " + field.Name + " is a non-optional reference but the CMS is returning a non-string value");
                                 continue;
@@ -432,7 +431,7 @@ namespace Rennelor.Tools
                     {
                         if (currentData[field.Name] != null && !(currentData[field.Name] is string))
                         {
-                            if (!referenceKey.Optional)
+                            if (!reference.Optional)
                             {
                                 Debug.LogError("field " + field.Name + " is a non-optional reference but the CMS is returning a non-string value");
                                 continue;
@@ -719,11 +718,11 @@ namespace Rennelor.Tools
         public static DateTime ParseDateTime(object obj)
         {
             string utcTimeString = (string)obj;
-            DateTime utcStartTime;
+            DateTime utcTime;
             // The format carries no zone and the text is read as UTC. Without AdjustToUniversal
             // the result comes back as local time. A failed parse leaves DateTime.MinValue.
-            DateTime.TryParseExact(utcTimeString, "yyyy-MM-ddTHH:mm:ss", null, System.Globalization.DateTimeStyles.AssumeUniversal, out utcStartTime);
-            return utcStartTime;
+            DateTime.TryParseExact(utcTimeString, "yyyy-MM-ddTHH:mm:ss", null, System.Globalization.DateTimeStyles.AssumeUniversal, out utcTime);
+            return utcTime;
         }
     }
 
