@@ -149,19 +149,19 @@ namespace SpaceBattle
         {
           // Starts true and flips to false on any live target, so an empty enemy list counts as
           // all targets destroyed.
-          bool aliveTargets = true;
+          bool allTargetsDestroyed = true;
           
           foreach (SpaceBattleViewShip ship in _world.EnemyShips.Ships)
           {
             if (ship == null) continue;
             if (ship.IsTarget)
             {
-              aliveTargets = false;
+              allTargetsDestroyed = false;
               break;
             }
           }
                     
-          if (aliveTargets)
+          if (allTargetsDestroyed)
           {
             DestroyTheTargets destroyTargets = oneWave.GetDestroyTheTargets();
 
