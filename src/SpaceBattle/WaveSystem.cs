@@ -92,7 +92,7 @@ namespace SpaceBattle
       // call keeps the caller's wave counts instead of those reset by SpawnWave.
       int? totalEnemies = destroyedEnemyShips.HasValue ? totalEnemyShips : TotalEnemiesInCurrentWave;
 
-      bool isTrySpawnWaveRecalled = true;
+      bool nothingLeftToSpawn = true;
 
       // conditions after certain amount of turns
       if (AreThereMoreWaves())
@@ -114,7 +114,7 @@ namespace SpaceBattle
               hasSpawned = true;
 
               _waves.Remove(wave);
-              isTrySpawnWaveRecalled = false;
+              nothingLeftToSpawn = false;
             }
           }
         }
@@ -142,7 +142,7 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyAll.SpawnDistance, destroyAll.SpawnDirection, isMultiple,0);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }
         else if (oneWave.GetDestroyTheTargets() != null)
@@ -167,7 +167,7 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyTargets.SpawnDistance, destroyTargets.SpawnDirection, isMultiple, oneWave.SpawnTargetsNum);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }  
         else if (oneWave.GetDestroyXNumberOfShips() != null)
@@ -179,7 +179,7 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyX.SpawnDistance, destroyX.SpawnDirection, isMultiple, 0);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }
         else if (oneWave.GetDestroyPercentOfShips() != null)
@@ -195,14 +195,14 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyPercent.SpawnDistance, destroyPercent.SpawnDirection, isMultiple, 0);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }
       }
 
       // Entries sharing the wave id of the one just spawned are spawned together through a
       // recursive call marked as multiple.
-      if (!isTrySpawnWaveRecalled && 
+      if (!nothingLeftToSpawn && 
           AreThereMoreWaves() && 
           (oneWave != null && oneWave.GetWaveId() == _waves[0].GetWaveId()))
       {
@@ -211,10 +211,10 @@ namespace SpaceBattle
 
       if (AreThereMoreWaves())
       {
-        isTrySpawnWaveRecalled = false;
+        nothingLeftToSpawn = false;
       }
       
-      return isTrySpawnWaveRecalled;
+      return nothingLeftToSpawn;
     }
 
     /// <summary>
