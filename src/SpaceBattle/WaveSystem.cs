@@ -39,8 +39,7 @@ namespace SpaceBattle
       
       for (int w = 0; w < waves.Length; ++w)
       {
-        ShipBattleWave oneWave = new ShipBattleWave(waves[w]);
-        _waves.Add(oneWave);
+        _waves.Add(new ShipBattleWave(waves[w]));
       }
       WaveIndex = 0;
       // Counts distinct wave ids, not entries, so several entries sharing an id count as one wave.
@@ -297,8 +296,7 @@ namespace SpaceBattle
       // the two loops below.
       for (int po = 0; po < TotalEnemiesInCurrentWave + totalTargets; ++po)
       {
-        Vector3 sp = spawnPos + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0);
-        positions.Add(sp);
+        positions.Add(spawnPos + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0));
       }
       
       // position them away from each other
