@@ -144,7 +144,7 @@ public class SpaceBattleTests
         foreach (WaveSystem.Portal portal in waves.GetPortalsList())
         {
             AssertClose(around, portal.SpawnPosition, 0.75f);
-            AssertClose(portal.SpawnPosition, portal.EffectPrefab.transform.position);
+            AssertClose(portal.SpawnPosition, portal.Effect.transform.position);
         }
     }
 

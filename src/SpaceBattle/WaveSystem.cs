@@ -378,7 +378,7 @@ namespace SpaceBattle
     {
       var portalEffect = Object.Instantiate(_world.GetShipBattleSettings().Prefabs.PortalPrefab, pos, Quaternion.identity) as GameObject;
       
-      Portal portal = new Portal() { SpawnShip = ship, SpawnPosition = pos, SpawnDirection = dir, EffectPrefab = portalEffect };
+      Portal portal = new Portal() { SpawnShip = ship, SpawnPosition = pos, SpawnDirection = dir, Effect = portalEffect };
 
       _portals.Add(portal);
       // Reframes the camera so the new portal is on screen.
@@ -394,7 +394,7 @@ namespace SpaceBattle
 
         if (portal.TurnsBeforeSpawn <= 0)
         {
-          var particleSystems = portal.EffectPrefab.GetComponentsInChildren<ParticleSystem>();
+          var particleSystems = portal.Effect.GetComponentsInChildren<ParticleSystem>();
           
           // Assumes the portal effect has at least one particle system; the first one's object
           // gets auto-destroy.
@@ -441,10 +441,10 @@ namespace SpaceBattle
       foreach (Portal p in _portals)
       {
         if (p == null) continue;
-        rect.xMin = Mathf.Min(rect.xMin, p.EffectPrefab.transform.position.x);
-        rect.xMax = Mathf.Max(rect.xMax, p.EffectPrefab.transform.position.x);
-        rect.yMin = Mathf.Min(rect.yMin, p.EffectPrefab.transform.position.y);
-        rect.yMax = Mathf.Max(rect.yMax, p.EffectPrefab.transform.position.y);
+        rect.xMin = Mathf.Min(rect.xMin, p.Effect.transform.position.x);
+        rect.xMax = Mathf.Max(rect.xMax, p.Effect.transform.position.x);
+        rect.yMin = Mathf.Min(rect.yMin, p.Effect.transform.position.y);
+        rect.yMax = Mathf.Max(rect.yMax, p.Effect.transform.position.y);
       }
       return rect;
     }
@@ -496,7 +496,7 @@ namespace SpaceBattle
     
     public class Portal
     {
-      public GameObject EffectPrefab;
+      public GameObject Effect;
       public EnemyShip SpawnShip;
       public Vector3 SpawnPosition;
       public Quaternion SpawnDirection;
