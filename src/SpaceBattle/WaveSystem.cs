@@ -374,11 +374,11 @@ namespace SpaceBattle
       }
     }
 
-    private void SpawnNewPortal(EnemyShip ship, Vector3 pos, Quaternion dir)
+    private void SpawnNewPortal(EnemyShip ship, Vector3 pos, Quaternion rotation)
     {
       var portalEffect = Object.Instantiate(_world.GetShipBattleSettings().Prefabs.PortalPrefab, pos, Quaternion.identity) as GameObject;
       
-      Portal portal = new Portal() { SpawnShip = ship, SpawnPosition = pos, SpawnDirection = dir, Effect = portalEffect };
+      Portal portal = new Portal() { SpawnShip = ship, SpawnPosition = pos, SpawnRotation = rotation, Effect = portalEffect };
 
       _portals.Add(portal);
       // Reframes the camera so the new portal is on screen.
@@ -407,7 +407,7 @@ namespace SpaceBattle
           }
           
           _world.SpawnNewEnemyShip(portal.SpawnShip, 
-            portal.SpawnPosition, portal.SpawnDirection);
+            portal.SpawnPosition, portal.SpawnRotation);
 
           _portals.Remove(portal);
         }
@@ -499,7 +499,7 @@ namespace SpaceBattle
       public GameObject Effect;
       public EnemyShip SpawnShip;
       public Vector3 SpawnPosition;
-      public Quaternion SpawnDirection;
+      public Quaternion SpawnRotation;
       public int TurnsBeforeSpawn;
     }
   }
