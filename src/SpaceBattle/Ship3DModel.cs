@@ -37,16 +37,16 @@ namespace SpaceBattle
 		{
             // Only children of Model are searched, not Model itself.
             Transform[] transforms = GetComponentNoRoot<Transform>( Model );
-            List<MeshRenderer> list = new List<MeshRenderer>();
+            List<MeshRenderer> meshes = new List<MeshRenderer>();
             foreach ( Transform t in transforms )
             {
-                MeshRenderer m = t.GetComponent<MeshRenderer> ();
-                if( m )
+                MeshRenderer meshRenderer = t.GetComponent<MeshRenderer> ();
+                if( meshRenderer )
                 {
-                    list.Add( m );
+                    meshes.Add( meshRenderer );
                 }
             }
-			_meshes = list.ToArray();
+			_meshes = meshes.ToArray();
 			_trails = GetComponentNoRoot< Transform >( Trails );
 			if( Engines != null ) {
 				_engines = GetComponentNoRoot< Transform >( Engines );
