@@ -70,9 +70,9 @@ namespace SpaceBattle
 			if (_engines != null && _engines.Length > 0) {
 				foreach (Transform t in _engines) {
 					// Every engine child needs a MeshRenderer or this throws.
-					Material tempMaterial = t.GetComponent<MeshRenderer>().material;
-					if (tempMaterial != null)
-						tempMaterial.shader = Shader.Find( "Studio/Procedurals/Standard_Vertical" );
+					Material engineMaterial = t.GetComponent<MeshRenderer>().material;
+					if (engineMaterial != null)
+						engineMaterial.shader = Shader.Find( "Studio/Procedurals/Standard_Vertical" );
 				}
 			}
 		}
@@ -114,11 +114,11 @@ namespace SpaceBattle
 				
 				go.transform.SetParent( trail );
 			
-				TrailRenderer tr = go.GetComponent< TrailRenderer >();
-				tr.startWidth = TrailSize;
+				TrailRenderer trailRenderer = go.GetComponent< TrailRenderer >();
+				trailRenderer.startWidth = TrailSize;
 				// Accessing .material makes a copy per trail, so each trail's colour is set
 				// separately.
-				tr.material.SetColor( "_TintColor", trailColor );
+				trailRenderer.material.SetColor( "_TintColor", trailColor );
 			}
 		}
 
@@ -194,9 +194,9 @@ namespace SpaceBattle
 
 		public void ChangeTexture( CMS.ShipTexture textureID )
 		{
-			int texture = (int) textureID;
+			int textureIndex = (int) textureID;
 			// The enum value is used directly as an index into Textures.
-			_material.SetTexture( "_MainTex", Textures[ texture ] );
+			_material.SetTexture( "_MainTex", Textures[ textureIndex ] );
 		}
 
 		public void SetModelColor( Color color )
