@@ -36,16 +36,16 @@ namespace SpaceBattle
                 foreach (SpaceBattleViewShip ship in side.Ships)
                 {
                     if (ship == null) continue;
-                    Vector3 p = ship.transform.position;
+                    Vector3 position = ship.transform.position;
                     if (!started)
                     {
-                        bounds = new Rect(p.x, p.y, 0f, 0f);
+                        bounds = new Rect(position.x, position.y, 0f, 0f);
                         started = true;
                     }
-                    bounds.xMin = Mathf.Min(bounds.xMin, p.x);
-                    bounds.xMax = Mathf.Max(bounds.xMax, p.x);
-                    bounds.yMin = Mathf.Min(bounds.yMin, p.y);
-                    bounds.yMax = Mathf.Max(bounds.yMax, p.y);
+                    bounds.xMin = Mathf.Min(bounds.xMin, position.x);
+                    bounds.xMax = Mathf.Max(bounds.xMax, position.x);
+                    bounds.yMin = Mathf.Min(bounds.yMin, position.y);
+                    bounds.yMax = Mathf.Max(bounds.yMax, position.y);
                 }
             }
             bounds = _waveSystem.CalculateBounds(bounds);
