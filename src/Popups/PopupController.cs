@@ -222,29 +222,29 @@ namespace Popups
         /// shown. Preparing never resets an event already shown, so each event notifies at most
         /// once.
         /// </summary>
-        public void PrepareNotificationForEvent(string ev)
+        public void PrepareNotificationForEvent(string eventName)
         {
-            if (PlayerPrefs.HasKey("notification_" + ev))
+            if (PlayerPrefs.HasKey("notification_" + eventName))
             {
                 return;
             }
-            PlayerPrefs.SetInt("notification_" + ev, 1);
+            PlayerPrefs.SetInt("notification_" + eventName, 1);
         }
 
-        public void ShowNotificationForEvent(string ev)
+        public void ShowNotificationForEvent(string eventName)
         {
-            if (!PlayerPrefs.HasKey("notification_" + ev))
+            if (!PlayerPrefs.HasKey("notification_" + eventName))
             {
                 return;
             }
             
             // Only a prepared event moves on to shown. Repeated calls after that do nothing.
-            if( PlayerPrefs.GetInt ("notification_" + ev) != 1 )
+            if( PlayerPrefs.GetInt ("notification_" + eventName) != 1 )
             {
                 return;
             }
 
-            PlayerPrefs.SetInt("notification_" + ev, 2);
+            PlayerPrefs.SetInt("notification_" + eventName, 2);
         }
         
         private IEnumerator ShowPrompt_Coroutine(float time)
