@@ -481,8 +481,8 @@ namespace Popups
         /// </summary>
         public bool GetCanUserRate()
         {
-            int rated	=	PlayerPrefs.GetInt("UserRatedState");
-            if(rated != (int)RateState.NEVER_RATE) 
+            int rateState	=	PlayerPrefs.GetInt("UserRatedState");
+            if(rateState != (int)RateState.NEVER_RATE) 
             {
                 int version = PlayerPrefs.GetInt("UserRatedVersion");
                 if(version < MainController.Instance.CMSData.RateMyAppSettings.Version)
@@ -490,7 +490,7 @@ namespace Popups
                     PlayerPrefs.SetInt("UserRatedDays", 1);
                     return true;
                 }
-                if(rated == (int)RateState.LATER)
+                if(rateState == (int)RateState.LATER)
                 {
                     var strLastUserRatedTime =	PlayerPrefs.GetString("UserRatedTime");
                     // UserRatedTime is written by OnUserRate as seconds since 1970 in local time.
@@ -510,7 +510,7 @@ namespace Popups
                         return true;
                     }
                 }
-                else if(rated != (int)RateState.RATED)
+                else if(rateState != (int)RateState.RATED)
                 {
                     return true;
                 }
