@@ -222,29 +222,29 @@ namespace Popups
         /// shown. Preparing never resets an event already shown, so each event notifies at most
         /// once.
         /// </summary>
-        public void PrepareNotificationForEvent(string ev)
+        public void PrepareNotificationForEvent(string eventName)
         {
-            if (PlayerPrefs.HasKey("notification_" + ev))
+            if (PlayerPrefs.HasKey("notification_" + eventName))
             {
                 return;
             }
-            PlayerPrefs.SetInt("notification_" + ev, 1);
+            PlayerPrefs.SetInt("notification_" + eventName, 1);
         }
 
-        public void ShowNotificationForEvent(string ev)
+        public void ShowNotificationForEvent(string eventName)
         {
-            if (!PlayerPrefs.HasKey("notification_" + ev))
+            if (!PlayerPrefs.HasKey("notification_" + eventName))
             {
                 return;
             }
             
             // Only a prepared event moves on to shown. Repeated calls after that do nothing.
-            if( PlayerPrefs.GetInt ("notification_" + ev) != 1 )
+            if( PlayerPrefs.GetInt ("notification_" + eventName) != 1 )
             {
                 return;
             }
 
-            PlayerPrefs.SetInt("notification_" + ev, 2);
+            PlayerPrefs.SetInt("notification_" + eventName, 2);
         }
         
         private IEnumerator ShowPrompt_Coroutine(float time)
@@ -481,8 +481,8 @@ namespace Popups
         /// </summary>
         public bool GetCanUserRate()
         {
-            int rated	=	PlayerPrefs.GetInt("UserRatedState");
-            if(rated != (int)RateState.NEVER_RATE) 
+            int rateState	=	PlayerPrefs.GetInt("UserRatedState");
+            if(rateState != (int)RateState.NEVER_RATE) 
             {
                 int version = PlayerPrefs.GetInt("UserRatedVersion");
                 if(version < MainController.Instance.CMSData.RateMyAppSettings.Version)
@@ -490,7 +490,7 @@ namespace Popups
                     PlayerPrefs.SetInt("UserRatedDays", 1);
                     return true;
                 }
-                if(rated == (int)RateState.LATER)
+                if(rateState == (int)RateState.LATER)
                 {
                     var strLastUserRatedTime =	PlayerPrefs.GetString("UserRatedTime");
                     // UserRatedTime is written by OnUserRate as seconds since 1970 in local time.
@@ -510,7 +510,7 @@ namespace Popups
                         return true;
                     }
                 }
-                else if(rated != (int)RateState.RATED)
+                else if(rateState != (int)RateState.RATED)
                 {
                     return true;
                 }

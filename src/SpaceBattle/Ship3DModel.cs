@@ -37,16 +37,16 @@ namespace SpaceBattle
 		{
             // Only children of Model are searched, not Model itself.
             Transform[] transforms = GetComponentNoRoot<Transform>( Model );
-            List<MeshRenderer> list = new List<MeshRenderer>();
+            List<MeshRenderer> meshes = new List<MeshRenderer>();
             foreach ( Transform t in transforms )
             {
-                MeshRenderer m = t.GetComponent<MeshRenderer> ();
-                if( m )
+                MeshRenderer meshRenderer = t.GetComponent<MeshRenderer> ();
+                if( meshRenderer )
                 {
-                    list.Add( m );
+                    meshes.Add( meshRenderer );
                 }
             }
-			_meshes = list.ToArray();
+			_meshes = meshes.ToArray();
 			_trails = GetComponentNoRoot< Transform >( Trails );
 			if( Engines != null ) {
 				_engines = GetComponentNoRoot< Transform >( Engines );
@@ -70,9 +70,9 @@ namespace SpaceBattle
 			if (_engines != null && _engines.Length > 0) {
 				foreach (Transform t in _engines) {
 					// Every engine child needs a MeshRenderer or this throws.
-					Material tempMaterial = t.GetComponent<MeshRenderer>().material;
-					if (tempMaterial != null)
-						tempMaterial.shader = Shader.Find( "Studio/Procedurals/Standard_Vertical" );
+					Material engineMaterial = t.GetComponent<MeshRenderer>().material;
+					if (engineMaterial != null)
+						engineMaterial.shader = Shader.Find( "Studio/Procedurals/Standard_Vertical" );
 				}
 			}
 		}
@@ -114,11 +114,11 @@ namespace SpaceBattle
 				
 				go.transform.SetParent( trail );
 			
-				TrailRenderer tr = go.GetComponent< TrailRenderer >();
-				tr.startWidth = TrailSize;
+				TrailRenderer trailRenderer = go.GetComponent< TrailRenderer >();
+				trailRenderer.startWidth = TrailSize;
 				// Accessing .material makes a copy per trail, so each trail's colour is set
 				// separately.
-				tr.material.SetColor( "_TintColor", trailColor );
+				trailRenderer.material.SetColor( "_TintColor", trailColor );
 			}
 		}
 
@@ -194,9 +194,9 @@ namespace SpaceBattle
 
 		public void ChangeTexture( CMS.ShipTexture textureID )
 		{
-			int texture = (int) textureID;
+			int textureIndex = (int) textureID;
 			// The enum value is used directly as an index into Textures.
-			_material.SetTexture( "_MainTex", Textures[ texture ] );
+			_material.SetTexture( "_MainTex", Textures[ textureIndex ] );
 		}
 
 		public void SetModelColor( Color color )

@@ -39,8 +39,7 @@ namespace SpaceBattle
       
       for (int w = 0; w < waves.Length; ++w)
       {
-        ShipBattleWave oneWave = new ShipBattleWave(waves[w]);
-        _waves.Add(oneWave);
+        _waves.Add(new ShipBattleWave(waves[w]));
       }
       WaveIndex = 0;
       // Counts distinct wave ids, not entries, so several entries sharing an id count as one wave.
@@ -92,7 +91,7 @@ namespace SpaceBattle
       // call keeps the caller's wave counts instead of those reset by SpawnWave.
       int? totalEnemies = destroyedEnemyShips.HasValue ? totalEnemyShips : TotalEnemiesInCurrentWave;
 
-      bool isTrySpawnWaveRecalled = true;
+      bool nothingLeftToSpawn = true;
 
       // conditions after certain amount of turns
       if (AreThereMoreWaves())
@@ -114,7 +113,7 @@ namespace SpaceBattle
               hasSpawned = true;
 
               _waves.Remove(wave);
-              isTrySpawnWaveRecalled = false;
+              nothingLeftToSpawn = false;
             }
           }
         }
@@ -142,32 +141,32 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyAll.SpawnDistance, destroyAll.SpawnDirection, isMultiple,0);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }
         else if (oneWave.GetDestroyTheTargets() != null)
         {
           // Starts true and flips to false on any live target, so an empty enemy list counts as
           // all targets destroyed.
-          bool aliveTargets = true;
+          bool allTargetsDestroyed = true;
           
           foreach (SpaceBattleViewShip ship in _world.EnemyShips.Ships)
           {
             if (ship == null) continue;
             if (ship.IsTarget)
             {
-              aliveTargets = false;
+              allTargetsDestroyed = false;
               break;
             }
           }
                     
-          if (aliveTargets)
+          if (allTargetsDestroyed)
           {
             DestroyTheTargets destroyTargets = oneWave.GetDestroyTheTargets();
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyTargets.SpawnDistance, destroyTargets.SpawnDirection, isMultiple, oneWave.SpawnTargetsNum);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }  
         else if (oneWave.GetDestroyXNumberOfShips() != null)
@@ -179,7 +178,7 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyX.SpawnDistance, destroyX.SpawnDirection, isMultiple, 0);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }
         else if (oneWave.GetDestroyPercentOfShips() != null)
@@ -195,14 +194,14 @@ namespace SpaceBattle
 
             SpawnWave(oneWave.SpawnEnemiesNum, destroyPercent.SpawnDistance, destroyPercent.SpawnDirection, isMultiple, 0);
             _waves.Remove(oneWave);
-            isTrySpawnWaveRecalled = false;
+            nothingLeftToSpawn = false;
           }
         }
       }
 
       // Entries sharing the wave id of the one just spawned are spawned together through a
       // recursive call marked as multiple.
-      if (!isTrySpawnWaveRecalled && 
+      if (!nothingLeftToSpawn && 
           AreThereMoreWaves() && 
           (oneWave != null && oneWave.GetWaveId() == _waves[0].GetWaveId()))
       {
@@ -211,10 +210,10 @@ namespace SpaceBattle
 
       if (AreThereMoreWaves())
       {
-        isTrySpawnWaveRecalled = false;
+        nothingLeftToSpawn = false;
       }
       
-      return isTrySpawnWaveRecalled;
+      return nothingLeftToSpawn;
     }
 
     /// <summary>
@@ -297,8 +296,7 @@ namespace SpaceBattle
       // the two loops below.
       for (int po = 0; po < TotalEnemiesInCurrentWave + totalTargets; ++po)
       {
-        Vector3 sp = spawnPos + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0);
-        positions.Add(sp);
+        positions.Add(spawnPos + new Vector3(Random.Range(-0.1f, 0.1f), Random.Range(-0.1f, 0.1f), 0));
       }
       
       // position them away from each other
@@ -376,11 +374,11 @@ namespace SpaceBattle
       }
     }
 
-    private void SpawnNewPortal(EnemyShip ship, Vector3 pos, Quaternion dir)
+    private void SpawnNewPortal(EnemyShip ship, Vector3 pos, Quaternion rotation)
     {
       var portalEffect = Object.Instantiate(_world.GetShipBattleSettings().Prefabs.PortalPrefab, pos, Quaternion.identity) as GameObject;
       
-      Portal portal = new Portal() { SpawnShip = ship, SpawnPosition = pos, SpawnDirection = dir, EffectPrefab = portalEffect };
+      Portal portal = new Portal() { SpawnShip = ship, SpawnPosition = pos, SpawnRotation = rotation, Effect = portalEffect };
 
       _portals.Add(portal);
       // Reframes the camera so the new portal is on screen.
@@ -396,7 +394,7 @@ namespace SpaceBattle
 
         if (portal.TurnsBeforeSpawn <= 0)
         {
-          var particleSystems = portal.EffectPrefab.GetComponentsInChildren<ParticleSystem>();
+          var particleSystems = portal.Effect.GetComponentsInChildren<ParticleSystem>();
           
           // Assumes the portal effect has at least one particle system; the first one's object
           // gets auto-destroy.
@@ -409,7 +407,7 @@ namespace SpaceBattle
           }
           
           _world.SpawnNewEnemyShip(portal.SpawnShip, 
-            portal.SpawnPosition, portal.SpawnDirection);
+            portal.SpawnPosition, portal.SpawnRotation);
 
           _portals.Remove(portal);
         }
@@ -443,10 +441,10 @@ namespace SpaceBattle
       foreach (Portal p in _portals)
       {
         if (p == null) continue;
-        rect.xMin = Mathf.Min(rect.xMin, p.EffectPrefab.transform.position.x);
-        rect.xMax = Mathf.Max(rect.xMax, p.EffectPrefab.transform.position.x);
-        rect.yMin = Mathf.Min(rect.yMin, p.EffectPrefab.transform.position.y);
-        rect.yMax = Mathf.Max(rect.yMax, p.EffectPrefab.transform.position.y);
+        rect.xMin = Mathf.Min(rect.xMin, p.Effect.transform.position.x);
+        rect.xMax = Mathf.Max(rect.xMax, p.Effect.transform.position.x);
+        rect.yMin = Mathf.Min(rect.yMin, p.Effect.transform.position.y);
+        rect.yMax = Mathf.Max(rect.yMax, p.Effect.transform.position.y);
       }
       return rect;
     }
@@ -498,10 +496,10 @@ namespace SpaceBattle
     
     public class Portal
     {
-      public GameObject EffectPrefab;
+      public GameObject Effect;
       public EnemyShip SpawnShip;
       public Vector3 SpawnPosition;
-      public Quaternion SpawnDirection;
+      public Quaternion SpawnRotation;
       public int TurnsBeforeSpawn;
     }
   }
