@@ -35,8 +35,7 @@ public struct Arc
 	public Vector3 CalcPointOnArc(float lerpValue)
 	{
 		Quaternion orientation = Quaternion.Euler(0.0f, 0.0f, Mathf.LerpUnclamped(StartAngleDegrees, EndAngleDegrees, lerpValue));
-		Vector3 upVector = Vector3.up;
-		Vector3 radiusVector = orientation * upVector * Radius;
+		Vector3 radiusVector = orientation * Vector3.up * Radius;
 		return Centre + radiusVector;
 	}
 
