@@ -47,10 +47,8 @@ public struct Arc
 	{
 		for (float step = 0.0f; step < steps; step++)
 		{
-			float a = step;
-			float b = step + 1.0f;
-			float lerpValueA = a / steps;
-			float lerpValueB = b / steps;
+			float lerpValueA = step / steps;
+			float lerpValueB = (step + 1.0f) / steps;
 			Gizmos.color = Color.Lerp(colStart, colEnd, lerpValueB);
 			Gizmos.DrawLine(arc.CalcPointOnArc(lerpValueA), arc.CalcPointOnArc(lerpValueB));
 		}
