@@ -60,12 +60,12 @@ public struct Arc
 	/// </summary>
 	public float CalcLength()
 	{
-		float length = 0.0f;
+		float sweepDegrees = 0.0f;
 
-		length = EndAngleDegrees - StartAngleDegrees;
-		length = Mathf.Abs(length);
+		sweepDegrees = EndAngleDegrees - StartAngleDegrees;
+		sweepDegrees = Mathf.Abs(sweepDegrees);
 
 		//Convert from degrees to radians
-		return Radius * length * 0.017453292f;
+		return Radius * sweepDegrees * 0.017453292f;
 	}
 }
