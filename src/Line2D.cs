@@ -5,10 +5,10 @@ public struct Line2D
 	public Vector2 from;
 	public Vector2 to;
 
-	public Line2D(Vector2 f, Vector2 t)
+	public Line2D(Vector2 from, Vector2 to)
 	{
-		from = f;
-		to = t;
+		this.from = from;
+		this.to = to;
 	}
 
 	public Vector2 PositionAlong(float time)
