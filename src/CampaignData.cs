@@ -54,17 +54,17 @@ public class CampaignData
 
 	public int Seed { get; private set; }
 
-	public CampaignData(CampaignResponse campaignData)
+	public CampaignData(CampaignResponse campaignResponse)
 	{
 		_protectedData = new CampaignProtectedData();
-		_protectedData.PopulateCargo(campaignData.Cargo);
-		SetCampaignData(campaignData.BountyRank, campaignData.Streak, campaignData.JumpsRemaining, campaignData.CampaignCurrency);
+		_protectedData.PopulateCargo(campaignResponse.Cargo);
+		SetCampaignData(campaignResponse.BountyRank, campaignResponse.Streak, campaignResponse.JumpsRemaining, campaignResponse.CampaignCurrency);
 		_capturedBounties = new List<CapturedBounty>();
-		foreach (PreviousBountyResponse previousBounty in campaignData.PreviousBounties)
+		foreach (PreviousBountyResponse previousBounty in campaignResponse.PreviousBounties)
 		{
 			CaptureBounty(previousBounty);
 		}
-		Seed = campaignData.Seed;
+		Seed = campaignResponse.Seed;
 		IsMetagameEvent = false;
 	}
 
@@ -102,19 +102,19 @@ public class CampaignData
 		MetagameEventSystemId = userEventResponse.System;
 	}
 
-	public void ParseResponse(CampaignResponse campaignData)
+	public void ParseResponse(CampaignResponse campaignResponse)
 	{
 		// Only the streak is refreshed here; the starting rank keeps the value from construction.
-		_bountyRankStreak = campaignData.Streak;
-		_protectedData.SetJumps(campaignData.JumpsRemaining);
-		_protectedData.SetCredits(campaignData.CampaignCurrency);
-		_protectedData.PopulateCargo(campaignData.Cargo);
+		_bountyRankStreak = campaignResponse.Streak;
+		_protectedData.SetJumps(campaignResponse.JumpsRemaining);
+		_protectedData.SetCredits(campaignResponse.CampaignCurrency);
+		_protectedData.PopulateCargo(campaignResponse.Cargo);
 		// Appends only entries past the current count, so bounties already held are not rebuilt;
 		// this assumes the server list keeps earlier entries in the same order and only grows at
 		// the end.
-		for (int i = _capturedBounties.Count; i < campaignData.PreviousBounties.Count; i++)
+		for (int i = _capturedBounties.Count; i < campaignResponse.PreviousBounties.Count; i++)
 		{
-			CaptureBounty(campaignData.PreviousBounties[i]);
+			CaptureBounty(campaignResponse.PreviousBounties[i]);
 		}
 		IsMetagameEvent = false;
 	}
