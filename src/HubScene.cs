@@ -499,9 +499,9 @@ public class HubScene : MonoBehaviour
             _buttonLabels[(int)ButtonIndex.RecruitCrew].color = new Color(0.7f, 0.7f, 0.7f, 1.0f);
 
             // Throws if the button has no child named Background with a tk2dSprite.
-            Transform sprite = _buttons[(int)ButtonIndex.RecruitCrew].transform.FindChild("Background");
+            Transform background = _buttons[(int)ButtonIndex.RecruitCrew].transform.FindChild("Background");
 
-            sprite.gameObject.GetComponent<tk2dSprite>().color = new Color(0.3f, 0.3f, 0.3f, 1.0f);
+            background.gameObject.GetComponent<tk2dSprite>().color = new Color(0.3f, 0.3f, 0.3f, 1.0f);
         }
         else
         {
