@@ -251,8 +251,7 @@ public class HubScene : MonoBehaviour
                 TopBar.Instance.SetBackButtonEnabled(false);
             }
 
-            var popup = Resources.Load("DailyRewardsPopup") as GameObject;
-            GameObject popupObject = Instantiate(popup);
+            GameObject popupObject = Instantiate(Resources.Load("DailyRewardsPopup") as GameObject);
             popupObject.GetComponent<DailyRewardsPopup>().Init(User.Instance.StampBooks.Values.ToList(), rewardMessages, () =>
             {
                 if (TopBar.Instance)
