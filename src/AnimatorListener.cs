@@ -10,9 +10,9 @@ public class AnimatorListener : MonoBehaviour
     /// <summary>
     /// Only "end" invokes OnAnimationEnd, and only when something has subscribed.
     /// </summary>
-    public void SendAnimationEventMessage(string s)
+    public void SendAnimationEventMessage(string message)
     {
-        if (s == "end")
+        if (message == "end")
         {
             if (OnAnimationEnd != null)
             {
