@@ -68,8 +68,8 @@ public class DebugPlayShipBattleWindow : MonoBehaviour
 
                     // Every ShipId in a row comes from _shipIDs, so this lookup expects the key to
                     // exist in PlayerShipsData.
-                    var psDef = MainController.Instance.CMSData.PlayerShipsData[_configuration[i].ShipId];
-                    GUILayout.Label(psDef.Ability.Id);
+                    var playerShipDef = MainController.Instance.CMSData.PlayerShipsData[_configuration[i].ShipId];
+                    GUILayout.Label(playerShipDef.Ability.Id);
 
                     GUILayout.Space(16f);
 
