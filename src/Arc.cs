@@ -35,8 +35,7 @@ public struct Arc
 	public Vector3 CalcPointOnArc(float lerpValue)
 	{
 		Quaternion orientation = Quaternion.Euler(0.0f, 0.0f, Mathf.LerpUnclamped(StartAngleDegrees, EndAngleDegrees, lerpValue));
-		Vector3 upVector = Vector3.up;
-		Vector3 radiusVector = orientation * upVector * Radius;
+		Vector3 radiusVector = orientation * Vector3.up * Radius;
 		return Centre + radiusVector;
 	}
 
@@ -48,10 +47,8 @@ public struct Arc
 	{
 		for (float step = 0.0f; step < steps; step++)
 		{
-			float a = step;
-			float b = step + 1.0f;
-			float lerpValueA = a / steps;
-			float lerpValueB = b / steps;
+			float lerpValueA = step / steps;
+			float lerpValueB = (step + 1.0f) / steps;
 			Gizmos.color = Color.Lerp(colStart, colEnd, lerpValueB);
 			Gizmos.DrawLine(arc.CalcPointOnArc(lerpValueA), arc.CalcPointOnArc(lerpValueB));
 		}
@@ -63,12 +60,12 @@ public struct Arc
 	/// </summary>
 	public float CalcLength()
 	{
-		float length = 0.0f;
+		float sweepDegrees = 0.0f;
 
-		length = EndAngleDegrees - StartAngleDegrees;
-		length = Mathf.Abs(length);
+		sweepDegrees = EndAngleDegrees - StartAngleDegrees;
+		sweepDegrees = Mathf.Abs(sweepDegrees);
 
 		//Convert from degrees to radians
-		return Radius * length * 0.017453292f;
+		return Radius * sweepDegrees * 0.017453292f;
 	}
 }
