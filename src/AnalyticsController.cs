@@ -277,7 +277,7 @@ public class AnalyticsController : MonoBehaviour
         // Metagame events report the selected system. Otherwise the system comes from the bounty
         // rank that matches the campaign's rank level. If no rank matches, bountyRank.System
         // throws.
-        string systemId = SessionState.Instance.IsMetagameEvent ? SessionState.Instance.SelectedSystem.System.Id : bountyRank.System.Id;
+        string systemId = SessionState.Instance.IsMetagameEvent ? SessionState.Instance.SelectedBountyRank.System.Id : bountyRank.System.Id;
 
         var trackingProps = new Dictionary<string, object>
         {
@@ -299,7 +299,7 @@ public class AnalyticsController : MonoBehaviour
         var bountyRankData = MainController.Instance.CMSData.BountyRanksData;
         var bountyRank = CMS.BountyRankUtils.FindBountyRankForBountyRankLevel(bountyRankData, User.Instance.CampaignData.GetCampaignBountyRankLevel());
 
-        string systemId = SessionState.Instance.IsMetagameEvent ? SessionState.Instance.SelectedSystem.System.Id : bountyRank.System.Id;
+        string systemId = SessionState.Instance.IsMetagameEvent ? SessionState.Instance.SelectedBountyRank.System.Id : bountyRank.System.Id;
 
         var trackingProps = new Dictionary<string, object>
         {

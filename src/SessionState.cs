@@ -26,9 +26,9 @@ public class SessionState
     public bool IsMetagameEvent;
 
     /// <summary>
-    /// The system picked for the metagame event, with the rank it is played at.
+    /// The bounty rank picked for the metagame event; its System is the system played.
     /// </summary>
-    public BountyRank SelectedSystem;
+    public BountyRank SelectedBountyRank;
 
     /// <summary>
     /// The hub opens the news feed by itself at most once per run.

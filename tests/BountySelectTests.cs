@@ -127,7 +127,7 @@ public class BountySelectTests
             GameStart.ToHub(server);
             EngineHost.RegisterScene("BountySelect", EngineData.BuildBountySelect);
             SessionState.Instance.IsMetagameEvent = true;
-            SessionState.Instance.SelectedSystem = MainController.Instance.CMSData.BountyRanksData["rank_2"];
+            SessionState.Instance.SelectedBountyRank = MainController.Instance.CMSData.BountyRanksData["rank_2"];
             try
             {
                 SceneManager.LoadScene("BountySelect");
@@ -136,7 +136,7 @@ public class BountySelectTests
             finally
             {
                 SessionState.Instance.IsMetagameEvent = false;
-                SessionState.Instance.SelectedSystem = null;
+                SessionState.Instance.SelectedBountyRank = null;
             }
 
             var holder = Object.FindObjectOfType<BountySelectPanelHolder>();

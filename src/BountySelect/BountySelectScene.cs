@@ -27,7 +27,7 @@ namespace BountySelect
 
       if (SessionState.Instance.IsMetagameEvent)
       {
-        _panelHolder.Init(SessionState.Instance.SelectedSystem.System);
+        _panelHolder.Init(SessionState.Instance.SelectedBountyRank.System);
       }
       else
       {
