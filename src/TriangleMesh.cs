@@ -60,7 +60,7 @@ public class TriangleMesh : MonoBehaviour
 	public void Set(Vector3 a, Vector3 b, Vector3 c, Color col)
 	{
 		_meshVerts[0] = a;
-		Vector2 bToC = b - c;
+		Vector2 cToB = b - c;
 		// Vertices run from b towards c but stop one step short of c, at
 		// (_vertexCount-1)/_vertexCount.
 		for (int i = 1; i < _vertexCount; i++)
@@ -71,7 +71,7 @@ public class TriangleMesh : MonoBehaviour
 			// is 0.2 of the b-c length, near the ends about 0.17.
 			float localQuadWidth = (Mathf.Sqrt(1 - x * x) - 0.5f) * 0.4f;
 			// Perpendicular to b-c in XY; Z of the offset is zero.
-			_meshVerts[i] += new Vector3(bToC.y, -bToC.x) * localQuadWidth;
+			_meshVerts[i] += new Vector3(cToB.y, -cToB.x) * localQuadWidth;
 		}
 		_mesh.vertices = _meshVerts;
 		_mesh.RecalculateBounds();
