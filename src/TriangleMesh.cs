@@ -69,9 +69,9 @@ public class TriangleMesh : MonoBehaviour
 			float x = ((float)i / _vertexCount) - 0.5f;
 			// Offset is sqrt(1-x^2)-0.5 scaled by 0.4 for x in -0.4..0.4; at the middle (x=0) it
 			// is 0.2 of the b-c length, near the ends about 0.17.
-			float localQuadWidth = (Mathf.Sqrt(1 - x * x) - 0.5f) * 0.4f;
+			float bowOffset = (Mathf.Sqrt(1 - x * x) - 0.5f) * 0.4f;
 			// Perpendicular to b-c in XY; Z of the offset is zero.
-			_meshVerts[i] += new Vector3(cToB.y, -cToB.x) * localQuadWidth;
+			_meshVerts[i] += new Vector3(cToB.y, -cToB.x) * bowOffset;
 		}
 		_mesh.vertices = _meshVerts;
 		_mesh.RecalculateBounds();
