@@ -5,17 +5,17 @@ using UnityEngine;
 /// </summary>
 public class ParticleSystemAutoDestroy : MonoBehaviour
 {
-	private ParticleSystem ps;
+	private ParticleSystem _particleSystem;
 
 	public void Start()
 	{
-		ps = GetComponent<ParticleSystem>();
+		_particleSystem = GetComponent<ParticleSystem>();
 	}
 
 	public void Update()
 	{
 		// Guards against objects without a ParticleSystem, which then live forever.
-		if (ps && !ps.IsAlive())
+		if (_particleSystem && !_particleSystem.IsAlive())
 		{
 			Destroy( gameObject );
 		}
