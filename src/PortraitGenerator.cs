@@ -373,7 +373,7 @@ public class PortraitGenerator : MonoBehaviour
 
             bool isLoaded = false;
 
-            AssetBundleManager.LoadFromCacheOrDownload(crewDef.ObsaTiaAsset.URL, crewDef.ObsaTiaAsset.Version, (string id, AssetBundle assetBundle) =>
+            AssetBundleManager.LoadFromCacheOrDownload(crewDef.ObsatiaAsset.URL, crewDef.ObsatiaAsset.Version, (string id, AssetBundle assetBundle) =>
             {
                 procChar.GenerateCharacterFromCMSCharacter(CMScharacter, assetBundle, false);
                 isLoaded = true;

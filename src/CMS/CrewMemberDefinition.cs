@@ -38,10 +38,10 @@ namespace CMS
         /// The bundle that holds the crew member's model.
         /// </summary>
         [CMSField("asset_bundle")]
-        public AssetBundleDefinition ObsaTiaAsset { get; private set; }
+        public AssetBundleDefinition ObsatiaAsset { get; private set; }
 
         /// <summary>
-        /// How the model in ObsaTiaAsset is put together for a portrait.
+        /// How the model in ObsatiaAsset is put together for a portrait.
         /// </summary>
         [CMSField("character_portrait")]
         [CMSReference]
